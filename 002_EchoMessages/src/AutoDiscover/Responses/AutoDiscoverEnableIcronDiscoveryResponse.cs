@@ -1,0 +1,20 @@
+using Echo.Messages.Responses;
+
+namespace Echo.Messages.AutoDiscover.Responses
+{
+    public class AutoDiscoverEnableIcronDiscoveryResponse : AutoDiscoverResponse
+    {
+        /// <summary>
+        /// Starts in PROCESSING with an empty Result, a null request id and a null error.
+        /// </summary>
+        public AutoDiscoverEnableIcronDiscoveryResponse() : base(Statuses.PROCESSING, null, new Result(), null)
+        {
+
+        }
+
+        public AutoDiscoverEnableIcronDiscoveryResponse(Statuses status, int? request_id, Result result, ResponseError error) : base(status, request_id, result, error)
+        {
+
+        }
+    }
+}

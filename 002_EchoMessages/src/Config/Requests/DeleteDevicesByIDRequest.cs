@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace Echo.Messages.Config.Requests
+{
+    /// <summary>
+    /// Every ID in the list is a target; the list is stored as given.
+    /// </summary>
+    public class DeleteDevicesByIDRequest : BaseRequest
+    {
+        public List<string> ID { get; set; }
+
+        public DeleteDevicesByIDRequest(string encryptedAuthToken, List<string> id) : base(encryptedAuthToken)
+        {
+            ID = id;
+        }
+    }
+}

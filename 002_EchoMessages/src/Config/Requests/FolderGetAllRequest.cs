@@ -1,0 +1,12 @@
+namespace Echo.Messages.Config.Requests
+{
+    /// <summary>
+    /// Has no fields; the message type alone identifies the request.
+    /// </summary>
+    public class FolderGetAllRequest
+    {
+        public FolderGetAllRequest()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Echo.Messages.Responses;
+
+namespace Echo.Messages.Config.Requests
+{
+    /// <summary>
+    /// Has no fields; the message type alone identifies the request.
+    /// </summary>
+    public class GetSystemFirmwareRequest
+    {
+        public GetSystemFirmwareRequest ()
+        {
+        }
+    }
+}

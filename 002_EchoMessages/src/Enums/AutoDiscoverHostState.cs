@@ -1,0 +1,17 @@
+namespace Echo.Messages.Enums
+{
+    /// <summary>
+    /// Steps of the auto-discovery host, listed in the order the states run.
+    /// </summary>
+    public enum AutoDiscoverHostState
+    {
+        Initializing,
+        Ready,
+        GetDeviceInformation,
+        GetIcronInformation,
+        AssignDeviceIPInformation,
+        AssignIcronIPInformation,
+        SetDeviceDHCP,
+        SetIcronDHCP
+    }
+}

@@ -1,0 +1,11 @@
+namespace Echo.Messages.Enums
+{
+    /// <summary>
+    /// Alphabetical sort order.
+    /// </summary>
+    public enum SortDirection
+    {
+        AtoZ,
+        ZtoA
+    };
+}

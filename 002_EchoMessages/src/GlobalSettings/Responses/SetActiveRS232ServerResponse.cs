@@ -1,0 +1,15 @@
+namespace Echo.Messages.GlobalSettings.Responses
+{
+    using Echo.Messages.Responses;
+
+    /// <summary>
+    /// Carries only the status, the request id and any error.
+    /// </summary>
+    public class SetActiveRS232ServerResponse : Response
+    {
+        public SetActiveRS232ServerResponse(Statuses status, int? request_id, ResponseError error) : base(status, request_id, error)
+        {
+
+        }
+    }
+}

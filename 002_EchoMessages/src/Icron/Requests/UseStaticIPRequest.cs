@@ -1,0 +1,56 @@
+using System;
+using System.Net;
+
+namespace Echo.Messages.Icron.Requests
+{
+    public class UseStaticIPRequest : BaseHeader, IDestIP
+    {
+        public string DestIP { get; set; }
+        public string MacAddress { get; set; }
+        public string IP { get; set; }
+        public string SubnetMask { get; set; }
+        public string Gateway { get; set; }
+
+        /// <summary>
+        /// The IP, mask and gateway are kept as text and are not validated here.
+        /// </summary>
+        public UseStaticIPRequest(int messageID, string macAddress, string ip, string subnetMask, string gateway, string destIP) : base(messageID, (byte)CommandVersions.Version3, Commands.USE_STATIC_IP)
+        {
+            this.MacAddress = macAddress;
+            this.IP = ip;
+            this.SubnetMask = subnetMask;
+            this.Gateway = gateway;
+
+            if (String.IsNullOrEmpty(destIP))
+            {
+                DestIP = IPAddress.Broadcast.ToString();
+            }
+            else
+            {
+                DestIP = destIP;
+            }
+        }
+
+        /// <summary>
+        /// Expects 12 hex digits with no separators, for example "0A1B2C3D4E5F" gives 6 bytes. Null
+        /// or empty gives an empty array. Shorter text throws ArgumentOutOfRangeException and
+        /// non-hex text throws FormatException.
+        /// </summary>
+        public byte[] MACAddressBytes
+        {
+            get
+            {
+                if (String.IsNullOrEmpty(this.MacAddress))
+                {
+                    return new byte[0];
+                }
+                byte[] convertedMac = new byte[6];
+                for (int i = 0; i < 6; i++)
+                {
+                    convertedMac[i] = Convert.ToByte(this.MacAddress.Substring(i * 2, 2), 16);
+                }
+                return convertedMac;
+            }
+        }
+    }
+}

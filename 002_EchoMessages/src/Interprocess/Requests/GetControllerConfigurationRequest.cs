@@ -1,0 +1,14 @@
+namespace Echo.Messages.Interprocess.Requests
+{
+    /// <summary>
+    /// Carries no data, because the message type alone identifies the request.
+    /// </summary>
+    public class GetControllerConfigurationRequest
+    {
+
+        public GetControllerConfigurationRequest()
+        {
+        }
+
+    }
+}

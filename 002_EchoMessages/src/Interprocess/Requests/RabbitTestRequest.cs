@@ -1,0 +1,13 @@
+namespace Echo.Messages.Interprocess.Requests
+{
+    /// <summary>
+    /// Carries no data, because the message type alone identifies the request.
+    /// </summary>
+    public class RabbitTestRequest
+    {
+        public RabbitTestRequest()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Echo.Messages.Responses;
+
+namespace Echo.Messages.Interprocess.Responses
+{
+    /// <summary>
+    /// Reply to a RabbitTestRequest. It only has a constructor that takes the status.
+    /// </summary>
+    public class RabbitTestResponse : Response
+    {
+        public RabbitTestResponse(Statuses status, int? request_id, ResponseError error)
+            : base(status, request_id, error)
+        {
+
+        }
+    }
+}

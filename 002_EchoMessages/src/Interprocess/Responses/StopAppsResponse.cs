@@ -1,0 +1,17 @@
+using Echo.Messages.Responses;
+
+
+namespace Echo.Messages.Interprocess.Responses
+{
+    /// <summary>
+    /// Reply to a StopAppsRequest. It only has a constructor that takes the status.
+    /// </summary>
+    public class StopAppsResponse : Response
+    {
+
+        public StopAppsResponse(Statuses status, int? request_id, ResponseError error)
+            : base(status, request_id, error) 
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Echo.Messages.Responses;
+
+namespace Echo.Messages.JsonApi.Responses
+{
+    /// <summary>
+    /// Reply to an EnableTcpRequest. It adds no fields of its own, so status, request id and error
+    /// all travel on the base Response.
+    /// </summary>
+    public class EnableTcpResponse : Response
+    {
+        public EnableTcpResponse(Statuses status, int? request_id, ResponseError error)
+            : base(status, request_id, error)
+        {
+        }
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace Echo.Messages.OLED.Requests
+{
+    public class GetAllMessagesRequest
+    {
+        public GetAllMessagesRequest()
+        {
+        }
+    }
+}

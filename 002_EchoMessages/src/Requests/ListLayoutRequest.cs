@@ -1,0 +1,10 @@
+namespace Echo.Messages.Requests
+{
+    public class ListLayoutRequest
+    {
+        public ListLayoutRequest()
+        {
+            //no fields
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Echo.Messages.Requests
+{
+    public class ListMulticastRequest
+    {
+        /// <summary>
+        /// Takes no arguments.
+        /// </summary>
+        public ListMulticastRequest()
+        {
+
+        }
+    }
+}

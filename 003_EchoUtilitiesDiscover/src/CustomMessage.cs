@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace Echo.Utilities.Discover
+{
+    /// <summary>
+    /// Base class of custom message objects allow for message serialization/deserialization
+    /// Inherit from this class to define your own custom messages!
+    /// </summary>
+    [Serializable]
+    public class CustomMessage
+    {
+        #region Constants
+
+        public const string VENDOR_CLASS_IDENTIFIER = "Zenrolio Digital";
+
+        #endregion
+
+        #region Properties
+
+        public string Company { get; private set; }
+
+        public string Product { get; private set; }
+        #endregion
+
+        #region Enums
+        [Serializable]
+        public enum MessageType
+        {
+            None = -1,
+            DiscoverMessage,
+            DiscoverResponse
+        }
+        #endregion
+
+        public MessageType Type { get; protected set; }
+
+        #region Constructors
+
+        public CustomMessage(string company, string product)
+        {
+            Company = company;
+            Product = product;
+            Type = MessageType.None;
+        }
+
+        public static byte[] CustomMessageToByteArray(CustomMessage customMessage)
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+
+            using (MemoryStream memoryStream = new MemoryStream())
+            {
+                formatter.Serialize(memoryStream, customMessage);
+
+                return memoryStream.ToArray();
+            }
+        }
+
+        public static T ByteArrayToCustomMessage<T>(byte[] customMessage)
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            using (MemoryStream memoryStream = new MemoryStream())
+            {
+                memoryStream.Write(customMessage, 0, customMessage.Length);
+                memoryStream.Seek(0, SeekOrigin.Begin);
+                return (T)formatter.Deserialize(memoryStream);
+            }
+        }
+        #endregion
+    }
+}
