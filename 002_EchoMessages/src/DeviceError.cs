@@ -15,7 +15,8 @@ namespace Echo.Messages
             IO_ERROR,
             REQUEST_TIMEOUT,
             RESOURCE_NOT_FOUND,
-            DEVICE_TIMEOUT
+            DEVICE_TIMEOUT,
+            DEVICE_NOT_FOUND
         }
 
         public string DeviceID { get; set; }

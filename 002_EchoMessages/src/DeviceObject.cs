@@ -59,7 +59,7 @@ namespace Echo.Messages
 				{
 					switch (this.Error.Reason)
 					{
-						case ErrorReason.DEVICE_NOT_FOUND:
+						case DeviceError.Reasons.DEVICE_NOT_FOUND:
 							return DeviceState.DISCONNECTED;
 
 						default:

@@ -14,6 +14,7 @@ namespace Echo.Messages
             SUBSCRIPTION,
             AUTOMATIC,
             UNKNOWN,
+            DEVICE,
         }
 
         /// <summary>

@@ -131,5 +131,10 @@ namespace Echo.Messages.Enums
         /// </summary>
         _4096x2160_60Hz = 102,
 
+        /// <summary>
+        /// No video format (CEA-861 code 0), returned by VICHelper.FromVIC for unmatched parameters.
+        /// </summary>
+        _unknown = 0,
+
     }
 }

@@ -21,12 +21,12 @@ namespace Echo.Messages.Requests
 
         /// <summary>
         /// TolerantEnumConverter is used here instead of StringEnumConverter, so Type can fall back
-        /// to unknown when the value does not parse.
+        /// to NONE when the value does not parse.
         /// </summary>
         [JsonConverter(typeof(TolerantEnumConverter))]
-        public StreamTypes Type { get; set; } = StreamTypes.unknown;
+        public StreamTypes Type { get; set; } = StreamTypes.NONE;
         [JsonConverter(typeof(TolerantEnumConverter))]
-        public StreamTypes SubscriptionType { get; set; } = StreamTypes.unknown;
+        public StreamTypes SubscriptionType { get; set; } = StreamTypes.NONE;
 
         public int IndexTX { get; set; } = 0;
         /// <summary>

@@ -60,6 +60,14 @@ namespace Echo.Messages.Responses
             }
         }
 
+        /// <summary>
+        /// Used by derived replies that fill in their status later; no request number, no error.
+        /// </summary>
+        protected Response() : this(Statuses.SUCCESS, null, null) { }
+
+        public Response(Statuses status, int? request_id = null) : this(status, request_id, null) { }
+
+        [JsonConstructor]
         public Response(Statuses status, int? request_id, ResponseError error)
         {
             Status = status;

@@ -1,4 +1,3 @@
-using Echo.Messages.Interfaces;
 
 namespace Echo.Messages.Icron.Responses
 {

@@ -1,4 +1,3 @@
-using Echo.Messages.Interfaces;
 using System;
 
 namespace Echo.Messages.Icron.Responses

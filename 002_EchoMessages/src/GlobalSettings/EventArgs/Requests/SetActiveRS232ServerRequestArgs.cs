@@ -1,5 +1,4 @@
 using Echo.Messages.Enums;
-using Echo.Messages.Interfaces;
 using Newtonsoft.Json;
 using System;
 

@@ -1,4 +1,3 @@
-using Echo.Messages.Interfaces;
 using Newtonsoft.Json;
 
 namespace Echo.Messages.GlobalSettings.EventArgs.Requests

@@ -1,5 +1,4 @@
 using Echo.Messages.GlobalSettings.Enums;
-using Echo.Messages.Interfaces;
 using Newtonsoft.Json;
 
 namespace Echo.Messages.GlobalSettings.EventArgs.Requests

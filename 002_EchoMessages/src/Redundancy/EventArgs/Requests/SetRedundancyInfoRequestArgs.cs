@@ -1,5 +1,4 @@
 using System;
-using Echo.Messages.Validators;
 
 namespace Echo.Messages.Redundancy.EventArgs.Requests
 {
