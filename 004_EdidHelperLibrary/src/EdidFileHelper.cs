@@ -199,9 +199,8 @@ namespace EdidHelperLibrary
 						{
 							if (col == 0)
 							{
-								// The row label is row * 10 printed in decimal, so rows read 00,
-								// 10, 20 rather than byte offsets 00, 16, 32.
-								writer.Write("\r\n{0:D2} |", row * 10);
+								// The row label is the row's byte offset in hex: 00, 10, ... F0.
+								writer.Write("\r\n{0:X2} |", row * 0x10);
 							}
 
 							writer.Write(" {0:X2}", bytes[writeIndex++]);
@@ -216,8 +215,8 @@ namespace EdidHelperLibrary
 		{
 			try
 			{
-				// The buffer is always 256 bytes, so a 128-byte table returns 128 trailing zero
-				// bytes, and more than 256 values throws and yields null.
+				// The buffer holds at most 256 bytes; only those read are returned, and more than
+				// 256 values throws and yields null.
 				var bytes = new Byte[extendedEdidLength];
 
 				using (var reader = new StreamReader(sourceStream, Encoding.UTF8, false, 8096, true))
@@ -248,6 +247,7 @@ namespace EdidHelperLibrary
 							bytes[index++] = hexInt;
 						}
 					}
+					Array.Resize(ref bytes, index);
 				}
 
 				return bytes;
