@@ -1,5 +1,5 @@
 using Echo.AutoDiscoverUtilities;
-using Echo.Extensions.Utilities;
+using static Echo.Extensions.Utilities;
 using Echo.MessageProcessor;
 using Echo.MessageSerializerDeserializer;
 using Echo.Messages.AutoDiscover.EventArgs;

@@ -11,7 +11,7 @@ using Echo.Messages.Config.Requests;
 using Echo.Messages.Config.Responses;
 using Echo.MessageSerializerDeserializer;
 using Echo.Utilities;
-using Echo.Extensions.Utilities;
+using static Echo.Extensions.Utilities;
 using Echo.Messages.Enums;
 
 namespace Echo.ConfigurationRabbitMQ

@@ -1,5 +1,5 @@
 using Echo.Extensions.Logging;
-using Echo.Extensions.Utilities;
+using static Echo.Extensions.Utilities;
 using Echo.Icron;
 using Echo.Messages;
 using Echo.Messages.Icron;

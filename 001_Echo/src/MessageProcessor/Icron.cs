@@ -480,7 +480,7 @@ namespace Echo.MessageProcessor
             Messages.Commands command = (Messages.Commands)buffer[offset++];
 
             string tmTypeStr = string.Empty;
-            if (command == Messages.Commands.GetDeviceInformation)
+            if (command == Messages.Commands.REPLY_DEVICE_INFORMATION)
             {
                 tmTypeStr = "Echo.Messages.Icron.Responses.DeviceInformationResponse";
             }

@@ -31,6 +31,15 @@ namespace Echo.MessageSerializerDeserializer
             dest = string.Format("get {0} {1}", string.IsNullOrEmpty(o.Target) ? o.TargetGroup.ToString() : o.Target, o.Subset.ToString()).Trim();
         }
 
+        /// <summary>
+        /// The control server has no command for this: a subscription is read from the destination's
+        /// device information.
+        /// </summary>
+        public void Serialize(IsSubscribedRequest o, out string dest)
+        {
+            dest = string.Format("get {0} device", string.IsNullOrEmpty(o.JoinRequest.Destination) ? o.JoinRequest.DestinationGroups.ToString() : o.JoinRequest.Destination).Trim();
+        }
+
         public void Serialize(UpdateFirmwareRequest o, out string dest)
         {
             dest = string.Format("update {0} {1}", string.IsNullOrEmpty(o.Target) ? o.TargetGroup.ToString() : o.Target, o.FileName).Trim();
@@ -74,8 +83,8 @@ namespace Echo.MessageSerializerDeserializer
             // each SerializeForJoinRequest result has its own leading space trimmed. When no video
             // part follows, the final Trim removes the space. Example: "join tx1:video:0 rx1:0
             // video genlock", or "join tx1:video:0 rx1:video:0" when SubscriptionType is video.
-            sb.AppendFormat("join {0}:{1}:{2} {3}{4}:{5} ", o.Source, o.Type, o.IndexTX, string.IsNullOrEmpty(o.Destination) ? o.DestinationGroups.ToString() : o.Destination, o.SubscriptionType == StreamTypes.undefined ? string.Empty : string.Format(":{0}", o.SubscriptionType), o.IndexRX);
-            if(o.Type == StreamTypes.video && o.SetVideoRequest!= null)
+            sb.AppendFormat("join {0}:{1}:{2} {3}{4}:{5} ", o.Source, o.Type, o.IndexTX, string.IsNullOrEmpty(o.Destination) ? o.DestinationGroups.ToString() : o.Destination, o.SubscriptionType == StreamTypes.NONE ? string.Empty : string.Format(":{0}", o.SubscriptionType), o.IndexRX);
+            if(o.Type == StreamTypes.HDMI && o.SetVideoRequest!= null)
             {
                 string str = string.Empty;
                 // The dynamic cast picks the SerializeForJoinRequest overload that matches the
@@ -171,9 +180,9 @@ namespace Echo.MessageSerializerDeserializer
 
         public void Serialize(SetGPIORequest o, out string dest)
         {
-            // The value is only appended in out_0_or_1 mode, and it follows the mode name with no
+            // The value is only appended in OUTPUT mode, and it follows the mode name with no
             // space between them.
-            dest = string.Format("set {0} gpio {1} mode {2}{3}", string.IsNullOrEmpty(o.Target) ? o.TargetGroup.ToString() : o.Target, o.Index, o.Mode, o.Mode == GPIOMode.out_0_or_1 ? o.Value.ToString() : string.Empty);
+            dest = string.Format("set {0} gpio {1} mode {2}{3}", string.IsNullOrEmpty(o.Target) ? o.TargetGroup.ToString() : o.Target, o.Index, o.Mode, o.Mode == GPIOMode.OUTPUT ? o.Value.ToString() : string.Empty);
         }
 
         public void Serialize(SetIPRequest o, out string dest)
@@ -312,7 +321,7 @@ namespace Echo.MessageSerializerDeserializer
             // subscription type and the receiver index.
             if (string.IsNullOrEmpty(o.DestinationIPAddress))
             {
-                sb.AppendFormat("switch {0}:{1}:{2} {3}{4}:{5}", string.IsNullOrEmpty(o.Source) ? o.TargetGroup.ToString() : o.Source, o.Type, o.IndexTX, o.Destination, o.SubscriptionType == StreamTypes.undefined ? string.Empty : string.Format(":{0}", o.SubscriptionType), o.IndexRX);
+                sb.AppendFormat("switch {0}:{1}:{2} {3}{4}:{5}", string.IsNullOrEmpty(o.Source) ? o.TargetGroup.ToString() : o.Source, o.Type, o.IndexTX, o.Destination, o.SubscriptionType == StreamTypes.NONE ? string.Empty : string.Format(":{0}", o.SubscriptionType), o.IndexRX);
             }
             else
             {
@@ -442,9 +451,9 @@ namespace Echo.MessageSerializerDeserializer
             // Device name
             if (sourceDevice != null && sourceDevice.Configuration != null && !string.IsNullOrEmpty(sourceDevice.Configuration.DeviceName))
             {
-                // An empty target with TargetGroups.all means that Serialize(SetPropertyRequest)
+                // An empty target with TargetGroups.ALL means that Serialize(SetPropertyRequest)
                 // writes "all" as the target, unless the caller sets Target before sending.
-                prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "configuration.device_name", sourceDevice.Configuration.DeviceName);
+                prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "configuration.device_name", sourceDevice.Configuration.DeviceName);
                 propList.Add(prop);
             }
 
@@ -457,10 +466,10 @@ namespace Echo.MessageSerializerDeserializer
             // Enable and color are always added together, or neither is.
             if (sourceDevice.HasNodeColorGenerator && sourceDevice.ColorGeneratorConfig != null)
             {
-                prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "nodes[COLOR_GENERATOR:0].configuration.enable", sourceDevice.ColorGeneratorConfig.Enable.ToString());
+                prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[COLOR_GENERATOR:0].configuration.enable", sourceDevice.ColorGeneratorConfig.Enable.ToString());
                 propList.Add(prop);
 
-                prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "nodes[COLOR_GENERATOR:0].configuration.color", sourceDevice.ColorGeneratorConfig.Color);
+                prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[COLOR_GENERATOR:0].configuration.color", sourceDevice.ColorGeneratorConfig.Color);
                 propList.Add(prop);
             }
             return propList;
@@ -477,7 +486,7 @@ namespace Echo.MessageSerializerDeserializer
             {
                 // The enum is sent as its numeric value, not its name.
                 value = ((int)sourceDevice.AnalogAudioOuput.Main).ToString();
-                prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "nodes[ANALOG_AUDIO_OUTPUT:0].inputs[main:0].configuration.source.value", value);
+                prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[ANALOG_AUDIO_OUTPUT:0].inputs[main:0].configuration.source.value", value);
                 propList.Add(prop);
             }
 
@@ -486,7 +495,7 @@ namespace Echo.MessageSerializerDeserializer
                 // SourceSelection.Value throws if SourceSelection is null. Only the node itself is
                 // checked for null first.
                 value = sourceDevice.HdmiEncoderNode.SourceSelection.Value.ToString();
-                prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "nodes[HDMI_ENCODER:0].inputs[audio:0].configuration.source.value", value);
+                prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[HDMI_ENCODER:0].inputs[audio:0].configuration.source.value", value);
                 propList.Add(prop);
             }
 
@@ -510,7 +519,7 @@ namespace Echo.MessageSerializerDeserializer
                     // The direction is read from the node's configuration, while the check above
                     // only looks at the main input's source selection.
                     value = ((AnalogAudioInputOutputNodeConfig)sourceDevice.Nodes.Where(x => x.Type == NodeType.ANALOG_AUDIO_INPUT_OUTPUT).First().Configuration).Direction.ToString();
-                    prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "nodes[ANALOG_AUDIO_INPUT_OUTPUT:0].configuration.direction", value);
+                    prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[ANALOG_AUDIO_INPUT_OUTPUT:0].configuration.direction", value);
                     propList.Add(prop);
                 }
             }
@@ -520,7 +529,7 @@ namespace Echo.MessageSerializerDeserializer
                 if (sourceDevice.ConnectorOptions != null)
                 {
                     value = sourceDevice.ConnectorOptions.Value.ToString();
-                    prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "nodes[HDMI_DECODER:0].inputs[main:0].configuration.source.value", value);
+                    prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[HDMI_DECODER:0].inputs[main:0].configuration.source.value", value);
                     propList.Add(prop);
                 }
 
@@ -528,10 +537,10 @@ namespace Echo.MessageSerializerDeserializer
                 if (sourceDevice.HDMIDecoder != null)
                 {
                     value = sourceDevice.HDMIDecoder.HdcpSupportEnable.ToString();
-                    prop = new SetPropertyRequest(TargetGroups.all, string.Empty, " nodes[HDMI_DECODER:0].configuration.hdcp_support_enable", value);
+                    prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, " nodes[HDMI_DECODER:0].configuration.hdcp_support_enable", value);
                     propList.Add(prop);
                     value = sourceDevice.HDMIDecoder.Hdcp22SupportDisable.ToString();
-                    prop = new SetPropertyRequest(TargetGroups.all, string.Empty, " nodes[HDMI_DECODER:0].configuration.hdcp_22_support_disable", value);
+                    prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, " nodes[HDMI_DECODER:0].configuration.hdcp_22_support_disable", value);
                     propList.Add(prop);
                 }
             }
@@ -548,7 +557,7 @@ namespace Echo.MessageSerializerDeserializer
                 // LedConfig and Function.Value are not checked. A device that reports an LED node
                 // must also carry LED configuration, or this throws.
                 string value = sourceDevice.LedConfig.Function.Value.ToString();
-                SetPropertyRequest prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "nodes[LED:0].configuration.function.value", value);
+                SetPropertyRequest prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[LED:0].configuration.function.value", value);
                 propList.Add(prop);
             }
 
@@ -562,13 +571,13 @@ namespace Echo.MessageSerializerDeserializer
             // The left button maps to BUTTON:0 and the right button to BUTTON:1.
             if (sourceDevice.ButtonLeft != null)
             {
-                SetPropertyRequest prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "nodes[BUTTON:0].configuration.action.value", sourceDevice.ButtonLeft.Action.Value.ToString());
+                SetPropertyRequest prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[BUTTON:0].configuration.action.value", sourceDevice.ButtonLeft.Action.Value.ToString());
                 propList.Add(prop);
             }
 
             if (sourceDevice.ButtonRight != null)
             {
-                SetPropertyRequest prop = new SetPropertyRequest(TargetGroups.all, string.Empty, "nodes[BUTTON:1].configuration.action.value", sourceDevice.ButtonRight.Action.Value.ToString());
+                SetPropertyRequest prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[BUTTON:1].configuration.action.value", sourceDevice.ButtonRight.Action.Value.ToString());
                 propList.Add(prop);
             }
 
@@ -590,22 +599,22 @@ namespace Echo.MessageSerializerDeserializer
                 // other type throws InvalidCastException.
                 string value = ((UartNodeConfig)node.Configuration).BaudRate.ToString();
                 string key = string.Format("nodes[UART:{0}].configuration.baud_rate", node.Index);
-                SetPropertyRequest prop = new SetPropertyRequest(TargetGroups.all, string.Empty, key, value);
+                SetPropertyRequest prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, key, value);
                 propList.Add(prop);
 
                 value = ((UartNodeConfig)node.Configuration).DataBits.ToString();
                 key = string.Format("nodes[UART:{0}].configuration.data_bits", node.Index);
-                prop = new SetPropertyRequest(TargetGroups.all, string.Empty, key, value);
+                prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, key, value);
                 propList.Add(prop);
 
                 value = ((UartNodeConfig)node.Configuration).StopBits.ToString();
                 key = string.Format("nodes[UART:{0}].configuration.stop_bits", node.Index);
-                prop = new SetPropertyRequest(TargetGroups.all, string.Empty, key, value);
+                prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, key, value);
                 propList.Add(prop);
 
                 value = ((UartNodeConfig)node.Configuration).Parity.ToString();
                 key = string.Format("nodes[UART:{0}].configuration.parity", node.Index);
-                prop = new SetPropertyRequest(TargetGroups.all, string.Empty, key, value);
+                prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, key, value);
                 propList.Add(prop);
             }
 

@@ -1,5 +1,4 @@
 using Echo.Messages;
-using Echo.Messages.CommandCodes;
 using Echo.Messages.Config.Requests;
 using Echo.Messages.Enums;
 using Echo.Messages.Requests;
@@ -9,7 +8,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using DisplayMode = Echo.Messages.Requests.DisplayMode;
 
 namespace Echo.MessageSerializerDeserializer
 {
@@ -22,6 +23,19 @@ namespace Echo.MessageSerializerDeserializer
         public void Deserialize<T>(string json, out T dest)
         {
             dest = JsonConvert.DeserializeObject<T>(json);
+        }
+
+        /// <summary>
+        /// The configurable properties do not depend on the transport: the control-server rules apply.
+        /// </summary>
+        public List<SetPropertyRequest> DeserializeConfigurableProperties(DeviceOrDeviceGroupInformationResponse o)
+        {
+            return new IxtaRio().DeserializeConfigurableProperties(o);
+        }
+
+        public List<SetPropertyRequest> DeserializeConfigurableProperties(DeviceObject device)
+        {
+            return new IxtaRio().DeserializeConfigurableProperties(device);
         }
 
         /// <summary>
@@ -46,7 +60,7 @@ namespace Echo.MessageSerializerDeserializer
             }
 
             // Type
-            StreamTypes type = StreamTypes.UNKNOWN;
+            StreamTypes type = StreamTypes.NONE;
             foundProperty = jsonObj.Properties().FirstOrDefault(p => p.Name == "Type");
             if (foundProperty != null)
             {
@@ -84,7 +98,7 @@ namespace Echo.MessageSerializerDeserializer
             }
 
             // SubscriptionType
-            StreamTypes subscriptionType = StreamTypes.UNKNOWN;
+            StreamTypes subscriptionType = StreamTypes.NONE;
             foundProperty = jsonObj.Properties().FirstOrDefault(p => p.Name == "SubscriptionType");
             if (foundProperty != null)
             {
@@ -118,18 +132,18 @@ namespace Echo.MessageSerializerDeserializer
 
                     switch (displayMode)
                     {
-                        case DisplayMode.Scalling:
+                        case DisplayMode.fastswitch:
                             // The nested object is re-serialized to text and parsed again as the
                             // chosen subtype, so only properties that subtype declares are kept.
                             svr = JsonConvert.DeserializeObject<SetVideoFastswitchRequest>(foundProperty.FirstOrDefault().ToString());
                             break;
-                        case DisplayMode.Span:
+                        case DisplayMode.wall:
                             svr = JsonConvert.DeserializeObject<SetVideoWallRequest>(foundProperty.FirstOrDefault().ToString());
                             break;
-                        case DisplayMode.Stretch:
+                        case DisplayMode.genlock:
                             svr = JsonConvert.DeserializeObject<SetVideoGenlockRequest>(foundProperty.FirstOrDefault().ToString());
                             break;
-                        case DisplayMode.TimingStretch:
+                        case DisplayMode.genlock_scaling:
                             svr = JsonConvert.DeserializeObject<SetVideoGenlockScalingRequest>(foundProperty.FirstOrDefault().ToString());
                             break;
                         default:

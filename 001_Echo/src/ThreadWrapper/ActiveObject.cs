@@ -291,15 +291,16 @@ namespace Echo.ThreadWrapper
                         }, DateTime.UtcNow.AddMilliseconds(millisecondsFromNow));
 
                     // No pulse here: scheduled jobs only reach the worker through the timer
-                    // callback.
+                    // callback, which is re-armed for the earliest job.
                     futureJobQueue.Add(action);
+                    scheduleJobsTimer.Interval = NextTimerExpirationInMilliseconds();
                 }
             }
         }
 
         /// <summary>
-        /// Example: with resolution 5000 and the earliest job due in 3000 ms, this returns 0; due
-        /// in 12000 ms, it returns 12000. With no scheduled jobs it returns 5000.
+        /// Example: with the earliest job due in 3000 ms, this returns 3000; already due, it returns
+        /// 1 (a timer interval must be positive). With no scheduled jobs it returns 5000.
         /// </summary>
         private double NextTimerExpirationInMilliseconds()
         {
@@ -314,12 +315,7 @@ namespace Echo.ThreadWrapper
             var earliestJobScheduledTime = earliestJob.scheduledTime;
             var waitTimeUntilEarliestJob = earliestJobScheduledTime - DateTime.UtcNow;
 
-            if (waitTimeUntilEarliestJob.TotalMilliseconds <= scheduleTimerResolution)
-            {
-                return TimeSpan.Zero.TotalMilliseconds;
-            }
-
-            return waitTimeUntilEarliestJob.TotalMilliseconds;
+            return Math.Max(1, waitTimeUntilEarliestJob.TotalMilliseconds);
         }
 
         public class CommandObject<T>

@@ -145,7 +145,7 @@ namespace Echo.Utilities
             return file;
         }
 
-        public static Config ReadConfigFile<Config>(ITracer tracer, string filePath, object defaultValue)
+        public static Config ReadConfigFile<Config>(ITracer tracer, string filePath, Config defaultValue)
         {
             return ReadConfigFile<Config>(tracer, filePath, defaultValue, new JsonConverter[] { });
         }

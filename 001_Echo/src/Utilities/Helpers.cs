@@ -562,7 +562,7 @@ namespace Echo.Utilities
                 if (ixtaRioStatusOfConnected == null)
                     return false;
 
-                return ixtaRioStatusOfConnected.DeviceState == Echo.Messages.Enums.DeviceState.Connected;
+                return ixtaRioStatusOfConnected.DeviceState == Echo.Messages.Enums.DeviceState.CONNECTED;
             }
             catch (Exception)
             {

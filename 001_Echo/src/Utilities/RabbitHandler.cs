@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Echo.Extensions.Utilities;
+using static Echo.Extensions.Utilities;
 using Echo.MessageProcessor;
 using Echo.MessageSerializerDeserializer;
 using Echo.Tracing;
@@ -141,15 +141,26 @@ namespace Echo.Utilities
             {
                 Trace(TraceType.Trace, _className, "DoRequestAsync", $"Request of {typeof(InRequest)} for {_messageProcessor.QueueName}: {json}");
 
-                // If Request throws, tcs is never completed and the entry stays, so later
-                // identical callers wait forever.
-                TransportMessage tm = await _messageProcessor.Request(typeof(InRequest).ToString(), json, typeof(InRequest).ToString(), _messageProcessor.QueueName, string.Empty, delay, timeout)
-                    .ConfigureAwait(false);
-                // Removed before the result is set, so a request that arrives after completion
-                // sends anew.
-                lock (_pendingRequestsLock)
+                TransportMessage tm;
+                try
                 {
-                    _pendingRequests.Remove(hash);
+                    tm = await _messageProcessor.Request(typeof(InRequest).ToString(), json, typeof(InRequest).ToString(), _messageProcessor.QueueName, string.Empty, delay, timeout)
+                        .ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    // Identical callers waiting on this request fail with it too.
+                    tcs.TrySetException(ex);
+                    throw;
+                }
+                finally
+                {
+                    // Removed before the result is set, so a request that arrives after completion
+                    // (or after a failure) sends anew.
+                    lock (_pendingRequestsLock)
+                    {
+                        _pendingRequests.Remove(hash);
+                    }
                 }
 
                 tcs.TrySetResult(tm);

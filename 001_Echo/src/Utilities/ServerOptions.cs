@@ -147,7 +147,7 @@ namespace Echo.Utilities
         /// The attribute default and the initializer are both 6970. Change them together so a
         /// parsed and an unparsed instance agree.
         /// </summary>
-        [Option('p', "ixtarioapiport", HelpText = "IxtaRioAPI server port", DefaultValue = 6970)]
+        [Option('p', "ixtarioapiport", HelpText = "IxtaRioAPI server port", Default = 6970)]
         public int IxtaRioAPIPort { get; set; } = 6970;
 
         [Option('i', "jsonapiserverport", HelpText = "Port for the JSON API to run on")]
@@ -401,6 +401,18 @@ namespace Echo.Utilities
                 if (!String.IsNullOrEmpty(value))
                 {
                     _servers[ServerType.JsonApiServer].Password = value;
+                }
+            }
+        }
+
+        public string XYSwitchServerPassword
+        {
+            get { return _servers[ServerType.XYSwitchServer].Password; }
+            set
+            {
+                if (!String.IsNullOrEmpty(value))
+                {
+                    _servers[ServerType.XYSwitchServer].Password = value;
                 }
             }
         }

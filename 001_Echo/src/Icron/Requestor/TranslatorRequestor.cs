@@ -5,7 +5,7 @@ using Echo.Messages.Icron.Requests;
 using Echo.Messages.Icron.Responses;
 using Echo.MessageSerializerDeserializer;
 using Echo.Tracing;
-using Echo.Extensions.Utilities;
+using static Echo.Extensions.Utilities;
 using Echo.Utilities;
 
 namespace Echo.Icron.Requestor

@@ -1,4 +1,4 @@
-using Echo.Extensions.Utilities;
+using static Echo.Extensions.Utilities;
 using Echo.Messages;
 using Echo.Messages.Interprocess.Enums;
 using Echo.Messages.Interprocess.Fanout;

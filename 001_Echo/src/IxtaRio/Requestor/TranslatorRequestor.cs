@@ -1,4 +1,4 @@
-using Echo.Extensions.Utilities;
+using static Echo.Extensions.Utilities;
 using Echo.MessageProcessor;
 using Echo.Messages.Aggregate.Requests;
 using Echo.Messages.Aggregate.Responses;

@@ -1,6 +1,6 @@
 namespace Echo.JsonApi.Requestor
 {
-    using Echo.Extensions.Utilities;
+    using static Echo.Extensions.Utilities;
     using Echo.Messages.JsonApi.Requests;
     using Echo.Messages.JsonApi.Responses;
     using Echo.MessageProcessor;

@@ -1,4 +1,4 @@
-using Echo.Extensions.Utilities;
+using static Echo.Extensions.Utilities;
 using Echo.MessageProcessor;
 using Echo.Messages.OLED;
 using Echo.Messages.OLED.Fanout;

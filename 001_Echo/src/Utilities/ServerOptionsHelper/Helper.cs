@@ -39,9 +39,10 @@ namespace Echo.Utilities.ServerOptionsHelper
         public static ServerOptions GetServerOptions(string[] args, out string usage)
         {
             ServerOptions options = new ServerOptions();
-            bool ok = Parser.Default.ParseArguments(args, options);
+            ParserResult<ServerOptions> result = Parser.Default.ParseArguments(() => options, args);
+            bool ok = result.Tag == ParserResultType.Parsed;
             // Built before the failure check so the help text is available even for bad arguments.
-            usage = HelpText.AutoBuild(options).ToString();
+            usage = HelpText.AutoBuild(result).ToString();
             if (!ok)
             {
                 return null;

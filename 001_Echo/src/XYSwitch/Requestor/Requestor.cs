@@ -1,4 +1,4 @@
-using Echo.Extensions.Utilities;
+using static Echo.Extensions.Utilities;
 using Echo.MessageProcessor;
 using Echo.MessageSerializerDeserializer;
 using Echo.Messages.XYSwitch.Requests;

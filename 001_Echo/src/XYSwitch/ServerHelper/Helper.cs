@@ -23,7 +23,7 @@ namespace Echo.XYSwitch.ServerHelper
 
             // The exchange name and type must match what the listener side uses, or requests and
             // responses will not meet.
-            IMessageProcessor processor = new MessageProcessor.RabbitMQ(cmdLineOptions.XYSwitchServer, "echo_xyswitch", "topic", routingKeys, cmdLineOptions.JsonApiServerPassword);
+            IMessageProcessor processor = new MessageProcessor.RabbitMQ(cmdLineOptions.XYSwitchServer, "echo_xyswitch", "topic", routingKeys, cmdLineOptions.XYSwitchServerPassword);
 
             return new Requestor.Requestor(logger, processor, new MessageSerializerDeserializer.RabbitMQ());
 
@@ -55,7 +55,7 @@ namespace Echo.XYSwitch.ServerHelper
 
         public static Listener.Listener ResolveXYSwitchListener(ITracer logger, ServerOptions cmdLineOptions, List<string> routingKeys)
         {
-            IMessageProcessor processor = new MessageProcessor.RabbitMQ(cmdLineOptions.XYSwitchServer, "echo_xyswitch", "topic", routingKeys, cmdLineOptions.JsonApiServerPassword);
+            IMessageProcessor processor = new MessageProcessor.RabbitMQ(cmdLineOptions.XYSwitchServer, "echo_xyswitch", "topic", routingKeys, cmdLineOptions.XYSwitchServerPassword);
 
             return new Listener.Listener(logger, processor, new MessageSerializerDeserializer.RabbitMQ());
         }
