@@ -18,9 +18,9 @@ namespace Echo.DefaultUserConfiguration
         {
             // Group ids come from Guid.NewGuid, so they change every run; only the service user
             // has a fixed id.
-            defaultUsers = new UserGroupObject(Guid.NewGuid(), "DefaultUsers", active: true, admins: false);
+            defaultUsers = new UserGroupObject(Guid.NewGuid(), "DefaultUsers", isSystemDefaultUserGroup: true, isSystemDefaultAdminGroup: false);
 
-            defaultAdmins = new UserGroupObject(Guid.NewGuid(), "DefaultAdministrators", active: true, admins: true);
+            defaultAdmins = new UserGroupObject(Guid.NewGuid(), "DefaultAdministrators", isSystemDefaultUserGroup: true, isSystemDefaultAdminGroup: true);
 
             
             // A fresh random salt is drawn per process, so the stored hash differs on each run
@@ -80,7 +80,7 @@ namespace Echo.DefaultUserConfiguration
         public static string ServiceUserEncryptedAuthToken(string hostName)
         {
             // Nothing is cached; server options are read again for the given host on every call.
-            var serverOptionsHelper = Helper.GetGlobalPasswordAndAuthToken(ServerOptionsHelper.Helper.GetServerOptions(hostName));
+            var serverOptionsHelper = Helper.GetGlobalPasswordAndAuthToken(Utilities.ServerOptionsHelper.Helper.GetServerOptions(hostName));
             return serverOptionsHelper.EncryptedAuthToken;
         }
 

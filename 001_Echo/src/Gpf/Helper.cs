@@ -37,7 +37,7 @@ namespace Echo.Gpf
                 // Any address assigned to this machine also counts as local. Otherwise the
                 // password is fetched remotely.
                 foreach (var ipAddress in WindowsManagement.GetLocalIPs())
-                    if (ipAddress.ToString() == serverOptions.RabbitServer.ToLower())
+                    if (ipAddress?.ToString() == serverOptions.RabbitServer.ToLower())
                         return new Local();
             }
 

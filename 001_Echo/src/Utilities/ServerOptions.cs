@@ -405,6 +405,18 @@ namespace Echo.Utilities
             }
         }
 
+        public string OLEDServerPassword
+        {
+            get { return _servers[ServerType.OLEDServer].Password; }
+            set
+            {
+                if (!String.IsNullOrEmpty(value))
+                {
+                    _servers[ServerType.OLEDServer].Password = value;
+                }
+            }
+        }
+
         public string XYSwitchServerPassword
         {
             get { return _servers[ServerType.XYSwitchServer].Password; }

@@ -14,6 +14,8 @@ using Echo.Messages.Redundancy.Fanout;
 using Echo.Messages.Redundancy.Requests;
 using Echo.Messages.Redundancy.EventArgs.Requests;
 using Echo.Messages.Redundancy.EventArgs.Fanout;
+using SetRedundancyInfoRequest = Echo.Messages.Redundancy.Requests.SetRedundancyInfoRequest;
+using SetRedundancyInfoRequestArgs = Echo.Messages.Redundancy.EventArgs.Requests.SetRedundancyInfoRequestArgs;
 
 namespace Echo.Interprocess.Listener
 {
@@ -453,7 +455,7 @@ namespace Echo.Interprocess.Listener
             if (_server)
             {
                 ShutdownControllerRequest request = _rabbitHandler.OnRequestResponse<ShutdownControllerRequest>(tm);
-                _rabbitHandler.SendResponse<ShutdownControllerResponse>(new ShutdownControllerResponse(), tm);
+                _rabbitHandler.SendResponse<ShutdownControllerResponse>(new ShutdownControllerResponse(Messages.Responses.Response.Statuses.SUCCESS, null, null), tm);
                 Task.Run(() =>
                 {
                     ShutdownControllerEvent?.Invoke(this, new ShutdownControllerRequestArgs(request.IP, tm.ReplyTo, tm.CorrelationID));
@@ -626,7 +628,7 @@ namespace Echo.Interprocess.Listener
                     // The chunk number is forwarded as received. Ordering and gaps are up to the
                     // subscriber.
                     UploadFileChunkEvent?.Invoke(this, new UploadFileChunkRequestArgs(request.FileName, request.Data, request.ChunkNumber));
-                    _rabbitHandler.SendResponse<UploadFileChunkResponse>(new UploadFileChunkResponse(), tm);
+                    _rabbitHandler.SendResponse<UploadFileChunkResponse>(new UploadFileChunkResponse(Messages.Responses.Response.Statuses.SUCCESS, null, null), tm);
                 });
             }
         }

@@ -7,6 +7,8 @@ using Echo.Messages.Interprocess.Responses;
 using Echo.Messages.Redundancy.Fanout;
 using Echo.Messages.Redundancy.Requests;
 using Echo.Messages.Redundancy.Responses;
+using SetRedundancyInfoRequest = Echo.Messages.Redundancy.Requests.SetRedundancyInfoRequest;
+using SetRedundancyInfoResponse = Echo.Messages.Redundancy.Responses.SetRedundancyInfoResponse;
 using Echo.MessageProcessor;
 using Echo.MessageSerializerDeserializer;
 using Echo.Tracing;
@@ -174,7 +176,7 @@ namespace Echo.Interprocess.Requestor
         public void ControllerShuttingDown(ControllerShuttingDown controllerShuttingDown) => _rabbitHandler.FanoutMessage(controllerShuttingDown);
         /// <summary>
         /// Picks the notice type from the shutdown kind. Both reboot kinds send
-        /// `EnvironmentReboot`. `None` and `ForcedShutdown` send `EnvironmentShutdown`. Any other
+        /// `EnvironmentReboot`. `None` and `SHUTDOWN` send `EnvironmentShutdown`. Any other
         /// value sends nothing and returns silently. A new `ShutdownType` member therefore has to
         /// be added to one of these groups, or no notice is broadcast for it.
         /// </summary>
@@ -182,14 +184,14 @@ namespace Echo.Interprocess.Requestor
         {
             switch (shutdownType)
             {
-                case ShutdownType.GracefulReboot:
+                case ShutdownType.REBOOT:
                 case ShutdownType.ForcedReboot:
                     // Each case returns right after sending, so exactly one notice goes out per
                     // call.
                     _rabbitHandler.FanoutMessage(new EnvironmentReboot(shutdownType));
                     return;
                 case ShutdownType.None:
-                case ShutdownType.ForcedShutdown:
+                case ShutdownType.SHUTDOWN:
                     _rabbitHandler.FanoutMessage(new EnvironmentShutdown(shutdownType));
                     return;
             }

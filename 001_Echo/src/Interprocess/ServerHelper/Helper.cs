@@ -48,7 +48,7 @@ namespace Echo.Interprocess.ServerHelper
             List<string> routingKeysList = new List<string>();
             routingKeysList.Add("Echo.Messages.Interprocess.Responses.#");
             routingKeysList.Add("Echo.Messages.Redundancy.Responses.#");
-            var messageProcessor = new Echo.MessageProcessor.RabbitMQ(serverOptions.RabbitServer, "echo_interprocess", "topic", routingKeysList, serverOptions.RabbitServerPassword, requestedConnectionTimeout, false, true, string.Empty);
+            var messageProcessor = new Echo.MessageProcessor.RabbitMQ(serverOptions.RabbitServer, "echo_interprocess", "topic", routingKeysList, serverOptions.RabbitServerPassword, requestedConnectionTimeout, false, true, localIP);
             return new Requestor(new NullLogger(), messageProcessor, new Echo.MessageSerializerDeserializer.RabbitMQ(), id);
         }
 

@@ -24,7 +24,7 @@ namespace Echo.KeyExchange.Requestor
         {
             // Every request gets the same successful reply with a fixed password, whatever the
             // request holds.
-            return DoRequestSingle(request, () => new GetGlobalPasswordResponse(Messages.Responses.Response.Statuses.success, null, new GetGlobalPasswordResponse.Result("blahblah", string.Empty), (Messages.Responses.ResponseError)null));
+            return DoRequestSingle(request, () => new GetGlobalPasswordResponse(Messages.Responses.Response.Statuses.SUCCESS, null, new GetGlobalPasswordResponse.Result("blahblah", string.Empty), (Messages.Responses.ResponseError)null));
         }
 
         public GetGlobalPasswordResponse GetGlobalPasswordSync(GetGlobalPasswordRequest request)

@@ -23,13 +23,12 @@ namespace Echo.OLEDDisplay.RabbitMQ
             var routingKeys = new List<string>();
             routingKeys.Add("Echo.Messages.OLED.Responses.#");
 
-            // The sender authenticates with RabbitServerPassword, while the listener below uses
-            // JsonApiServerPassword. Both connect to the same OLED server.
+            // The sender and the listener below both log in with the OLED server's password.
             var rmx = new MessageProcessor.RabbitMQ(cmdLineOptions.OLEDServer, //Server Address
                                                              "echo_oled", //Exchange
                                                             "topic", //ExchangeType
                                                              routingKeys, // RoutingKeys
-                                                             cmdLineOptions.RabbitServerPassword); //Password
+                                                             cmdLineOptions.OLEDServerPassword); //Password
             return new RabbitMQOLEDSender(logger, rmx, new MessageSerializerDeserializer.RabbitMQ());
         }
 
@@ -65,7 +64,7 @@ namespace Echo.OLEDDisplay.RabbitMQ
                                                              "echo_oled", //Exchange
                                                             "topic", //ExchangeType
                                                              routingKeys, // RoutingKeys
-                                                             cmdLineOptions.JsonApiServerPassword); //Password
+                                                             cmdLineOptions.OLEDServerPassword); //Password
             return new RabbitMQOLEDListener(logger, rmx, new MessageSerializerDeserializer.RabbitMQ());
         }
     }

@@ -42,7 +42,7 @@ namespace Echo.Utilities.ServerOptionsHelper
             ParserResult<ServerOptions> result = Parser.Default.ParseArguments(() => options, args);
             bool ok = result.Tag == ParserResultType.Parsed;
             // Built before the failure check so the help text is available even for bad arguments.
-            usage = HelpText.AutoBuild(result).ToString();
+            usage = HelpText.AutoBuild(result, h => h, e => e).ToString();
             if (!ok)
             {
                 return null;

@@ -13,6 +13,8 @@ namespace Echo.Messages.Interprocess.Enums
         UPDATE,
         DEV_REQUEST,
         CONTROLLER_CONNECTION_LOST,
-        ERROR
+        ERROR,
+        ForcedReboot,
+        None
     }
 }

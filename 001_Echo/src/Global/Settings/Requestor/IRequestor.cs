@@ -1,6 +1,5 @@
 using Echo;
 using System;
-using Echo.Config;
 using Echo.Messages;
 using System.Threading.Tasks;
 using Echo.Messages.GlobalSettings;

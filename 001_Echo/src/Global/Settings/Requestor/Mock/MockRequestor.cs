@@ -42,7 +42,7 @@ namespace Echo.Global.Settings.Requestor.Mock
             Task<GetSettingsResponse> result = new Task<GetSettingsResponse>(() =>
                 {
                     // Returns the live Settings object held by _globalSettings, not a copy.
-                    return new GetSettingsResponse(Messages.Responses.Response.Statuses.Success,
+                    return new GetSettingsResponse(Messages.Responses.Response.Statuses.SUCCESS,
                                                    null, null) { Settings = _globalSettings.Settings };
                 });
             result.RunSynchronously();
@@ -53,7 +53,7 @@ namespace Echo.Global.Settings.Requestor.Mock
             Task<SetActiveRS232ServerResponse> result = new Task<SetActiveRS232ServerResponse>(() =>
             {
                 _globalSettings.SetActiveServer(request.ActiveServer);
-                return new SetActiveRS232ServerResponse(Messages.Responses.Response.Statuses.Success, null, null);
+                return new SetActiveRS232ServerResponse(Messages.Responses.Response.Statuses.SUCCESS, null, null);
             });
             result.RunSynchronously();
             return result;
@@ -64,7 +64,7 @@ namespace Echo.Global.Settings.Requestor.Mock
             Task<SetJsonApiTcpResponse> result = new Task<SetJsonApiTcpResponse>(() =>
             {
                 _globalSettings.EnableJsonApiTcp(request.Enabled);
-                return new SetJsonApiTcpResponse(Messages.Responses.Response.Statuses.Success, null, null);
+                return new SetJsonApiTcpResponse(Messages.Responses.Response.Statuses.SUCCESS, null, null);
             });
             result.RunSynchronously();
             return result;
@@ -75,7 +75,7 @@ namespace Echo.Global.Settings.Requestor.Mock
             Task<SetSecurityLevelResponse> result = new Task<SetSecurityLevelResponse>(() =>
             {
                 _globalSettings.SetSecurityLevel(request.SecurityLevel);
-                return new SetSecurityLevelResponse(Messages.Responses.Response.Statuses.Success, null, null);
+                return new SetSecurityLevelResponse(Messages.Responses.Response.Statuses.SUCCESS, null, null);
             });
             result.RunSynchronously();
             return result;
@@ -87,7 +87,7 @@ namespace Echo.Global.Settings.Requestor.Mock
                 // The property list is passed through exactly as received in the request, spelling
                 // included.
                 _globalSettings.SetServerProperties(request.ServerPropretyList);
-                return new SetServerPropertiesResponse(Messages.Responses.Response.Statuses.Success, null, null);
+                return new SetServerPropertiesResponse(Messages.Responses.Response.Statuses.SUCCESS, null, null);
             });
             result.RunSynchronously();
             return result;
@@ -97,7 +97,7 @@ namespace Echo.Global.Settings.Requestor.Mock
             Task<SetWallFastSwitchModeResponse> result = new Task<SetWallFastSwitchModeResponse>(() =>
             {
                 _globalSettings.EnableWallFastSwitchMode(request.Enabled);
-                return new SetWallFastSwitchModeResponse(Messages.Responses.Response.Statuses.Success, null, null);
+                return new SetWallFastSwitchModeResponse(Messages.Responses.Response.Statuses.SUCCESS, null, null);
             });
             result.RunSynchronously();
             return result;
@@ -107,7 +107,7 @@ namespace Echo.Global.Settings.Requestor.Mock
             Task<SetXYSwitchTcpResponse> result = new Task<SetXYSwitchTcpResponse>(() =>
             {
                 _globalSettings.EnableXYSwitchTcp(request.Enabled);
-                return new SetXYSwitchTcpResponse(Messages.Responses.Response.Statuses.Success, null, null);
+                return new SetXYSwitchTcpResponse(Messages.Responses.Response.Statuses.SUCCESS, null, null);
             });
             result.RunSynchronously();
             return result;
