@@ -1,7 +1,6 @@
 using Echo;
 using System;
 using System.Collections.Generic;
-using Echo.Config;
 using Echo.Messages;
 using Echo.Messages.Config.Responses;
 using Echo.Messages.Config;

@@ -116,12 +116,12 @@ namespace Echo.Icron
                             // Any mode other than "Static" or "DHCP" leaves Mode at its default.
                             if (mode == "Static")
                             {
-                                response.Mode = NetworkAcquisitionMode.Static;
+                                response.Mode = NetworkAcquisitionMode.STATIC;
                             }
 
                             if (mode == "DHCP")
                             {
-                                response.Mode = NetworkAcquisitionMode.Dhcp;
+                                response.Mode = NetworkAcquisitionMode.DHCP;
                             }
 
                             response.Vendor = GetValue(lines[4]);

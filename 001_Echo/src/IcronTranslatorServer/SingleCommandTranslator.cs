@@ -1,4 +1,3 @@
-using Echo.Extensions.Logging;
 using static Echo.Extensions.Utilities;
 using Echo.Icron;
 using Echo.Messages;
@@ -6,7 +5,6 @@ using Echo.Messages.Icron;
 using Echo.Messages.Icron.Requests;
 using Echo.Messages.Icron.Responses;
 using Echo.MessageProcessor;
-using Echo.MessageProcessor.Extensions;
 using Echo.MessageSerializerDeserializer;
 using Echo.Tracing;
 using Echo.Utilities;
@@ -112,7 +110,7 @@ namespace Echo.IcronTranslatorServer
         private void DoDiscoverIcronDevices()
         {
             string outMessage = string.Empty;
-            DeviceInformationRequest deviceCommand = new DeviceInformationRequest(destIP: string.Empty);
+            DeviceInformationRequest deviceCommand = new DeviceInformationRequest(0, destIP: string.Empty);
 
             _rabbitHandler.Serialize(deviceCommand, out outMessage);
 
@@ -212,10 +210,10 @@ namespace Echo.IcronTranslatorServer
 
             // The reply starts as a negative acknowledgement and is replaced only when the tool
             // reports success.
-            AcknowledgeResponse response = new AcknowledgeResponse(0, 1, 0, Commands.NegativeAcknowledge);
+            AcknowledgeResponse response = new AcknowledgeResponse(0, 1, 0, Commands.NEGATIVE_ACKNOWLEDGE);
             if (success)
             {
-                response = new AcknowledgeResponse(0, 1, 0, Commands.Acknowledge);
+                response = new AcknowledgeResponse(0, 1, 0, Commands.ACKNOWLEDGE);
             }
             _rabbitHandler.SendResponse<AcknowledgeResponse>(response, obj);
         }
@@ -254,7 +252,7 @@ namespace Echo.IcronTranslatorServer
                 // ignored, so the client always gets an Acknowledge.
                 AsyncHelper.RunSync<bool>(() => messageProcessorIcron.Publish(string.Empty, icronCommand, incomingRequest.DestIP, string.Empty, string.Empty, 0.0, 30000.0));
 
-                AcknowledgeResponse response = new AcknowledgeResponse(0, 0, 0, Commands.Acknowledge);
+                AcknowledgeResponse response = new AcknowledgeResponse(0, 0, 0, Commands.ACKNOWLEDGE);
 
                 _rabbitHandler.SendResponse<AcknowledgeResponse>(response, tm);
 
@@ -379,7 +377,7 @@ namespace Echo.IcronTranslatorServer
             }
 
             AcknowledgeResponse response = new AcknowledgeResponse();
-            response.Command = success ? Commands.Acknowledge : Commands.NegativeAcknowledge;
+            response.Command = success ? Commands.ACKNOWLEDGE : Commands.NEGATIVE_ACKNOWLEDGE;
 
             string json;
 

@@ -201,7 +201,7 @@ namespace Echo.IxtaRioTranslatorServer
         private bool DoQuitRequest(MessageProcessor.IMessageProcessor messageProcessor)
         {
             QuitRequest quitRequest = new QuitRequest();
-            return DoIxtaRioRequest<QuitRequest, QuitResponse>(quitRequest, messageProcessor).Status == Response.Statuses.Success;
+            return DoIxtaRioRequest<QuitRequest, QuitResponse>(quitRequest, messageProcessor).Status == Response.Statuses.SUCCESS;
         }
 
         /// <summary>
@@ -226,9 +226,9 @@ namespace Echo.IxtaRioTranslatorServer
                                                                                      0,
                                                                                      30000.0 // 30 second time out for response from appotovision
                                                                                  )
-                            .ContinueWith<OutResponse>(resultTask =>
+                            .ContinueWith<OutResponse>(requestTask =>
                             {
-                                MessageProcessor.TransportMessage messageFromIxtaRio = resultTask.Result;
+                                MessageProcessor.TransportMessage messageFromIxtaRio = requestTask.Result;
 
                                 OutResponse result = default(OutResponse);
                                 messageSerializerDeserializerRabbitMQ.Deserialize(messageFromIxtaRio.JSON, out result);
@@ -241,7 +241,7 @@ namespace Echo.IxtaRioTranslatorServer
                                 // The cast assumes OutResponse is a Response type. Every caller
                                 // here uses RequireResponse, QuitResponse or Response.
                                 Response response = result as Response;
-                                if (response.Status != Response.Statuses.Success)
+                                if (response.Status != Response.Statuses.SUCCESS)
                                 {
                                     // theses aren't ResultCompleteRequests so not sending a generic 
                                     _rabbitHandler.Trace(RabbitHandler.TraceType.Error, GetType().Name, nameof(DoIxtaRioRequest), response.Error.Message);
@@ -262,25 +262,25 @@ namespace Echo.IxtaRioTranslatorServer
         private bool DoRequireRequest(string moduleName, string version, MessageProcessor.IMessageProcessor messageProcessor)
         {
             RequireRequest requireRequest = new RequireRequest(moduleName, version);
-            return DoIxtaRioRequest<RequireRequest, RequireResponse>(requireRequest, messageProcessor).Status == Response.Statuses.Success;
+            return DoIxtaRioRequest<RequireRequest, RequireResponse>(requireRequest, messageProcessor).Status == Response.Statuses.SUCCESS;
         }
 
         private bool DoModeAsyncRequest(bool async, MessageProcessor.IMessageProcessor messageProcessor)
         {
             ModeAsyncRequest modeAsyncRequest = new ModeAsyncRequest(true);
-            return DoIxtaRioRequest<ModeAsyncRequest, Response>(modeAsyncRequest, messageProcessor).Status == Response.Statuses.Success;
+            return DoIxtaRioRequest<ModeAsyncRequest, Response>(modeAsyncRequest, messageProcessor).Status == Response.Statuses.SUCCESS;
         }
 
         private bool DoModeSplitHDMIAudioRequest(bool split, MessageProcessor.IMessageProcessor messageProcessor)
         {
             ModeSplitHDMIAudioRequest modeSplitHDMIAudioRequest = new ModeSplitHDMIAudioRequest(true);
-            return DoIxtaRioRequest<ModeSplitHDMIAudioRequest, Response>(modeSplitHDMIAudioRequest, messageProcessor).Status == Response.Statuses.Success;
+            return DoIxtaRioRequest<ModeSplitHDMIAudioRequest, Response>(modeSplitHDMIAudioRequest, messageProcessor).Status == Response.Statuses.SUCCESS;
         }
 
         private bool DoModeRS232FilterRequest(bool filter, MessageProcessor.IMessageProcessor messageProcessor)
         {
             ModeFilterRS232Request modeFilterRS232Request = new ModeFilterRS232Request(filter);
-            return DoIxtaRioRequest<ModeFilterRS232Request, Response>(modeFilterRS232Request, messageProcessor).Status == Response.Statuses.Success;
+            return DoIxtaRioRequest<ModeFilterRS232Request, Response>(modeFilterRS232Request, messageProcessor).Status == Response.Statuses.SUCCESS;
         }
         #endregion
 
@@ -344,10 +344,10 @@ namespace Echo.IxtaRioTranslatorServer
 
             // The reply starts as an Error with code -1 and becomes Success only when the cached
             // state shows the join is already in place.
-            Response response = new Response(Response.Statuses.Error, -1);
+            Response response = new Response(Response.Statuses.ERROR, -1);
             if (IsSubscribed(incomingRequest.JoinRequest, out incomingResponse))
             {
-                response.Status = Response.Statuses.Success;
+                response.Status = Response.Statuses.SUCCESS;
             }
 
             _rabbitHandler.SendResponse(response, obj);
@@ -390,7 +390,7 @@ namespace Echo.IxtaRioTranslatorServer
                         // AppID "configuration" and status ServerReady. A null response or a null
                         // ControllerInfo leaves the flag false.
                         _configServerReady = ecsr.ControllerInfo.ServerStatusList.Exists(x => x.AppID == "configuration" &&
-                                                                                              x.Status == ServerStatus.ServerReady);
+                                                                                              x.Status == ServerStatus.STARTED);
                     }
                 }
                 if (_configServerReady == false)
@@ -407,9 +407,9 @@ namespace Echo.IxtaRioTranslatorServer
                 messageSerializerDeserializerIxtario.Deserialize(tm.JSON, out eventResponse);
                 if (eventResponse == null)
                     return;
-                // Batches with an Error status are still processed. Only statuses other than
-                // Success and Error are ignored.
-                if (eventResponse.Status != Response.Statuses.Success && eventResponse.Status != Response.Statuses.Error)
+                // Device event batches arrive as NOTIFICATION; batches with an ERROR status are
+                // still processed. Any other status is ignored.
+                if (eventResponse.Status != Response.Statuses.NOTIFICATION && eventResponse.Status != Response.Statuses.ERROR)
                     return;
 
                 if (eventResponse.ResponseResult == null)
@@ -417,9 +417,9 @@ namespace Echo.IxtaRioTranslatorServer
 
                 // Only SettingsChanged, DeviceConnected and DeviceDisconnected go through the
                 // pool. IdentityChanged is not debounced and is always handled in the same batch.
-                var deviceEvents = eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.SettingsChanged ||
-                                                                               e.EventType == EventTypes.DeviceConnected ||
-                                                                               e.EventType == EventTypes.DeviceDisconnected).ToList();
+                var deviceEvents = eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.SETTINGS_CHANGED ||
+                                                                               e.EventType == EventTypes.DEVICE_CONNECTED ||
+                                                                               e.EventType == EventTypes.DEVICE_DISCONNECTED).ToList();
 
                 if (deviceEvents != null)
                 {
@@ -467,16 +467,16 @@ namespace Echo.IxtaRioTranslatorServer
                 }
 
                 // for settings changed also update cached object and send out notification
-                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.SettingsChanged ||
-                                                               e.EventType == EventTypes.DeviceDisconnected ||
-                                                               e.EventType == EventTypes.DeviceConnected ||
+                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.SETTINGS_CHANGED ||
+                                                               e.EventType == EventTypes.DEVICE_DISCONNECTED ||
+                                                               e.EventType == EventTypes.DEVICE_CONNECTED ||
                                                                e.EventType == EventTypes.IdentityChanged)?
                                                            .ToList()?
                                                            .ForEach((r) =>
                                                                HandleDeviceEvents(r));
 
                 // 'send infrared' response with data
-                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.SendInfraredStatus)?
+                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.INFRARED_RECEIVED)?
                                                            .Select(e => new ResultCompletionSettingsChangedRequest(e.RequestID.Value, typeof(SendInfraredResponse).ToString(), e.EventType))
                                                            .ToList()
                                                            .ForEach((r) =>
@@ -492,7 +492,7 @@ namespace Echo.IxtaRioTranslatorServer
                                                            });
 
                 // 'send rs232' response with data
-                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.SendRS232Status)?
+                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.RS232_RECEIVED)?
                                                            .Select(e => new ResultCompletionSettingsChangedRequest(e.RequestID.Value, typeof(SendRS232Response).ToString(), e.EventType))
                                                            .ToList()
                                                            .ForEach((r) =>
@@ -508,7 +508,7 @@ namespace Echo.IxtaRioTranslatorServer
                                                            );
 
                 // 'firmware update progress' response with data
-                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.UpdateFirmware)?
+                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.FIRMWARE_UPDATE_PROGRESS)?
                                                             .Select(e => new ResultCompletionSettingsChangedRequest(e.RequestID.Value, typeof(UpdateFirmwareProgressResponse).ToString(), e.EventType))
                                                            .ToList()
                                                            .ForEach((r) =>
@@ -524,7 +524,7 @@ namespace Echo.IxtaRioTranslatorServer
                                                            );
 
                 // 'firmware update start' response with data
-                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.UpdateFirmwareStart)?
+                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.FIRMWARE_UPDATE_START)?
                                                             .ToList()
                                                            .ForEach((r) =>
                                                            {
@@ -536,7 +536,7 @@ namespace Echo.IxtaRioTranslatorServer
                                                            );
 
                 // 'firmware update end' response with data
-                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.FactoryReset)?
+                eventResponse.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.FIRMWARE_UPDATE_COMPLETE)?
                                                             .ToList()
                                                            .ForEach((r) =>
                                                            {
@@ -572,7 +572,7 @@ namespace Echo.IxtaRioTranslatorServer
                 DeviceOrDeviceGroupInformationResponse deviceOrDevGroupInfoResponse = incomingResponse as DeviceOrDeviceGroupInformationResponse;
                 // Only successful responses that list at least one device are cached. The first
                 // device's id, lowercased, is the key for the whole response.
-                if (deviceOrDevGroupInfoResponse.Status == Response.Statuses.Success && deviceOrDevGroupInfoResponse.ResponseResult.Devices.Count() > 0)
+                if (deviceOrDevGroupInfoResponse.Status == Response.Statuses.SUCCESS && deviceOrDevGroupInfoResponse.ResponseResult.Devices.Count() > 0)
                 {
                     DeviceObject deviceObject = deviceOrDevGroupInfoResponse.ResponseResult.Devices[0];
                     // The first response seen for a device is always cached. After that, a
@@ -627,7 +627,7 @@ namespace Echo.IxtaRioTranslatorServer
                 }
                 else
                 {
-                    EventTypes eventType = EventTypes.DeviceConnected;
+                    EventTypes eventType = EventTypes.DEVICE_CONNECTED;
                     // TryRemove makes each tracked id act at most once. A second reply with the
                     // same id finds nothing to remove and is ignored.
                     if (requestsForSettingsChangedStatus.TryRemove(intCorrelationID, out eventType))
@@ -640,7 +640,7 @@ namespace Echo.IxtaRioTranslatorServer
                             switch (eventType)
                             {
                                 // Send Infrared
-                                case EventTypes.SendInfraredStatus:
+                                case EventTypes.INFRARED_RECEIVED:
                                     ResultCompletionSendInfraredResponse resultCompletionSendInfraredResponse = incomingResponse as ResultCompletionSendInfraredResponse;
                                     // Only successful replies are broadcast. The cast fails to
                                     // null when the reply type does not match the recorded event
@@ -657,7 +657,7 @@ namespace Echo.IxtaRioTranslatorServer
                                     }
                                     break;
                                     // Send RS232
-                                case EventTypes.SendRS232Status:
+                                case EventTypes.RS232_RECEIVED:
                                     ResultCompletionSendRS232Response resultCompletionSendRS232Response = incomingResponse as ResultCompletionSendRS232Response;
                                     if (resultCompletionSendRS232Response != null && resultCompletionSendRS232Response.IsSuccess)
                                     {
@@ -671,7 +671,7 @@ namespace Echo.IxtaRioTranslatorServer
                                     }
                                     break;
                                     // UpdateProgress
-                                case EventTypes.UpdateFirmware:
+                                case EventTypes.FIRMWARE_UPDATE_PROGRESS:
                                     UpdateFirmwareProgressResponse resultCompletionSendFirmwareUpdateProgressResponse = incomingResponse as UpdateFirmwareProgressResponse;
                                     if (resultCompletionSendFirmwareUpdateProgressResponse != null && resultCompletionSendFirmwareUpdateProgressResponse.IsSuccess)
                                     {
@@ -703,7 +703,7 @@ namespace Echo.IxtaRioTranslatorServer
                                                 if (ecsr.ControllerInfo != null)
                                                 {
                                                     _configServerReady = ecsr.ControllerInfo.ServerStatusList.Exists(x => x.AppID == "configuration" &&
-                                                                                                                          x.Status == ServerStatus.ServerReady);
+                                                                                                                          x.Status == ServerStatus.STARTED);
                                                 }
                                             }
                                             if (_configServerReady == false)
@@ -712,11 +712,11 @@ namespace Echo.IxtaRioTranslatorServer
                                         DeviceObject deviceObject = deviceOrDevGroupInfoResponse.ResponseResult.Devices[0];
                                         switch (eventType)
                                         {
-                                            case EventTypes.DeviceConnected:
+                                            case EventTypes.DEVICE_CONNECTED:
                                                 _rabbitHandler.FanoutMessage(new Echo.Messages.IxtaRio.Fanout.DeviceConnected(deviceObject.DeviceID));
                                                 configurationSender.DeviceConnected(encryptedAuthToken, deviceObject);
                                                 break;
-                                            case EventTypes.DeviceDisconnected:
+                                            case EventTypes.DEVICE_DISCONNECTED:
                                                 _rabbitHandler.FanoutMessage(new Echo.Messages.IxtaRio.Fanout.DeviceDisconnected(deviceObject.DeviceID));
                                                 configurationSender.DeviceConnected(encryptedAuthToken, deviceObject);
                                                 break;
@@ -726,7 +726,7 @@ namespace Echo.IxtaRioTranslatorServer
                                                 _rabbitHandler.FanoutMessage(new Echo.Messages.IxtaRio.Fanout.DeviceInfoAvailable(deviceObject.DeviceID));
                                                 configurationSender.CreateDevice(encryptedAuthToken, deviceObject);
                                                 break;
-                                            case EventTypes.SettingsChanged:
+                                            case EventTypes.SETTINGS_CHANGED:
                                                 _rabbitHandler.FanoutMessage(new Echo.Messages.IxtaRio.Fanout.SettingsChanged(deviceObject.DeviceID));
                                                 // The update is tagged with this class's full type
                                                 // name as its origin.
@@ -861,7 +861,7 @@ namespace Echo.IxtaRioTranslatorServer
                         StreamObject streamObject = devObject.Streams.Where(s => s.Configuration.Address == incomingRequest.MulticastIPAddress).FirstOrDefault();
                         if (streamObject != null)
                         {
-                            StopRequest stopRequest = new StopRequest(TargetGroups.DeviceOnly, devObject.DeviceID, streamObject.Type, streamObject.Index, false);
+                            StopRequest stopRequest = new StopRequest(TargetGroups.NONE, devObject.DeviceID, streamObject.Type, streamObject.Index, false);
                             // The stop request is fanned out instead of being sent to the device
                             // API directly. The requester gets no reply from this handler.
                             _rabbitHandler.FanoutMessage(stopRequest);
@@ -904,12 +904,12 @@ namespace Echo.IxtaRioTranslatorServer
 
         private bool IsStreaming(StartRequest incomingRequest, out DeviceOrDeviceGroupInformationResponse incomingResponse)
         {
-            return IsStreamState(incomingRequest.Target, incomingRequest.Type, incomingRequest.Index, out incomingResponse, StreamState.Started);
+            return IsStreamState(incomingRequest.Target, incomingRequest.Type, incomingRequest.Index, out incomingResponse, StreamState.STREAMING);
         }
 
         private bool IsStopped(StopRequest incomingRequest, out DeviceOrDeviceGroupInformationResponse incomingResponse)
         {
-            return IsStreamState(incomingRequest.Target, incomingRequest.Type, incomingRequest.Index, out incomingResponse, StreamState.Stopped);
+            return IsStreamState(incomingRequest.Target, incomingRequest.Type, incomingRequest.Index, out incomingResponse, StreamState.STOPPED);
         }
 
         private bool IsStreamState(string target, StreamTypes? type, int? index, out DeviceOrDeviceGroupInformationResponse incomingResponse, StreamState streamState)
@@ -989,9 +989,9 @@ namespace Echo.IxtaRioTranslatorServer
         {
             incomingResponse = null;
             
-            // Any display mode other than VideoWall on the request is compared as GenlockScaling.
+            // Any display mode other than wall on the request is compared as GENLOCK_SCALING.
             // Sizes, rate and offsets are passed as null, so only the display mode is compared.
-            Echo.Messages.Enums.DisplayMode displayMode = incomingRequest.DisplayMode == Echo.Messages.Requests.DisplayMode.VideoWall ? Echo.Messages.Enums.DisplayMode.VideoWall : Echo.Messages.Enums.DisplayMode.GenlockScaling;
+            Echo.Messages.Enums.DisplayMode displayMode = incomingRequest.DisplayMode == Echo.Messages.Requests.DisplayMode.wall ? Echo.Messages.Enums.DisplayMode.WALL_GENLOCKED : Echo.Messages.Enums.DisplayMode.GENLOCK_SCALING;
 
             return HasSameVideoSettings(displayMode, default(int?), default(int?), default(int?), default(int?), default(int?), incomingRequest.Target, out incomingResponse);
         }
@@ -1017,9 +1017,9 @@ namespace Echo.IxtaRioTranslatorServer
         {
             incomingResponse = null;
 
-            // Any display mode other than VideoWall on the request is compared as Genlock, and
+            // Any display mode other than wall on the request is compared as GENLOCK, and
             // only the display mode is compared.
-            Echo.Messages.Enums.DisplayMode displayMode = incomingRequest.DisplayMode == Echo.Messages.Requests.DisplayMode.VideoWall ? Echo.Messages.Enums.DisplayMode.VideoWall : Echo.Messages.Enums.DisplayMode.Genlock;
+            Echo.Messages.Enums.DisplayMode displayMode = incomingRequest.DisplayMode == Echo.Messages.Requests.DisplayMode.wall ? Echo.Messages.Enums.DisplayMode.WALL_GENLOCKED : Echo.Messages.Enums.DisplayMode.GENLOCK;
 
             return HasSameVideoSettings(displayMode, default(int?), default(int?), default(int?), default(int?), default(int?), incomingRequest.Target, out incomingResponse);
         }
@@ -1045,9 +1045,9 @@ namespace Echo.IxtaRioTranslatorServer
         {
             incomingResponse = null;
 
-            // A Fixed aspect ratio compares as DisplayMode.Fixed and anything else compares as
-            // Manual. Width, height and frame rate must also match, while the offsets are ignored.
-            Echo.Messages.Enums.DisplayMode displayMode = incomingRequest.AspectRatioMode == Echo.Messages.Requests.AspectRatioMode.Fixed ? Echo.Messages.Enums.DisplayMode.Fixed : Echo.Messages.Enums.DisplayMode.Manual;
+            // A crop aspect ratio compares as DisplayMode.FAST_SWITCHED_CROP and anything else compares
+            // as FAST_SWITCHED_STRETCH. Width, height and frame rate must also match, while the offsets are ignored.
+            Echo.Messages.Enums.DisplayMode displayMode = incomingRequest.AspectRatioMode == Echo.Messages.Requests.AspectRatioMode.crop ? Echo.Messages.Enums.DisplayMode.FAST_SWITCHED_CROP : Echo.Messages.Enums.DisplayMode.FAST_SWITCHED_STRETCH;
 
             return HasSameVideoSettings(displayMode, incomingRequest.Width, incomingRequest.Height, incomingRequest.Fps, default(int?), default(int?), incomingRequest.Target, out incomingResponse);
         }
@@ -1323,7 +1323,7 @@ namespace Echo.IxtaRioTranslatorServer
 
             // A subscription counts only when it is Started, has the same type and RX index, and
             // uses the source stream's current address.
-            bool isSubscribed = deviceObject.Subscriptions.Where(s => s.Status.State == StreamState.Started && 
+            bool isSubscribed = deviceObject.Subscriptions.Where(s => s.Status.State == StreamState.STREAMING && 
                                                                                                 s.Type == incomingRequest.Type &&
                                                                                                 s.Configuration.Address == sourceMulticastAddr &&
                                                                                                 s.Index == incomingRequest.IndexRX).FirstOrDefault() != null;
@@ -1373,7 +1373,7 @@ namespace Echo.IxtaRioTranslatorServer
                     ContinueWithResponse<DeviceOrDeviceGroupInformationResponse>(DeviceOrDeviceGroupInformationResponse.ErrorDisconnectedResponse(), obj);
                     return false;
                 }
-                if (found.DeviceState != Echo.Messages.Enums.DeviceState.Connected)
+                if (found.DeviceState != Echo.Messages.Enums.DeviceState.CONNECTED)
                 {
                     // A cached device that is not Connected is answered with its cached
                     // information rather than being commanded.

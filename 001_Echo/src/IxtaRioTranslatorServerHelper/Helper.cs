@@ -9,7 +9,6 @@ namespace Echo.IxtaRioTranslatorServerHelper
     using Echo.Interprocess.ServerHelper;
     using Echo.MessageProcessor;
     using Echo.MessageSerializerDeserializer;
-    using Echo.ServerUtilities.Services;
     using Echo.Tracing;
     using Echo.Utilities;
     using Echo.IxtaRio.Translator;

@@ -41,7 +41,7 @@ namespace Echo.MessageProcessor
         {
             string guid = string.Format("IxtaRio {0}:{1}", hostName, port);
             this.tracerRabbitMQ = tracerRabbitMQ;
-            activeObject = Helper.ResolveActiveObject(guid);
+            activeObject = ThreadWrapper.Helper.ResolveActiveObject(guid);
 
             tcpClient = new TcpClient(hostName, port);
 
@@ -165,7 +165,7 @@ namespace Echo.MessageProcessor
             // "request <id>" command to be published. Those events are then taken out of the
             // response object before subscribers run. The message handed to subscribers is built
             // from the raw json, so it still contains them.
-            if (response.Status == Response.Statuses.EventsReceived)
+            if (response.Status == Response.Statuses.NOTIFICATION)
             {
                 // Fire any subscriber notification
                 // We do not support ACK of notification message but instead fire the event and return a completed task immediately.
@@ -176,7 +176,7 @@ namespace Echo.MessageProcessor
                 string eventName = "NOTIFICATION";
 
                 List<EventObject> requestCompletionNotificationEvents = 
-                    response.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.Notification).ToList();
+                    response.ResponseResult?.Events?.Where(e => e.EventType == EventTypes.REQUEST_COMPLETE).ToList();
 
                 if (requestCompletionNotificationEvents != null)
                 {
@@ -216,8 +216,8 @@ namespace Echo.MessageProcessor
                     return true;
                 }
             }
-            else if (response.Status == Response.Statuses.EventsCompleted || response.Status == Response.Statuses.IgnoredBusy ||
-                     response.Status == Response.Statuses.RecallDelayed)
+            else if (response.Status == Response.Statuses.SUCCESS || response.Status == Response.Statuses.ERROR ||
+                     response.Status == Response.Statuses.TIMEOUT)
             {
                 // We have received a response to a message in which we have already dequeued the tasks
                 TransportMessage transportMsg = new TransportMessage(json, string.Empty, string.Empty, string.Empty);
@@ -240,7 +240,7 @@ namespace Echo.MessageProcessor
                     Debug(nameof(DoResponseArrived), "Failed to locate a pending or current task to associate with completed request ID {0}", response.RequestID);
                 }
             }
-            else if (response.Status == Response.Statuses.EventsReceivedAckPending)
+            else if (response.Status == Response.Statuses.PROCESSING)
             {
                 // The first reply to a request only carries its ID. The oldest waiting request is
                 // moved to pendingTasks under that ID so the final reply can be matched to it.

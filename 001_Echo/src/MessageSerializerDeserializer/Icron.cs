@@ -326,12 +326,12 @@ namespace Echo.MessageSerializerDeserializer
                     DeseralizeBaseHeader(br, out header, ref remainingBytes);
 
                     // A reply made of just the header yields a response filled with defaults: MSA
-                    // off, VHUB off, filtering on, DHCP, and empty strings.
+                    // off, VHUB off, filtering at ALLOWALL, DHCP, and empty strings.
                     if (remainingBytes == 0)
                     {
                         //no device configiuration response.
                         return new ConfigurationInformationResponse(header.MagicNumber, header.MessageID, header.ProtocolVersion, header.Command,
-                            MSA.Disable, VHUB.Disable, USBFiltering.Enable, new List<string>(), string.Empty, string.Empty,
+                            MSA.DISABLED, VHUB.DISABLED, USBFiltering.ALLOWALL, new List<string>(), string.Empty, string.Empty,
                             string.Empty, string.Empty,string.Empty, string.Empty, 0, string.Empty, string.Empty, string.Empty, NetworkAcquisitionMode.DHCP, string.Empty, string.Empty, string.Empty);
                     }
 

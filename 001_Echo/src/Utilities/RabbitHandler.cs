@@ -190,7 +190,7 @@ namespace Echo.Utilities
         }
 
 
-        public void FanoutMessage<Message>(Message message, JsonConverter[] jsonConverters)
+        public void FanoutMessage<Message>(Message message, params JsonConverter[] jsonConverters)
         {
             string json = JsonConvert.SerializeObject(message, jsonConverters);
             FanoutMessage<Message>(json);
@@ -230,7 +230,7 @@ namespace Echo.Utilities
         }
 
 
-        public void SendResponse<Message>(Message message, string replyTo, string correlationID, JsonConverter[] jsonConverter)
+        public void SendResponse<Message>(Message message, string replyTo, string correlationID, params JsonConverter[] jsonConverter)
         {
             string json = JsonConvert.SerializeObject(message, jsonConverter);
             SendResponse<Message>(json, replyTo, correlationID);

@@ -20,6 +20,7 @@ namespace Echo.Messages.Enums
         RS232_RECEIVED = 8,
         SETTINGS_CHANGED = 9,
         I2C = 10,
-        UNKNOWN = 11
+        UNKNOWN = 11,
+        IdentityChanged = 12
     }
 }

@@ -12,6 +12,7 @@ namespace Echo.Messages.Enums
         identity,
         list,
         settings,
-        temperature
+        temperature,
+        None
     }
 }

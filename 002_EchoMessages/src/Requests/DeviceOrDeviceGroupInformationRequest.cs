@@ -22,6 +22,14 @@ namespace Echo.Messages.Requests
         public int MockRxDevices;
         public int MockTxDevices;
 
+        /// <summary>
+        /// The query words sent are the same for every depth and detail, so they are not kept.
+        /// </summary>
+        public DeviceOrDeviceGroupInformationRequest(TargetGroups targetGroup, string target, InformationSubsets subset, InformationDepth depth, InformationDetail detail)
+            : this(targetGroup, target, subset)
+        {
+        }
+
         public DeviceOrDeviceGroupInformationRequest(TargetGroups targetGroup, string target, InformationSubsets subset, int mockRxDevices=0, int mockTxDevices=0)
         {
             TargetGroup = targetGroup;

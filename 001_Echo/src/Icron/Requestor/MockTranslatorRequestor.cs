@@ -1,4 +1,3 @@
-using Echo.Extensions.Logging;
 using Echo.MessageProcessor;
 using Echo.Messages;
 using Echo.Messages.Icron.Requests;
@@ -49,6 +48,31 @@ namespace Echo.Icron.Requestor
         public Task<AcknowledgeResponse> PairToDevice(PairToDeviceRequest request)
         {
             return DoRequestSingle<PairToDeviceRequest, AcknowledgeResponse>(request, AcknowledgeResponse.MockResponse);
+        }
+
+        public Task<DeviceExtendedInformationResponse> GetAllDevicesExtendedInformation(DeviceExtendedInformationRequest request)
+        {
+            return DoRequestSingle(request, () => new DeviceExtendedInformationResponse());
+        }
+
+        public DeviceExtendedInformationResponse GetAllDevicesExtendedInformationSync(DeviceExtendedInformationRequest request)
+        {
+            return GetAllDevicesExtendedInformation(request).Result;
+        }
+
+        public Task<ConfigurationInformationResponse> GetConfigurationInformation(ConfigurationInformationRequest request)
+        {
+            return DoRequestSingle(request, () => new ConfigurationInformationResponse());
+        }
+
+        public Task<AcknowledgeResponse> SetFilteringStrategy(FilterStrategyRequest request)
+        {
+            return DoRequestSingle<FilterStrategyRequest, AcknowledgeResponse>(request, AcknowledgeResponse.MockResponse);
+        }
+
+        public Task<AcknowledgeResponse> Ping(PingRequest request)
+        {
+            return DoRequestSingle<PingRequest, AcknowledgeResponse>(request, AcknowledgeResponse.MockResponse);
         }
 
         public ConfigurationInformationResponse GetConfigurationInformationSync(ConfigurationInformationRequest request)

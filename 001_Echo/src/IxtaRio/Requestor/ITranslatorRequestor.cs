@@ -4,12 +4,10 @@ namespace Echo.IxtaRio.Requestor
     using System.Diagnostics;
     using System.Threading.Tasks;
 
-    using Echo.Constants;
     using Echo.Messages;
     using Echo.Messages.IxtaRio.EventArgs.Responses;
     using Echo.Messages.IxtaRio.Responses;
     using Echo.Messages.Aggregate.Requests;
-    using Echo.Messages.Converter;
     using Echo.Messages.Responses;
     using Echo.MessageSerializerDeserializer;
     using Echo.Tracing;
@@ -19,7 +17,6 @@ namespace Echo.IxtaRio.Requestor
     using Echo.Messages.Config;
     using Echo.Messages.Aggregate.Responses;
     using Echo.MessageProcessor;
-    using Echo.Messages.Requests.Visitor;
 
     /// <summary>
     /// Contract for sending requests to the translator and getting typed responses back. Most

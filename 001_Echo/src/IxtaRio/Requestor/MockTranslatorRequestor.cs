@@ -1,5 +1,4 @@
 using Echo.Messages;
-using Echo.Messages.Interfaces;
 using Echo.Messages.IxtaRio.EventArgs.Responses;
 using Echo.Messages.Aggregate.Requests;
 using Echo.Messages.Aggregate.Responses;
@@ -7,9 +6,7 @@ using Echo.MessageProcessor;
 using Echo.Messages.Requests;
 using Echo.Messages.Responses;
 using System;
-using Echo.Threading;
 using System.Threading.Tasks;
-using Echo.Elements;
 using System.Linq;
 using Echo.Messages.Enums;
 using Newtonsoft.Json;
@@ -199,6 +196,11 @@ namespace Echo.IxtaRio.Requestor
 			return DoRequestSingle(request, DeviceOrDeviceGroupInformationResponse.MockSetMultiviewResponse);
         }
 
+        public Task<Response> IsSubscribed(IsSubscribedRequest request)
+        {
+            return DoRequestSingle(request, Response.MockSuccessResponse);
+        }
+
         public Task<Response> SetLayoutWindow(LayoutWindowRequest request)
         {
             return DoRequestSingle(request, Response.MockSuccessResponse);
@@ -322,9 +324,9 @@ namespace Echo.IxtaRio.Requestor
 
             // A fresh request is built only to choose this overload, which ignores the request, so
             // its empty target string has no effect on the reply.
-            return DoRequestSingle<DeviceOrDeviceGroupInformationResponse>(new DeviceOrDeviceGroupInformationRequest(TargetGroups.Device,
+            return DoRequestSingle<DeviceOrDeviceGroupInformationResponse>(new DeviceOrDeviceGroupInformationRequest(TargetGroups.NONE,
                                                                             string.Empty,
-                                                                            InformationSubsets.AllDeviceSettings,
+                                                                            InformationSubsets.settings,
                                                                             InformationDepth.Top,
                                                                             InformationDetail.Attributes),
                                                                             response);

@@ -172,7 +172,7 @@ namespace Echo.IxtaRio.Requestor
             // Firmware updates use a 300000 ms (5 minute) timeout instead of the handler's
             // default, because an update can run far longer than a normal command. UpdateSync
             // blocks for up to that long.
-            return _rabbitHandlerSingle.DoRequestAsync<UpdateFirmwareRequest, UpdateFirmwareResponse>(request, timeoutInMilliseconds: 300000);
+            return _rabbitHandlerSingle.DoRequestAsync<UpdateFirmwareRequest, UpdateFirmwareResponse>(request, timeout: 300000);
         }
         public Task<DeviceOrDeviceGroupInformationResponse> SetVideoFastswitch(SetVideoFastswitchRequest request)
         {
@@ -230,10 +230,10 @@ namespace Echo.IxtaRio.Requestor
 
         public Task<DeviceOrDeviceGroupInformationResponse> GetAllDeviceSettings(int mockRxDevices, int mockTxDevices, string prefix)
         {
-            // This builds a settings query with target group Settings, an empty string and the
-            // None subset. The mock device counts are passed through as given, so zero asks for no
+            // This builds a settings query for every device: target group ALL, an empty string and
+            // the settings subset. The mock device counts are passed through as given, so zero asks for no
             // mock devices of that kind.
-            return _rabbitHandlerSingle.DoRequestAsync<DeviceOrDeviceGroupInformationRequest, DeviceOrDeviceGroupInformationResponse>(new DeviceOrDeviceGroupInformationRequest(TargetGroups.Settings, string.Empty, InformationSubsets.None, mockRxDevices, mockTxDevices));
+            return _rabbitHandlerSingle.DoRequestAsync<DeviceOrDeviceGroupInformationRequest, DeviceOrDeviceGroupInformationResponse>(new DeviceOrDeviceGroupInformationRequest(TargetGroups.ALL, string.Empty, InformationSubsets.settings, mockRxDevices, mockTxDevices));
         }
         /// <summary>
         /// Layout application, XY take/clear, settings copy, bulk IP changes, Icron info and
