@@ -11,7 +11,7 @@ namespace Echo.Messages
 	/// </summary>
 	public class MultiviewLayoutWindow
 	{
-		public MultiviewLayoutWindow(int top, int left, int width, int height, int zIndex, int surface, string source, StreamTypes sourceType, int indexTX, string dest, int? layoutRelativeDestIndependentRow, int? layoutRelativeDestIndependentColumn, StreamTypes destType, int indexRX, double destTopPctg, double destLeftPctg, double destWidthPctg, double destHeightPctg)
+		public MultiviewLayoutWindow(int top, int left, int width, int height, int zIndex, int surface, string source, StreamTypes sourceType, int indexTX, string dest, int? layoutRelativeDestIndependentRow, int? layoutRelativeDestIndependentColumn, StreamTypes destType, int indexRX, double destTopPctg = 0, double destLeftPctg = 0, double destWidthPctg = 0, double destHeightPctg = 0)
 		{
 			Top = top;
 			Left = left;

@@ -4,9 +4,7 @@ using System.Threading.Tasks;
 using Echo.IxtaRio.Requestor;
 using Echo.Messages;
 using Echo.Messages.Enums;
-using Echo.Messages.ICRONServices;
 using Echo.Messages.Requests;
-using Echo.UCDevices.Contract;
 using Newtonsoft.Json;
 using Echo.Utilities;
 
@@ -32,7 +30,7 @@ namespace Echo.IxtaRioTranslatorServer
                 // give system time to process switch command
                 await Task.Delay(_icronSleepTimer);
                 // Register 0x91 selects the addressing mode: 0x00 here, 0x01 in the static path.
-                var uarCommand = new SendRS232Request(TargetGroups.Switch, deviceID, 1)
+                var uarCommand = new SendRS232Request(TargetGroups.NONE, deviceID, 1, null)
                 {
                     Data = "#i2cw 3 0xA0 0x91 0x00\\r"
                 };
@@ -73,7 +71,7 @@ namespace Echo.IxtaRioTranslatorServer
                 // give system time to process switch command
                 await Task.Delay(_icronSleepTimer);
                 // first step set device to I2C static ip mode
-                var uarCommand = new SendRS232Request(TargetGroups.Switch, deviceID, 1);
+                var uarCommand = new SendRS232Request(TargetGroups.NONE, deviceID, 1, null);
                 // The request object is reused for every write; only Data changes between sends.
                 uarCommand.Data = "#i2cw 3 0xA0 0x91 0x01\\r";
                 await singleCommandRequestor.SendUART(uarCommand);

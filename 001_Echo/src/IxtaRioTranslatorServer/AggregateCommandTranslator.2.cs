@@ -4,11 +4,9 @@ using Echo.Extensions;
 using Echo.MessageProcessor;
 using Echo.MessageSerializerDeserializer;
 using Echo.Messages;
-using Echo.Messages.Aggregate.Events;
 using Echo.Messages.Aggregate.Requests;
 using Echo.Messages.Config;
 using Echo.Messages.Config.Responses;
-using Echo.Messages.Config.Statements;
 using Echo.Messages.Enums;
 using Echo.Messages.Requests;
 using Echo.Messages.Responses;
@@ -49,7 +47,7 @@ namespace Echo.IxtaRioTranslatorServer
 
             // The request succeeds only if all three jobs report true.
             var overallResult = tasks.All(t => t.Result);
-            var response = new Response(overallResult ? Response.Statuses.Success : Response.Statuses.Failed, -1);
+            var response = new Response(overallResult ? Response.Statuses.SUCCESS : Response.Statuses.ERROR, -1);
             await _rabbitHandler.SendResponseAsync(response, tm);
         }
 
@@ -59,7 +57,7 @@ namespace Echo.IxtaRioTranslatorServer
 
             var responses = await GetSettingsAsync(new List<string> { request.SourceDeviceID });
             // The response starts as Failed, and only the full success path below changes it.
-            var response = new Response(Response.Statuses.Failed, -1);
+            var response = new Response(Response.Statuses.ERROR, -1);
 
             // Properties are copied first, and EDIDs are copied only if every property request
             // succeeded.
@@ -72,7 +70,7 @@ namespace Echo.IxtaRioTranslatorServer
 
             if (success)
             {
-                response.Status = Response.Statuses.Success;
+                response.Status = Response.Statuses.SUCCESS;
             }
             await _rabbitHandler.SendResponseAsync(response, tm);
         }
@@ -91,7 +89,7 @@ namespace Echo.IxtaRioTranslatorServer
             else
             {
                 var destResponse = await GetSettingsAsync(new List<string> { r.Device.DeviceID });
-                var destDevice = destResponse.Where(x => x.IsSuccess).SelectMany(x => x.ResponseResult.Devices).Where(x => x.DeviceState == DeviceState.Exists).FirstOrDefault();
+                var destDevice = destResponse.Where(x => x.IsSuccess).SelectMany(x => x.ResponseResult.Devices).Where(x => x.DeviceState == DeviceState.CONNECTED).FirstOrDefault();
 
                 if (r.Device != null)
                 {
@@ -114,17 +112,17 @@ namespace Echo.IxtaRioTranslatorServer
             // properties give 12 requests.
             return await this.ProcessResponsesAsync(r.DestinationDeviceIDs.SelectMany(destID => propertyRequests.Select(pr =>
             {
-                var req = new SetPropertyRequest(TargetGroups.Device, destID, pr.Key, pr.Value);
+                var req = new SetPropertyRequest(TargetGroups.NONE, destID, pr.Key, pr.Value);
                 return singleCommandRequestor.SetProperty(req);
             })).ToList());
         }
 
         private async Task<bool> SetEDIDsAsync(CopySettingsFromSourceRequest r)
         {
-            var req = new DeviceOrDeviceGroupInformationRequest(TargetGroups.Device, r.SourceDeviceID, InformationSubsets.Edid);
+            var req = new DeviceOrDeviceGroupInformationRequest(TargetGroups.NONE, r.SourceDeviceID, InformationSubsets.edid);
             var response = await singleCommandRequestor.GetEDID(req);
             // A failed EDID read stops the copy and reports failure.
-            if (response.Status != Response.Statuses.Success)
+            if (response.Status != Response.Statuses.SUCCESS)
             {
                 return false;
             }
@@ -140,7 +138,7 @@ namespace Echo.IxtaRioTranslatorServer
                 return Task.FromResult(true);
             }
 
-            var nodeObject = device.Nodes.Where(n => n.Type == NodeType.HDMIDecoder).FirstOrDefault();
+            var nodeObject = device.Nodes.Where(n => n.Type == NodeType.HDMI_DECODER).FirstOrDefault();
             // Without an HDMI decoder node, or with an empty EDID, there is nothing to copy, and
             // this counts as success.
             if (nodeObject == null)
@@ -160,7 +158,7 @@ namespace Echo.IxtaRioTranslatorServer
             // The same EDID hex string is written to every destination.
             return this.ProcessResponsesAsync(r.DestinationDeviceIDs.Select(destID =>
             {
-                var req = new SetEDIDRequest(TargetGroups.Device, destID, edidHexData);
+                var req = new SetEDIDRequest(TargetGroups.NONE, destID, edidHexData);
                 return singleCommandRequestor.SetEDID(req);
             }).ToList());
         }
@@ -309,7 +307,7 @@ namespace Echo.IxtaRioTranslatorServer
                         // that is then removed. Its single window is stretched to cover 0–100% of
                         // the output.
                         LayoutConfigurationObject fs = request.Layout.WallLayouts[wallIndex].CloneJson();
-                        fs.OutputMode = OutputMode.FastSwitch;
+                        fs.OutputMode = OutputMode.FASTSWITCH;
                         MultiviewLayoutWindow window = fs.Windows.FirstOrDefault();
                         window.DestTopPctg = 0;
                         window.DestLeftPctg = 0;

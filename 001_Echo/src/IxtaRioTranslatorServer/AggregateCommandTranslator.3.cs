@@ -102,7 +102,7 @@ namespace Echo.IxtaRioTranslatorServer
                         {
                             // Only the first AVAILABLE device from each settings reply is treated
                             // as a receiver; replies that failed or listed no devices add nothing.
-                            var rx = deviceSettingsRes.ResponseResult.Devices.Where(x => x.DeviceState == DeviceState.AVAILABLE).FirstOrDefault();
+                            var rx = deviceSettingsRes.ResponseResult.Devices.Where(x => x.DeviceState == DeviceState.CONNECTED).FirstOrDefault();
                             if (rx != null)
                             {
                                 rxDevices.Add(rx);
@@ -197,8 +197,8 @@ namespace Echo.IxtaRioTranslatorServer
                 _rabbitHandler.TraceFatal(this.GetType().Name, "OnApplyLayoutRequest", e);
 
                 // Error response.
-                var response = new ApplyLayoutResponse(Response.Statuses.FAIL, -1, null, null);
-                response.Error = new ResponseError(ResponseError.Errors.UNKNOWN, e.Message);
+                var response = new ApplyLayoutResponse(Response.Statuses.ERROR, -1, null, null);
+                response.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, e.Message);
                 await _rabbitHandler.SendResponseAsync(response, tm);
             }
         }
@@ -216,7 +216,7 @@ namespace Echo.IxtaRioTranslatorServer
                 tasks.AddRange(streamsToLeave.Select(async (streamToLeave) =>
                 {
                     // Handle Icron devices.
-                    if (streamToLeave.SourceType == StreamTypes.EXTRON_USB)
+                    if (streamToLeave.SourceType == StreamTypes.USB)
                     {
                         var getRXDevicesResponse = await this.configurationSender.GetDevicesByIDAsync(this.encryptedAuthToken, streamToLeave.Dest);
                         if (getRXDevicesResponse.IsSuccess)
@@ -262,7 +262,7 @@ namespace Echo.IxtaRioTranslatorServer
                     // Handle IP devices.
                     else if (streamToLeave.SourceType == StreamTypes.NEWTEK_NDI_DISCOVER || streamToLeave.SourceType == StreamTypes.NEWTEK_NDI_DIRECT)
                     {
-                        StopRequest stopRequest = new StopRequest(TargetGroups.SINGLE, streamToLeave.Dest, streamToLeave.SourceType, streamToLeave.IndexRX, false);
+                        StopRequest stopRequest = new StopRequest(TargetGroups.NONE, streamToLeave.Dest, streamToLeave.SourceType, streamToLeave.IndexRX, false);
                         await this.singleCommandRequestor.Stop(stopRequest);
                     }
                 }));
@@ -282,7 +282,7 @@ namespace Echo.IxtaRioTranslatorServer
             tasks.AddRange(devicesToLeave.Select(w =>
             {
                 // Unconfigure display.
-                LeaveRequest leave = new LeaveRequest(w.DeviceID, TargetGroups.SINGLE, StreamTypes.VIDEO, 0);
+                LeaveRequest leave = new LeaveRequest(w.DeviceID, TargetGroups.NONE, StreamTypes.HDMI, 0);
                 return this.singleCommandRequestor.Leave(leave);
             }));
 

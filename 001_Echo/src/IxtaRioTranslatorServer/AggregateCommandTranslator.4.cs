@@ -7,21 +7,13 @@ using Echo.Messages.Enums;
 using Echo.Messages;
 using Echo.Messages.Icron.Requests;
 using Echo.Messages.Icron.Responses;
-using Echo.Messages.OutputDevices.Requests;
-using Echo.Messages.OutputDevices.Responses;
 using Echo.Messages.Requests;
 using Echo.Messages.Responses;
-using Echo.Messages.VideoUtility.Requests;
-using Echo.Messages.VideoUtility.Responses;
-using Echo.Messages.Tasks;
-using Echo.Messages.IPCameras.Requests;
 using Echo.Messages.Config;
 using Echo.Messages.Config.Responses;
 using Echo.Extensions;
-using Echo.IxtaRio.Interfaces;
 using Echo.IxtaRio.Requestor;
 using Echo.Icron.Requestor;
-using Echo.Configuration.MQTT;
 using Echo.Configuration;
 
 namespace Echo.IxtaRioTranslatorServer
@@ -91,7 +83,7 @@ namespace Echo.IxtaRioTranslatorServer
                 {
                     var config = streamToLeave.ConvertFromDisplayArray(displayArray);
 
-                    if (streamToLeave.SourceType == StreamTypes.UCM)
+                    if (streamToLeave.SourceType == StreamTypes.USB)
                     {
                         var ucmDevices = await configurationSender.GetDevicesByIDAsync(encryptedAuthToken, config.Dest);
                         if (ucmDevices.IsSuccess)
@@ -127,11 +119,11 @@ namespace Echo.IxtaRioTranslatorServer
                             }
                         }
                     }
-                    else if (streamToLeave.SourceType == StreamTypes.Multiview || streamToLeave.SourceType == StreamTypes.VideoAVoIP)
+                    else if (streamToLeave.SourceType == StreamTypes.Multiview || streamToLeave.SourceType == StreamTypes.HDMI)
                     {
                         // Multiview and VideoAVoIP streams are stopped rather than left. Other
                         // source types that are not UCM get no request.
-                        var request = new StopRequest(TargetGroups.None, config.Dest, streamToLeave.SourceType, streamToLeave.IndexRX, false);
+                        var request = new StopRequest(TargetGroups.NONE, config.Dest, streamToLeave.SourceType, streamToLeave.IndexRX, false);
                         await singleCommandRequestor.Stop(request);
                     }
                 }));
@@ -150,7 +142,7 @@ namespace Echo.IxtaRioTranslatorServer
             // Windows with an empty Dest never had a receiver, so they are skipped.
             tasks.AddRange(currentWindows.Where(cw => !string.IsNullOrEmpty(cw.Dest) && (!newWindows.Any(nw => nw.Dest == cw.Dest && nw.IndexRX == cw.IndexRX))).Select(w =>
             {
-                var request = new LeaveRequest(w.Dest, TargetGroups.None, StreamTypes.VideoStream, w.IndexRX);
+                var request = new LeaveRequest(w.Dest, TargetGroups.NONE, StreamTypes.HDMI, w.IndexRX);
                 return singleCommandRequestor.Leave(request);
             }));
 
@@ -161,10 +153,10 @@ namespace Echo.IxtaRioTranslatorServer
                 if (device != null)
                 {
                     // Only video subscriptions still in the Subscribing state are left.
-                    var streams = device.Subscriptions.Where(x => x.Type == StreamTypes.VideoStream && x.Status.State == StreamState.Subscribing);
+                    var streams = device.Subscriptions.Where(x => x.Type == StreamTypes.HDMI && x.Status.State == StreamState.STREAMING);
                     foreach (var s in streams)
                     {
-                        var request = new LeaveRequest(device.DeviceID, TargetGroups.None, s.Type, s.Index);
+                        var request = new LeaveRequest(device.DeviceID, TargetGroups.NONE, s.Type, s.Index);
                         tasks.Add(singleCommandRequestor.Leave(request));
                     }
                 }

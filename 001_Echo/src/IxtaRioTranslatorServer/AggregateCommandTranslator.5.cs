@@ -1,4 +1,5 @@
 using Echo.IxtaRio.Requestor;
+using Echo.Messages;
 using Echo.Messages.Aggregate.Responses;
 using Echo.Messages.Config;
 using Echo.Messages.Enums;
@@ -9,7 +10,6 @@ using Echo.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Utils = Echo.Messages.Utilities;
 
 namespace Echo.IxtaRioTranslatorServer
 {
@@ -197,17 +197,17 @@ namespace Echo.IxtaRioTranslatorServer
             {
                 // All three fast-switch modes go down the same path, ahead of the plain MultiView
                 // and Wall checks.
-                if ((layoutConfiguration.OutputMode == OutputMode.FastSwitch) ||
+                if ((layoutConfiguration.OutputMode == OutputMode.FASTSWITCH) ||
                     (layoutConfiguration.OutputMode == OutputMode.MultiViewFastSwitching) ||
                     (layoutConfiguration.OutputMode == OutputMode.WallFastSwitching))
                 {
                     return await OnApplyFastSwitchLayoutRequestAsync(tm, layoutConfiguration, rx_devices);
                 }
-                else if (layoutConfiguration.OutputMode == OutputMode.MultiView)
+                else if (layoutConfiguration.OutputMode == OutputMode.MULTIVIEW)
                 {
                     return await OnApplyMultiviewLayoutRequestAsync(tm, layoutConfiguration);
                 }
-                else if (layoutConfiguration.OutputMode == OutputMode.Wall)
+                else if (layoutConfiguration.OutputMode == OutputMode.WALL)
                 {
                     return await OnApplyWallLayoutRequestAsync(tm, layoutConfiguration, rx_devices);
                 }
@@ -419,7 +419,7 @@ namespace Echo.IxtaRioTranslatorServer
             var receiversToLeave = layoutConfiguration.Windows.Select(x => x.Dest).Distinct().ToList();
             // Only receivers that answered successfully and report REACHABLE are counted. If none
             // do, nothing is sent, but the layers are still returned.
-            var devices = (await GetSettingsAsync(receiversToLeave)).Where(x => x.IsSuccess).SelectMany(x => x.ResponseResult.Devices).Where(x => x.DeviceState == DeviceState.REACHABLE).ToList();
+            var devices = (await GetSettingsAsync(receiversToLeave)).Where(x => x.IsSuccess).SelectMany(x => x.ResponseResult.Devices).Where(x => x.DeviceState == DeviceState.CONNECTED).ToList();
 
             if (devices == null || devices.Count() == 0)
                 return layers;
@@ -430,7 +430,7 @@ namespace Echo.IxtaRioTranslatorServer
             {
                 // LeaveAll is passed as the index, and the receiver leaves for the STANDALONE
                 // group over the network stream.
-                await singleCommandRequestor.Leave(new LeaveRequest(deviceID, TargetGroups.STANDALONE, StreamTypes.NETWORK, LeaveAll));
+                await singleCommandRequestor.Leave(new LeaveRequest(deviceID, TargetGroups.NONE, StreamTypes.HDMI, LeaveAll));
             }
 
             // create the multiview layout

@@ -20,7 +20,7 @@ namespace Echo.IxtaRioTranslatorServer
             List<MultiviewLayoutWindow> mayNeedToTurnOnScalar = layoutConfiguration.Windows;
 
             var allDevices = await GetSettingsAsync(mayNeedToTurnOnScalar.Select(w => w.Source).ToList());
-            var mayNeedTurnON = allDevices.Where(x => x.IsSuccess).SelectMany(x => x.ResponseResult.Devices).Where(x => x.DeviceState == DeviceState.ON).ToList();
+            var mayNeedTurnON = allDevices.Where(x => x.IsSuccess).SelectMany(x => x.ResponseResult.Devices).Where(x => x.DeviceState == DeviceState.CONNECTED).ToList();
 
             var mustTurnOnScaler = new List<Tuple<DeviceObject, MultiviewLayoutWindow>>();
             var scalerStartRequests = new List<StartRequest>();
@@ -51,11 +51,11 @@ namespace Echo.IxtaRioTranslatorServer
                     // Start stream index 1 only when no active stream is fed from the scaler; this
                     // check runs for every matched source, even one whose decoder already matches
                     // the window.
-                    if (deviceObject.Streams.Count(s => s.Type == StreamTypes.STRM && s.Source != null && s.Source.RefType.ToLower() == "scaler" && s.Status.State == StreamState.ACTIVE) == 0)
+                    if (deviceObject.Streams.Count(s => s.Type == StreamTypes.HDMI && s.Source != null && s.Source.RefType.ToLower() == "scaler" && s.Status.State == StreamState.STREAMING) == 0)
                     {
                         // One start request is added per window, so a source shown in several
                         // windows queues duplicate start requests.
-                        scalerStartRequests.Add(new StartRequest(TargetGroups.Individual, deviceObject.DeviceID, StreamTypes.STRM, 1));
+                        scalerStartRequests.Add(new StartRequest(TargetGroups.NONE, deviceObject.DeviceID, StreamTypes.HDMI, 1, null));
                     }
                 }
             }
@@ -68,7 +68,7 @@ namespace Echo.IxtaRioTranslatorServer
             // property writes below are awaited but their outcome is discarded.
             bool scalerTurnOnSucceeded = await ProcessResponsesAsync(deviceAndDimensionsToSetScaler.Select(t =>
             {
-                SetScalerRequest req = new SetScalerRequest(TargetGroups.Individual, t.DeviceID, t.DestWidth, t.DestHeight);
+                SetScalerRequest req = new SetScalerRequest(TargetGroups.NONE, t.DeviceID, t.DestWidth, t.DestHeight);
                 return singleCommandRequestor.SetScalerRequest(req);
             }).ToList());
 
@@ -77,7 +77,7 @@ namespace Echo.IxtaRioTranslatorServer
             await ProcessResponsesAsync(
                     mustTurnOnScaler.Where(x => !x.Item1.MultiViewFullFPS && x.Item1.FPS > 30 && !x.Item1.FrameRateConvertorOn).Select(t =>
                     {
-                        SetPropertyRequest req = new SetPropertyRequest(TargetGroups.Individual, t.Item1.DeviceID, "nodes[SCALER:0].inputs[main:0].configuration.source.value", "1");
+                        SetPropertyRequest req = new SetPropertyRequest(TargetGroups.NONE, t.Item1.DeviceID, "nodes[SCALER:0].inputs[main:0].configuration.source.value", "1");
                         return singleCommandRequestor.SetProperty(req);
                     }).ToList());
 
@@ -86,7 +86,7 @@ namespace Echo.IxtaRioTranslatorServer
             await ProcessResponsesAsync(
                     mustTurnOnScaler.Where(x => x.Item1.MultiViewFullFPS && x.Item1.FrameRateConvertorOn).Select(t =>
                     {
-                        SetPropertyRequest req = new SetPropertyRequest(TargetGroups.Individual, t.Item1.DeviceID, "nodes[SCALER:0].inputs[main:0].configuration.source.value", "0");
+                        SetPropertyRequest req = new SetPropertyRequest(TargetGroups.NONE, t.Item1.DeviceID, "nodes[SCALER:0].inputs[main:0].configuration.source.value", "0");
                         return singleCommandRequestor.SetProperty(req);
                     }).ToList());
 
@@ -125,9 +125,9 @@ namespace Echo.IxtaRioTranslatorServer
         {
             var tasks = sourceDeviceIDs.Select(s =>
             {
-                DeviceOrDeviceGroupInformationRequest req = new DeviceOrDeviceGroupInformationRequest(TargetGroups.Individual,
+                DeviceOrDeviceGroupInformationRequest req = new DeviceOrDeviceGroupInformationRequest(TargetGroups.NONE,
                                                                  s,
-                                                                 InformationSubsets.ALL,
+                                                                 InformationSubsets.device,
                                                                  0, 0);
 
                 return singleCommandRequestor.GetDevices(req);
@@ -152,7 +152,7 @@ namespace Echo.IxtaRioTranslatorServer
 
             Response response = await singleCommandRequestor.CreateLayout(tm, layoutCreate);
 
-            if (response == null || response.Status == Response.Statuses.FAIL)
+            if (response == null || response.Status == Response.Statuses.ERROR)
             {
                 return false;
             }
@@ -172,7 +172,7 @@ namespace Echo.IxtaRioTranslatorServer
 
                 response = await singleCommandRequestor.SetLayoutWindow(backgroundwindow);
 
-                if (response == null || response.Status == Response.Statuses.FAIL)
+                if (response == null || response.Status == Response.Statuses.ERROR)
                 {
                     return false;
                 }
@@ -184,7 +184,7 @@ namespace Echo.IxtaRioTranslatorServer
 
                 response = await singleCommandRequestor.CreateLayout(tm, layoutCreate);
 
-                if (response == null || response.Status == Response.Statuses.FAIL)
+                if (response == null || response.Status == Response.Statuses.ERROR)
                 {
                     return false;
                 }
@@ -310,10 +310,10 @@ namespace Echo.IxtaRioTranslatorServer
                             DeviceObject device = r.ResponseResult.Devices[0];
 
                             var subscriptions = device.Subscriptions.Where(
-                                s => s.Type == StreamTypes.STRM && s.Status.State == StreamState.ACTIVE
+                                s => s.Type == StreamTypes.HDMI && s.Status.State == StreamState.STREAMING
                                 ).ToList();
 
-                            subscriptions.ForEach(s => requests.Add(new LeaveRequest(device.DeviceID, TargetGroups.Individual, s.Type, s.Index)));
+                            subscriptions.ForEach(s => requests.Add(new LeaveRequest(device.DeviceID, TargetGroups.NONE, s.Type, s.Index)));
                         }
                     }
                 }
@@ -330,7 +330,7 @@ namespace Echo.IxtaRioTranslatorServer
 
             // The leave targets the window's destination surface, using the destination type and
             // the surface as the index.
-            return ProcessResponsesAsync(receivers.Select(r => singleCommandRequestor.Leave(new LeaveRequest(r.Item4.Dest, TargetGroups.Individual, r.Item4.DestType, r.Item4.Surface))).ToList());
+            return ProcessResponsesAsync(receivers.Select(r => singleCommandRequestor.Leave(new LeaveRequest(r.Item4.Dest, TargetGroups.NONE, r.Item4.DestType, r.Item4.Surface))).ToList());
         }
 
         private Task<bool> JoinReceiversAsync(TransportMessage tm, LayoutConfigurationObject layoutConfiguration)
@@ -344,8 +344,8 @@ namespace Echo.IxtaRioTranslatorServer
                                                   w.SourceType,
                                                   w.IndexTX,
                                                   w.Dest,
-                                                  TargetGroups.Individual,
-                                                  StreamTypes.VSRC,
+                                                  TargetGroups.NONE,
+                                                  StreamTypes.HDMI,
                                                   w.IndexRX,
                                                   null,
                                                   null);

@@ -15,18 +15,10 @@ using Echo.Messages.Icron.Requests;
 using Echo.Messages.Aggregate;
 using Echo.Messages.Aggregate.Requests;
 using Echo.Messages.Aggregate.Responses;
-using Echo.Messages.VideoParameterCalculator;
-using Echo.Messages.VideoParameterCalculator.Requests;
-using Echo.Messages.VideoParameterCalculator.Responses;
 using Echo.Messages.Config;
-using Echo.Messages.RemoteCommands;
-using Echo.Messages.RemoteCommands.Responses;
 
 using Echo.IxtaRio.Requestor;
 #region Render method
-using Echo.Render.Requestor;
-using Echo.Messages.Render;
-using Echo.Messages.Render.Requests;
 using AptoResponses = Echo.Messages.IxtaRio.Responses;
 #endregion
 using Echo.Icron.Requestor;
@@ -104,13 +96,13 @@ namespace Echo.IxtaRioTranslatorServer
                     // A stream counts as started only when type, index and RUNNING state all
                     // match. Anything else, including a missing stream, queues a start.
                     StreamObject stream = device.Streams.Where(x => x.Type == w.SourceType && x.Index == w.IndexTX
-                        && x.Status.State == StreamState.RUNNING).FirstOrDefault();
+                        && x.Status.State == StreamState.STREAMING).FirstOrDefault();
 
                     if (stream == null)
                     {
                         // Two windows showing the same idle stream each add a request, so
                         // duplicate start requests can be sent.
-                        requests.Add(new StartRequest(TargetGroups.DESTINATION, w.Source, w.SourceType, w.IndexTX, string.Empty));
+                        requests.Add(new StartRequest(TargetGroups.NONE, w.Source, w.SourceType, w.IndexTX, string.Empty));
                     }
                 }
             }
@@ -124,11 +116,11 @@ namespace Echo.IxtaRioTranslatorServer
                 if (device != null)
                 {
                     StreamObject stream = device.Streams.Where(x => x.Type == audioConfig.SourceType && x.Index == audioConfig.IndexTX
-                        && x.Status.State == StreamState.RUNNING).FirstOrDefault();
+                        && x.Status.State == StreamState.STREAMING).FirstOrDefault();
 
                     if (stream == null)
                     {
-                        requests.Add(new StartRequest(TargetGroups.DESTINATION, audioConfig.Source, audioConfig.SourceType, audioConfig.IndexTX, string.Empty));
+                        requests.Add(new StartRequest(TargetGroups.NONE, audioConfig.Source, audioConfig.SourceType, audioConfig.IndexTX, string.Empty));
                     }
                 }
             }
@@ -166,7 +158,7 @@ namespace Echo.IxtaRioTranslatorServer
 
                                     return await singleCommandRequestor.SetVideoGenlock(request);
                                 }
-                            case OutputMode.WALL_SCALING:
+                            case OutputMode.GENLOCK_SCALING:
                                 {
                                     SetVideoGenlockScalingRequest request = new SetVideoGenlockScalingRequest(
                                         layoutConfiguration.DestinationGroups,
@@ -234,13 +226,13 @@ namespace Echo.IxtaRioTranslatorServer
                                 {
                                     // Any one difference triggers a full fastswitch request. The
                                     // aspect ratio is left null.
-                                    if (device.DisplayMode != DisplayMode.STRETCHFILL ||
+                                    if (device.DisplayMode != Echo.Messages.Enums.DisplayMode.FAST_SWITCHED_STRETCH ||
                                         device.Height != match.Item2.Height ||
                                         device.Width != match.Item2.Width ||
                                         device.FPS != (int)match.Item2.FrameRate)
                                     {
                                         SetVideoFastswitchRequest request = new SetVideoFastswitchRequest(
-                                            TargetGroups.DESTINATION,
+                                            TargetGroups.NONE,
                                             device.DeviceID,
                                             null,
                                             match.Item2.Width,
@@ -285,7 +277,7 @@ namespace Echo.IxtaRioTranslatorServer
                 audioConfiguration.SourceType,
                 audioConfiguration.IndexTX,
                 audioConfiguration.Dest,
-                TargetGroups.DESTINATION,
+                TargetGroups.NONE,
                 audioConfiguration.DestType,
                 audioConfiguration.IndexRX,
                 null,
@@ -303,7 +295,7 @@ namespace Echo.IxtaRioTranslatorServer
         /// </summary>
         private async Task<bool> SwitchStreamsAsync(TransportMessage tm, StreamConfigurationObject streamConfiguration)
         {
-            if (streamConfiguration.SourceType == StreamTypes.MANAGEMENT)
+            if (streamConfiguration.SourceType == StreamTypes.USB)
             {
                 //GetDeviceById
                 Messages.Config.Responses.GetDevicesByIDResponse response = await configurationSender.GetDevicesByIDAsync(encryptedAuthToken, new System.Collections.Generic.List<string>() { streamConfiguration.Dest, streamConfiguration.Source });
@@ -398,7 +390,7 @@ namespace Echo.IxtaRioTranslatorServer
                             // MAC and then on the old transmitter for the receiver's MAC. A
                             // missing ACK is only traced and does not stop the switch.
                             AcknowledgeResponse remResult = await icronRequestor.RemoveDevicePairing(new RemoveDevicePairingRequest(0, mac, icronRX.IP));
-                            if (remResult.Command != Commands.ACK)
+                            if (remResult.Command != Commands.ACKNOWLEDGE)
                             {
                                 _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SwitchStreamsAsync", "RemoveDevicePairingSync No ACK " + mac + " " + icronRX.IP);
                             }
@@ -414,19 +406,19 @@ namespace Echo.IxtaRioTranslatorServer
                 AcknowledgeResponse pairRxResult = await icronRequestor.PairToDevice(new PairToDeviceRequest(0, rxDevice.Icron.MACAddress, icronTX.IP));
                 // Pairing is likewise requested from both ends, each device given the other's MAC.
                 // Both are always attempted, even if the first is not acknowledged.
-                if (pairRxResult.Command != Commands.ACK)
+                if (pairRxResult.Command != Commands.ACKNOWLEDGE)
                 {
                     _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SwitchStreamsAsync", "pairRxResult No ACK " + rxDevice.Icron.MACAddress + " " + icronTX.IP);
                 }
                 AcknowledgeResponse pairTxResult = await icronRequestor.PairToDevice(new PairToDeviceRequest(0, txDevice.Icron.MACAddress, icronRX.IP));
-                if (pairTxResult.Command != Commands.ACK)
+                if (pairTxResult.Command != Commands.ACKNOWLEDGE)
                 {
                     _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SwitchStreamsAsync", "pairTxResult No ACK " + txDevice.Icron.MACAddress + " " + icronRX.IP);
 
                 }
 
                 // Success requires both pair commands to be acknowledged.
-                return pairRxResult.Command == Commands.ACK && pairTxResult.Command == Commands.ACK;
+                return pairRxResult.Command == Commands.ACKNOWLEDGE && pairTxResult.Command == Commands.ACKNOWLEDGE;
             }
             else
             {
@@ -434,8 +426,8 @@ namespace Echo.IxtaRioTranslatorServer
 
                 // BIDIRECTIONAL produces two switch requests, the forward one and the reverse one.
                 // Both sides use SourceType as the stream type.
-                if (streamConfiguration.StreamDirection == StreamDirection.BIDIRECTIONAL ||
-                    streamConfiguration.StreamDirection == StreamDirection.FORWARD)
+                if (streamConfiguration.StreamDirection == StreamDirection.BOTH ||
+                    streamConfiguration.StreamDirection == StreamDirection.TO_RX)
                 {
                     requests.Add(new SwitchRequest(
                         streamConfiguration.Source,
@@ -446,8 +438,8 @@ namespace Echo.IxtaRioTranslatorServer
                         streamConfiguration.IndexRX));
                 }
 
-                if (streamConfiguration.StreamDirection == StreamDirection.BIDIRECTIONAL ||
-                    streamConfiguration.StreamDirection == StreamDirection.REVERSE)
+                if (streamConfiguration.StreamDirection == StreamDirection.BOTH ||
+                    streamConfiguration.StreamDirection == StreamDirection.TO_TX)
                 {
                     // The reverse request swaps the devices and their indexes, so Dest transmits
                     // on IndexRX to Source on IndexTX.

@@ -2,14 +2,10 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using Echo.IxtaRio.Configuration;
-using Echo.IxtaRio.Log;
 using Echo.IxtaRio.Requestor;
 using Echo.Messages.Aggregate.Requests;
 using Echo.Messages.Aggregate.Responses;
-using Echo.Messages.Commands;
 using Echo.Messages.Enums;
-using Echo.Messages.Interfaces.Requests;
 using Echo.Messages.Requests;
 using Echo.Messages.Responses;
 using Echo.MessageProcessor;
@@ -27,7 +23,7 @@ namespace Echo.IxtaRioTranslatorServer
 		private async Task OnSetIcronIPRequestAsync(TransportMessage tm)
 		{
 			SetIcronIPRequest request;
-			_ = _rabbitHandler.Deserialize(tm.JSON, out request);
+			_rabbitHandler.Deserialize(tm.JSON, out request);
 
 			var result = await SetIcronIP(request.IPRequest);
 			var response = new SetIndividualIcronInfoResponse();
@@ -35,7 +31,7 @@ namespace Echo.IxtaRioTranslatorServer
 
 			// Any type other than Dynamic is reported as IPv4Static, matching SetIcronIP, which
 			// treats every non-Static type as DHCP only when not Static.
-			response.IcronInfo.NetworkMode = request.IPRequest.Type == IPAddressType.Dynamic ? NetworkMode.IPv4Dynamic : NetworkMode.IPv4Static;
+			response.IcronInfo.NetworkMode = request.IPRequest.Type == IPAddressType.dhcp ? NetworkMode.DHCP : NetworkMode.MANUAL;
 			response.IcronInfo.IP = request.IPRequest.Address;
 			response.IcronInfo.Subnet = request.IPRequest.Mask;
 			response.IcronInfo.Gateway = request.IPRequest.Gateway;
@@ -44,8 +40,8 @@ namespace Echo.IxtaRioTranslatorServer
 			// status.
 			if (result == false)
 			{
-				response.Status = Messages.Responses.Response.Statuses.Failure;
-				response.Error = new ResponseError(ResponseError.Errors.AptoTranslatorLayer, string.Empty);
+				response.Status = Messages.Responses.Response.Statuses.ERROR;
+				response.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, string.Empty);
 			}
 
 			await _rabbitHandler.SendResponseAsync(response, tm);
@@ -55,15 +51,15 @@ namespace Echo.IxtaRioTranslatorServer
 		{
 			SetIPsRequest request = null;
 
-			_ = _rabbitHandler.Deserialize(tm.JSON, out request);
+			_rabbitHandler.Deserialize(tm.JSON, out request);
 
 			// Starts as Failure so that only a confirmed batch result turns it into Success.
-			var response = new Echo.Messages.Responses.Response(Messages.Responses.Response.Statuses.Failure);
+			var response = new Echo.Messages.Responses.Response(Messages.Responses.Response.Statuses.ERROR);
 
 			var success = await SetIPsAsync(request);
 			if (success)
 			{
-				response.Status = Messages.Responses.Response.Statuses.Success;
+				response.Status = Messages.Responses.Response.Statuses.SUCCESS;
 			}
 
 			await _rabbitHandler.SendResponseAsync(response, tm);
@@ -71,7 +67,7 @@ namespace Echo.IxtaRioTranslatorServer
 
 		private async Task<bool> SetIcronIP(SetIPRequest request)
 		{
-			if (request.Type == IPAddressType.Static)
+			if (request.Type == IPAddressType.manual)
 			{
 				// IPAddress.Parse throws on a null or malformed address, mask or gateway, so a bad
 				// static request fails before any device call.

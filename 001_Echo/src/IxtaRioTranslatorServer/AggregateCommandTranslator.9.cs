@@ -6,17 +6,13 @@ using System.Threading.Tasks;
 
 using InstalledMap = System.Collections.Concurrent.ConcurrentDictionary<string, System.Collections.Concurrent.ConcurrentDictionary<System.Tuple<string, System.Type>, object>>;
 using Echo.Utilities;
-using Echo.Machine.Configuration;
 using Echo.Messages.AutoDiscover;
 using Echo.Messages.Enums;
 using Echo.Messages.Requests;
 using Echo.Messages.Responses;
 using static Echo.Utilities.Helpers;
-using Echo.Utilities.WindowsTasks;
-using EMSConfiguration = Echo.LicenseServer.EMSClient.EMSConfiguration;
 using Echo.IxtaRio.Requestor;
 using Echo.IxtaRio.Translator;
-using Echo.Messages.IxtaRio.EventHandlers;
 using Echo.Messages.IxtaRio.EventArgs.Fanout;
 using Echo.Messages.Aggregate.Responses;
 
@@ -33,7 +29,7 @@ namespace Echo.IxtaRioTranslatorServer
         private async Task<GetIndividualIcronInfoResponse> GetIcronInfo(string deviceID)
         {
             GetIndividualIcronInfoResponse response = new GetIndividualIcronInfoResponse();
-            response.Status = Response.Statuses.Success;
+            response.Status = Response.Statuses.SUCCESS;
             response.IcronInfo.DeviceID = deviceID;
             ConcurrentBag<IxtaRioRS232Translation> ixtaRioIPOctetList = new ConcurrentBag<IxtaRioRS232Translation>();
 
@@ -89,8 +85,8 @@ namespace Echo.IxtaRioTranslatorServer
                 {
                     _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, this.GetType().Name, "GetIcronInfo", "RS232 Switch to 1 failed for " + deviceID + ".  RequestID is -1.");
 
-                    response.Status = Response.Statuses.Failed;
-                    response.Error = new ResponseError(ResponseError.Errors.INPUT_MAP_FAILED, string.Empty);
+                    response.Status = Response.Statuses.ERROR;
+                    response.Error = new ResponseError(ResponseError.Errors.IO_ERROR, string.Empty);
                     return response;
                 }
 
@@ -99,7 +95,7 @@ namespace Echo.IxtaRioTranslatorServer
 
                 // One request object is reused for every read; only Data changes between
                 // registers.
-                SendRS232Request sendRS232Request = new SendRS232Request(TargetGroups.ByName, deviceID, 1, "");
+                SendRS232Request sendRS232Request = new SendRS232Request(TargetGroups.NONE, deviceID, 1, "");
                 // Each wait loop polls every 10 ms, and the budget is 10 * 100 = 1000 ms. Because
                 // the check is "greater than", the timeout fires after the 101st delay, at 1010 ms
                 // of accumulated delay.
@@ -320,14 +316,14 @@ namespace Echo.IxtaRioTranslatorServer
                 
                 // Releases the RS232 stream once every register has answered. If the stop fails,
                 // the whole call is reported as failed even though the values were read.
-                DeviceOrDeviceGroupInformationResponse singleStopRS232StreamResponse = await singleCommandRequestor.Stop(new StopRequest(TargetGroups.ByName, deviceID, StreamTypes.RS232, 0, false));
+                DeviceOrDeviceGroupInformationResponse singleStopRS232StreamResponse = await singleCommandRequestor.Stop(new StopRequest(TargetGroups.NONE, deviceID, StreamTypes.RS232, 0, false));
 
                 if (!singleStopRS232StreamResponse.IsSuccess)
                 {
                     _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, this.GetType().Name, "GetIcronInfo", $"RS232 Stop for 0 failed for {deviceID}: {singleStopRS232StreamResponse.Error?.Error}: {singleStopRS232StreamResponse.Error?.Message}.");
 
-                    response.Status = Response.Statuses.Failed;
-                    response.Error = new ResponseError(ResponseError.Errors.INPUT_MAP_FAILED, string.Empty);
+                    response.Status = Response.Statuses.ERROR;
+                    response.Error = new ResponseError(ResponseError.Errors.IO_ERROR, string.Empty);
                     return response;
                 }
 
@@ -340,7 +336,7 @@ namespace Echo.IxtaRioTranslatorServer
                     int? tmpNetworkMode = networkModeHit?.Value;
                     // Only a value of 0 gives Static. Any other value, or no NetworkMode reply at
                     // all, gives DHCP, because a missing value falls back to 1.
-                    icronInfo.NetworkMode = (tmpNetworkMode ?? 1) == 0 ? NetworkMode.Static : NetworkMode.DHCP;
+                    icronInfo.NetworkMode = (tmpNetworkMode ?? 1) == 0 ? NetworkMode.MANUAL : NetworkMode.DHCP;
 
                     // Each First call targets a type whose wait loop already saw a value, so a
                     // match is expected. Should one throw anyway, the catch below traces it and
@@ -360,11 +356,11 @@ namespace Echo.IxtaRioTranslatorServer
             catch (GetIcronInfoTimeoutException ex)
             {
                 _rabbitHandler.TraceError(this.GetType().Name, "GetIcronInfo", ex);
-                response.Status = Response.Statuses.Failed;
-                response.Error = new ResponseError(ResponseError.Errors.INPUT_MAP_FAILED, string.Empty);
+                response.Status = Response.Statuses.ERROR;
+                response.Error = new ResponseError(ResponseError.Errors.IO_ERROR, string.Empty);
 
                 // Sent even on timeout so the device is not left on the RS232 stream.
-                DeviceOrDeviceGroupInformationResponse singleStopRS232StreamResponse1 = await singleCommandRequestor.Stop(new StopRequest(TargetGroups.ByName, deviceID, StreamTypes.RS232, 0, false));
+                DeviceOrDeviceGroupInformationResponse singleStopRS232StreamResponse1 = await singleCommandRequestor.Stop(new StopRequest(TargetGroups.NONE, deviceID, StreamTypes.RS232, 0, false));
 
                 // Status and Error are already set to failed above; this branch only adds a trace
                 // of the stop failure.
@@ -372,8 +368,8 @@ namespace Echo.IxtaRioTranslatorServer
                 {
                     _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, this.GetType().Name, "GetIcronInfo", $"RS232 Stop for 0 failed for {deviceID}: {singleStopRS232StreamResponse1.Error?.Error}: {singleStopRS232StreamResponse1.Error?.Message}.");
 
-                    response.Status = Response.Statuses.Failed;
-                    response.Error = new ResponseError(ResponseError.Errors.INPUT_MAP_FAILED, string.Empty);
+                    response.Status = Response.Statuses.ERROR;
+                    response.Error = new ResponseError(ResponseError.Errors.IO_ERROR, string.Empty);
                     return response;
                 }
 
@@ -384,8 +380,8 @@ namespace Echo.IxtaRioTranslatorServer
                 // Covers any other failure, including the switch or a send throwing. The response
                 // is marked failed and the handler is still removed in finally.
                 _rabbitHandler.TraceError(this.GetType().Name, "GetIcronInfo", ex);
-                response.Status = Response.Statuses.Failed;
-                response.Error = new ResponseError(ResponseError.Errors.INPUT_MAP_FAILED, string.Empty);
+                response.Status = Response.Statuses.ERROR;
+                response.Error = new ResponseError(ResponseError.Errors.IO_ERROR, string.Empty);
                 return response;
             }
             finally

@@ -1,9 +1,6 @@
-using Echo.IxtaRio.DuplicationPreventer.Orchestrator;
-using Echo.IxtaRioAPI;
 using Echo.Configuration;
 using Echo.ConfigurationRabbitMQ;
 using Echo.Icron.Requestor;
-using Echo.Icron.Translator;
 using Echo.MessageProcessor;
 using Echo.MessageSerializerDeserializer;
 using Echo.Messages;
@@ -168,15 +165,15 @@ namespace Echo.IxtaRioTranslatorServer
                     // Make sure we've added this sourceID already, it might be in the list twice to dupe it off
                     if (level != StreamTypes.PIPBackground && !startSources.Any(x => x.Target == request.TXDevice.DeviceID && x.Type == level))
                     {
-                        startSources.Add(new StartRequest(TargetGroups.DeviceID, request.TXDevice.DeviceID, level, 0));
+                        startSources.Add(new StartRequest(TargetGroups.NONE, request.TXDevice.DeviceID, level, 0, null));
                     }
 
                     switch (level)
                     {
-                        case StreamTypes.Video:
+                        case StreamTypes.HDMI:
                             if (request.ClearLevels)
                             {
-                                resetDisplayArrays.Add(new DeviceArrayObject(rx.DeviceID));
+                                resetDisplayArrays.Add(new DeviceArrayObject(rx.DeviceID, 0, 0));
                             }
                             else
                             {
@@ -187,28 +184,28 @@ namespace Echo.IxtaRioTranslatorServer
                                 audioAndStreamTasks.Add(new Task(() =>
                                 {
                                     JoinRequest resetRequest = new JoinRequest(request.TXDevice.DeviceID, level, 0,
-                                        rx.DeviceID, TargetGroups.DeviceID, StreamTypes.None, 0, null, (VideoFormatArg)null);
+                                        rx.DeviceID, TargetGroups.NONE, StreamTypes.NONE, 0, null, (VideoFormatArg)null);
                                     singleCommandRequestor.Join(resetRequest);
                                 }));
                             }
                             break;
-                        case StreamTypes.Audio:
-                        case StreamTypes.BluRayAudio:
+                        case StreamTypes.AUDIO:
+                        case StreamTypes.HDMI_AUDIO:
                         case StreamTypes.PipAudio:
                             if (request.ClearLevels)
                             {
-                                resetAudios.Add(new AudioConfigurationObject(request.TXDevice.DeviceID, level, 0, TargetGroups.DeviceID, rx.DeviceID, level, 0));
+                                resetAudios.Add(new AudioConfigurationObject(request.TXDevice.DeviceID, level, 0, TargetGroups.NONE, rx.DeviceID, level, 0));
                             }
                             else
                             {
                                 audioAndStreamTasks.Add(new Task(() =>
                                 {
                                     OnAudioConfigurationObjectAsync(tm, new AudioConfigurationObject(
-                                        request.TXDevice.DeviceID, level, 0, TargetGroups.DeviceID, rx.DeviceID, level, 0));
+                                        request.TXDevice.DeviceID, level, 0, TargetGroups.NONE, rx.DeviceID, level, 0));
                                 }));
                             }
                             break;
-                        case StreamTypes.Data:
+                        case StreamTypes.RS232:
                         case StreamTypes.PIP:
                         case StreamTypes.PIPBackground:
                             if (request.ClearLevels)
@@ -224,7 +221,7 @@ namespace Echo.IxtaRioTranslatorServer
                                 }));
                             }
                             break;
-                        case StreamTypes.None:
+                        case StreamTypes.NONE:
                         default:
                             break;
                     }
@@ -251,7 +248,7 @@ namespace Echo.IxtaRioTranslatorServer
             _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "OnXYTakeClearAsync", string.Format("End {0}", tm));
 
             // The reply is always Success. Per-device outcomes are not folded into it.
-            XYTakeClearResponse response = new XYTakeClearResponse(Response.Statuses.Success);
+            XYTakeClearResponse response = new XYTakeClearResponse(Response.Statuses.SUCCESS, null, null);
             await _rabbitHandler.SendResponseAsync<XYTakeClearResponse>(response, tm);
         }
 
@@ -273,7 +270,7 @@ namespace Echo.IxtaRioTranslatorServer
 
 
             //if we are looking at sitting a zero client back to default, we need to re-set the client back to its default layout
-            if (e.Device.DeviceState == DeviceState.Online)
+            if (e.Device.DeviceState == DeviceState.CONNECTED)
             {
                 CopySettingsFromSourceRequest csfsr = new CopySettingsFromSourceRequest(e.EncryptedAuthToken, null, e.Device, new List<string>() { e.Device.DeviceID });
 
@@ -315,7 +312,7 @@ namespace Echo.IxtaRioTranslatorServer
                     // The first Online entry of each response is used. Failed responses, empty
                     // results and offline devices are dropped here, so none of the resets below
                     // touch them.
-                    DeviceObject realDev = response.ResponseResult.Devices.Where(x => x.DeviceState == DeviceState.Online).FirstOrDefault();
+                    DeviceObject realDev = response.ResponseResult.Devices.Where(x => x.DeviceState == DeviceState.CONNECTED).FirstOrDefault();
                     if (realDev != null)
                     {
                         da_devices.Add(realDev);
@@ -331,13 +328,13 @@ namespace Echo.IxtaRioTranslatorServer
             // Reset Monitors that appear to have bad values in their configuration of stream details
             // That can occur if an AMS shut Down during a use of the system
             foreach (DeviceObject d in 
-                da_devices.Where(x => x.DisplayMode != DisplayMode.Default || 
+                da_devices.Where(x => x.DisplayMode != Echo.Messages.Enums.DisplayMode.FAST_SWITCHED || 
                 x.Height != r.DisplayArrays[0].VICParameter.Height || 
                 x.Width != r.DisplayArrays[0].VICParameter.Width ||
                 x.FPS != (int)r.DisplayArrays[0].VICParameter.FrameRate))
             {
                 tasks.Add(singleCommandRequestor.SetVideoFastswitch(new SetVideoFastswitchRequest(
-                    TargetGroups.DeviceID,
+                    TargetGroups.NONE,
                     d.DeviceID, null, (int)r.DisplayArrays[0].VICParameter.Width, 
                     (int)r.DisplayArrays[0].VICParameter.Height, (int)r.DisplayArrays[0].VICParameter.FrameRate)));
             }
@@ -382,10 +379,10 @@ namespace Echo.IxtaRioTranslatorServer
                 }
 
                 // Disconnect streams that do not need to be connected
-                foreach (SubscriptionObject subObj in da_d.Subscriptions.Where(x => (x.Type == StreamTypes.Video || x.Type == StreamTypes.Audio ||
-                    x.Type == StreamTypes.BluRayAudio || x.Type == StreamTypes.PipAudio) && x.Status.State == StreamState.Online))
+                foreach (SubscriptionObject subObj in da_d.Subscriptions.Where(x => (x.Type == StreamTypes.HDMI || x.Type == StreamTypes.AUDIO ||
+                    x.Type == StreamTypes.HDMI_AUDIO || x.Type == StreamTypes.PipAudio) && x.Status.State == StreamState.STREAMING))
                 {
-                    LeaveRequest resetRequest = new LeaveRequest(da_d.DeviceID, TargetGroups.DeviceID, subObj.Type, subObj.Index);
+                    LeaveRequest resetRequest = new LeaveRequest(da_d.DeviceID, TargetGroups.NONE, subObj.Type, subObj.Index);
                     tasks.Add(singleCommandRequestor.Leave(resetRequest));
                 }
             }
@@ -393,7 +390,7 @@ namespace Echo.IxtaRioTranslatorServer
             // This is a blocking call inside an async method, and it lists every device, not just
             // the display arrays. An empty ID string with TargetGroups.All selects all devices.
             DeviceOrDeviceGroupInformationResponse devices = singleCommandRequestor.GetDevicesSync(
-                new DeviceOrDeviceGroupInformationRequest(TargetGroups.All, "", InformationSubsets.Set));
+                new DeviceOrDeviceGroupInformationRequest(TargetGroups.ALL, "", InformationSubsets.settings));
 
             if (devices.IsSuccess)
             {
@@ -403,7 +400,7 @@ namespace Echo.IxtaRioTranslatorServer
                 {
                     if (response.IsSuccess && response.ResponseResult.Devices != null && response.ResponseResult.Devices.Count > 0)
                     {
-                        DeviceObject device = response.ResponseResult.Devices.Where(x => x.DeviceState == DeviceState.Online).FirstOrDefault();
+                        DeviceObject device = response.ResponseResult.Devices.Where(x => x.DeviceState == DeviceState.CONNECTED).FirstOrDefault();
                         //check if the receiver is an Icron Device
                         //if so do what we normall do in the else but don't remove any usb paired devices
                         if (device != null && device.IsIcronChipPresent)
@@ -443,7 +440,7 @@ namespace Echo.IxtaRioTranslatorServer
                 // All() over an empty list is true. With no entries in resetTasks, the status is
                 // Success.
                 Response response = new Response(
-                    resetTasks.All(t => t.Result) ? Response.Statuses.Success : Response.Statuses.Failure);
+                    resetTasks.All(t => t.Result) ? Response.Statuses.SUCCESS : Response.Statuses.ERROR);
 
                 await _rabbitHandler.SendResponseAsync<Response>(response, tm);
             }

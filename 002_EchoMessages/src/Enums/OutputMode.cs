@@ -28,7 +28,11 @@ namespace Echo.Messages.Enums
         /// <summary>
         /// OUTPUT_ID, X, Y, WIDTH, HEIGHT
         /// </summary>
-        GENLOCK_SCALING = 4
+        GENLOCK_SCALING = 4,
+
+        MultiViewFastSwitching = 5,
+
+        WallFastSwitching = 6
 
     }
 }

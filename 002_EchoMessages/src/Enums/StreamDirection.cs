@@ -7,6 +7,7 @@ namespace Echo.Messages.Enums
     {
         TO_RX = 0,
         TO_TX = 1,
-        BOTH
+        BOTH,
+        Stop
     }
 }

@@ -18,6 +18,12 @@ namespace Echo.Messages.Enums
         RS232   = 0x04,
         INFRARED = 0x05,
         I2S_AUDIO = 0x06,
-	    USB = 0x07
+	    USB = 0x07,
+        NEWTEK_NDI_DIRECT = 0x08,
+        NEWTEK_NDI_DISCOVER = 0x09,
+        Multiview = 0x0A,
+        PIP = 0x0B,
+        PIPBackground = 0x0C,
+        PipAudio = 0x0D
     }
 }

@@ -26,7 +26,7 @@ namespace Echo.Messages.Requests
         /// The surface index and black flag come before delete in this order; mixing them up would
         /// compile silently.
         /// </summary>
-        public LayoutWindowRequest (string name, int index, int? horiz_position, int? vert_position, int? width, int? height, int? horiz_offset, int? vert_offset, int? surfaceIndex, bool? black, bool? delete)
+        public LayoutWindowRequest (string name, int index, int? horiz_position, int? vert_position, int? width, int? height, int? horiz_offset, int? vert_offset, int? surfaceIndex, bool? black = null, bool? delete = null)
         {
             this.Name = name;
             this.Index = index;
