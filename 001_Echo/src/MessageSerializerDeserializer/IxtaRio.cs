@@ -537,10 +537,10 @@ namespace Echo.MessageSerializerDeserializer
                 if (sourceDevice.HDMIDecoder != null)
                 {
                     value = sourceDevice.HDMIDecoder.HdcpSupportEnable.ToString();
-                    prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, " nodes[HDMI_DECODER:0].configuration.hdcp_support_enable", value);
+                    prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[HDMI_DECODER:0].configuration.hdcp_support_enable", value);
                     propList.Add(prop);
                     value = sourceDevice.HDMIDecoder.Hdcp22SupportDisable.ToString();
-                    prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, " nodes[HDMI_DECODER:0].configuration.hdcp_22_support_disable", value);
+                    prop = new SetPropertyRequest(TargetGroups.ALL, string.Empty, "nodes[HDMI_DECODER:0].configuration.hdcp_22_support_disable", value);
                     propList.Add(prop);
                 }
             }

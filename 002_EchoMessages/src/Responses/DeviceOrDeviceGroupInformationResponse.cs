@@ -78,7 +78,7 @@ namespace Echo.Messages.Responses
             "\"configuration\":{\"device_name\":\"DEVICE_ID\"},\"status\":{\"active\":true}," + MockStreamsJson + ",\"nodes\":[]}";
         private const string MockTransmitterJson = "{\"device_id\":\"DEVICE_ID\",\"identity\":{\"engine\":\"BLUERIVER_NT\",\"firmware_version\":\"4.1.0\",\"is_receiver\":false,\"is_transmitter\":true}," +
             "\"configuration\":{\"device_name\":\"DEVICE_ID\"},\"status\":{\"active\":true}," + MockStreamsJson + "," +
-            "\"nodes\":[{\"type\":\"HDMI_DECODER\",\"index\":0,\"configuration\":{\"edid\":\"00FFFFFFFFFFFF00\",\"hdcp_support_enable\":true,\"hdcp_22_support_disable\":false}}]}";
+            "\"nodes\":[{\"type\":\"HDMI_DECODER\",\"index\":0,\"configuration\":{\"edid\":\"00FFFFFFFFFFFF00\",\"hdcp_support_enable\":true,\"hdcp_22_support_disable\":false},\"status\":{},\"inputs\":[{\"name\":\"main\",\"index\":0,\"configuration\":{\"source\":{\"value\":0}}}]}]}";
 
         private static string MockDevicesJson(int receivers, int transmitters)
         {
