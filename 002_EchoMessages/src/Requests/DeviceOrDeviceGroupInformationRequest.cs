@@ -30,6 +30,7 @@ namespace Echo.Messages.Requests
         {
         }
 
+        [JsonConstructor]
         public DeviceOrDeviceGroupInformationRequest(TargetGroups targetGroup, string target, InformationSubsets subset, int mockRxDevices=0, int mockTxDevices=0)
         {
             TargetGroup = targetGroup;
