@@ -127,9 +127,9 @@ namespace Echo.ConfigurationFile
 
                 lock (_syncLock)
                 {
-                    var folder = this._folderConfig.GetDefaultFolder(EntityTypeEnum.Device);
+                    var folder = this._folderConfig.GetDefaultFolder(EntityTypeEnum.Transmitter);
                     var transmitters = this._devices.Where(d =>
-                                            d.DeviceState == DeviceState.Online &&
+                                            d.DeviceState == DeviceState.CONNECTED &&
                                             d.IsTransmitter &&
                                             !d.IsReceiver &&
                                             string.IsNullOrEmpty(d.FolderID)).Select(d => d.DeviceID).ToList();
@@ -139,7 +139,7 @@ namespace Echo.ConfigurationFile
                         setDataChanged = true;
                     }
 
-                    var newFolder = this._folderConfig.GetDefaultFolder(EntityTypeEnum.DisplayArrayLayout);
+                    var newFolder = this._folderConfig.GetDefaultFolder(EntityTypeEnum.Layout);
                     var layouts = this._layouts.Where(l =>
                                             string.IsNullOrEmpty(l.FolderID)).Select(l => l.ID.ToString()).ToList();
                     if (layouts.Count > 0)
@@ -149,14 +149,14 @@ namespace Echo.ConfigurationFile
                     }
 
                     var order = this._devices.Count(d =>
-                                            d.DeviceState == DeviceState.Online &&
+                                            d.DeviceState == DeviceState.CONNECTED &&
                                             d.IsReceiver &&
                                             !d.IsTransmitter) > 0 ? this._devices.Where(d =>
-                                            d.DeviceState == DeviceState.Online &&
+                                            d.DeviceState == DeviceState.CONNECTED &&
                                             d.IsReceiver &&
                                             !d.IsTransmitter).Max(d => d.Order) : 0;
                     var resortedTxs = this._devices.Where(d =>
-                                            d.DeviceState == DeviceState.Online &&
+                                            d.DeviceState == DeviceState.CONNECTED &&
                                             d.IsReceiver &&
                                             !d.IsTransmitter)
                                         .GroupBy(d => d.Order)
@@ -171,14 +171,14 @@ namespace Echo.ConfigurationFile
                     }
 
                     order = this._devices.Count(d =>
-                                            d.DeviceState == DeviceState.Online &&
+                                            d.DeviceState == DeviceState.CONNECTED &&
                                             d.IsTransmitter &&
                                             !d.IsReceiver) > 0 ? this._devices.Where(d =>
-                                            d.DeviceState == DeviceState.Online &&
+                                            d.DeviceState == DeviceState.CONNECTED &&
                                             d.IsTransmitter &&
                                             !d.IsReceiver).Max(d => d.Order) : 0;
                     var shiftTxs = this._devices.Where(d =>
-                                            d.DeviceState == DeviceState.Online &&
+                                            d.DeviceState == DeviceState.CONNECTED &&
                                             d.IsTransmitter &&
                                             !d.IsReceiver)
                                         .GroupBy(d => d.Order)
@@ -270,7 +270,7 @@ namespace Echo.ConfigurationFile
                 var requestingUser = this.GetUserByAuthToken(encryptedAuthToken);
                 lock(_syncLock)
                 {
-                    return this._devices.Where(d => d.DeviceState == DeviceState.Online && HasAccessTo(requestingUser, d)).ToList();
+                    return this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && HasAccessTo(requestingUser, d)).ToList();
                 }
 
             }
@@ -313,9 +313,9 @@ namespace Echo.ConfigurationFile
                                 if (icronDevice != null)
                                 {
                                     this.UpdateIcron(this._encryptedAuthToken, rec.DeviceID, new IcronObject(
-                                        icronDevice.Mode == NetworkAcquisitionMode.DHCP ? NetworkMode.Dynamic : NetworkMode.Fixed,
+                                        icronDevice.Mode == NetworkAcquisitionMode.DHCP ? NetworkMode.DHCP : NetworkMode.MANUAL,
                                         icronDevice.IP, icronDevice.Subnet, icronDevice.Gateway, icronDevice.FilterStrategy,
-                                        IcronObject.UpdateFunction.UpdateFromDevice));
+                                        IcronObject.UpdateFunction.ALL));
                                 }
                                 this.UpdateDevice(this._encryptedAuthToken, item);
                                 devicesImpacted.Item2.Add(rec.DeviceID?.ToLower());
@@ -325,9 +325,9 @@ namespace Echo.ConfigurationFile
                                 if (icronDevice != null)
                                 {
                                     item.Icron = new IcronObject(
-                                        icronDevice.Mode == NetworkAcquisitionMode.DHCP ? NetworkMode.Dynamic : NetworkMode.Fixed,
+                                        icronDevice.Mode == NetworkAcquisitionMode.DHCP ? NetworkMode.DHCP : NetworkMode.MANUAL,
                                         icronDevice.IP, icronDevice.Subnet, icronDevice.Gateway, icronDevice.FilterStrategy,
-                                        IcronObject.UpdateFunction.UpdateFromDevice);
+                                        IcronObject.UpdateFunction.ALL);
                                 }
                                 if (this.AddDevice(this._encryptedAuthToken, item))
                                 {
@@ -363,7 +363,7 @@ namespace Echo.ConfigurationFile
 
                     foreach (DeviceObject rec in this._devices.Where(x => !x.MockDevice && x.Error == null && !devices.Any(z => z.DeviceID?.ToLower() == x.DeviceID?.ToLower())))
                     {
-                        rec.Error = new DeviceError(rec.DeviceID, DeviceError.Reasons.DeviceDisconnected, "The device is disconnected from the network.");
+                        rec.Error = new DeviceError(rec.DeviceID, DeviceError.Reasons.DEVICE_DISCONNECTED, "The device is disconnected from the network.");
                         if (!devicesImpacted.Item2.Contains(rec.DeviceID.ToLower()))
                         {
                             devicesImpacted.Item2.Add(rec.DeviceID.ToLower());
@@ -538,14 +538,14 @@ namespace Echo.ConfigurationFile
                 {
                     tmpDevices = new List<DeviceObject>(this._devices);
                 }
-                if (target == TargetGroups.Destinations)
+                if (target == TargetGroups.ALL_RX)
                 {
-                    ret = tmpDevices.Where(d => d.DeviceState == DeviceState.Online && d.IsReceiver && indexList.Contains(d.XYSwitchIndex) && this.HasAccessTo(requestingUser, d))
+                    ret = tmpDevices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsReceiver && indexList.Contains(d.XYSwitchIndex) && this.HasAccessTo(requestingUser, d))
                         .ToList();
                 }
-                if (target == TargetGroups.Source)
+                if (target == TargetGroups.ALL_TX)
                 {
-                    ret = tmpDevices.Where(d => d.DeviceState == DeviceState.Online && d.IsTransmitter && indexList.Contains(d.XYSwitchIndex) && this.HasAccessTo(requestingUser, d))
+                    ret = tmpDevices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsTransmitter && indexList.Contains(d.XYSwitchIndex) && this.HasAccessTo(requestingUser, d))
                         .ToList();
                 }
                 return ret;
@@ -578,9 +578,9 @@ namespace Echo.ConfigurationFile
                     }
                     device.DirectoryGroups = this.addDefaultAdminGroup(device.DirectoryGroups);
                     this.CheckXYSwitchIndex(device);
-                    device.FolderID = this._folderConfig.GetDefaultFolder(EntityTypeEnum.Device).ID;
-                    device.Order = (uint)(device.IsTransmitter ? ((this._devices.Where(d => d.DeviceState == DeviceState.Online && d.IsTransmitter).Count() > 0) ? this._devices.Where(d => d.DeviceState == DeviceState.Online && d.IsTransmitter).Max(d=> d.Order)+1 : 0) 
-                        : ((this._devices.Where(d => d.DeviceState == DeviceState.Online && d.IsReceiver).Count() > 0) ? this._devices.Where(d => d.DeviceState == DeviceState.Online && d.IsReceiver).Max(d=> d.Order)+1 : 0));
+                    device.FolderID = this._folderConfig.GetDefaultFolder(EntityTypeEnum.Transmitter).ID;
+                    device.Order = (uint)(device.IsTransmitter ? ((this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsTransmitter).Count() > 0) ? this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsTransmitter).Max(d=> d.Order)+1 : 0) 
+                        : ((this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsReceiver).Count() > 0) ? this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsReceiver).Max(d=> d.Order)+1 : 0));
                     this._devices.Add(device);
                     if (writeNow)
                     {
@@ -685,11 +685,11 @@ namespace Echo.ConfigurationFile
                         var index = this._devices.IndexOf(rec);
                         if (index != -1)
                         {
-                            if (!device.UpdateItem.HasFlag(DeviceObject.UpdateItemOptions.MultiViewFullFPSOnly))
+                            if (!device.UpdateItem.HasFlag(DeviceObject.UpdateItemOptions.MULTIVIEWFPS))
                             {
                                 device.MultiViewFullFPS = rec.MultiViewFullFPS;
                             }
-                            if (!device.UpdateItem.HasFlag(DeviceObject.UpdateItemOptions.XYSwitchLockOnly))
+                            if (!device.UpdateItem.HasFlag(DeviceObject.UpdateItemOptions.XYLOCK))
                             {
                                 device.XYSwitchLock = rec.XYSwitchLock;
                             }
@@ -752,9 +752,9 @@ namespace Echo.ConfigurationFile
                     lock (this._syncLock)
                     {
                         device.XYSwitchIndex = (uint)(device.IsTransmitter ? 
-                            ((this._devices.Where(d => d.DeviceState == DeviceState.Online && d.IsTransmitter).Count() > 0) ? 
-                            this._devices.Where(d => d.DeviceState == DeviceState.Online && d.IsTransmitter).Max(d => d.XYSwitchIndex) + 1 : 1) 
-                        : ((this._devices.Where(d => d.DeviceState == DeviceState.Online && d.IsReceiver).Count() > 0) ? this._devices.Where(d => d.DeviceState == DeviceState.Online && d.IsReceiver).Max(d => d.XYSwitchIndex) + 1 : 1));
+                            ((this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsTransmitter).Count() > 0) ? 
+                            this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsTransmitter).Max(d => d.XYSwitchIndex) + 1 : 1) 
+                        : ((this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsReceiver).Count() > 0) ? this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsReceiver).Max(d => d.XYSwitchIndex) + 1 : 1));
                     }
                 }
             }
@@ -769,7 +769,7 @@ namespace Echo.ConfigurationFile
             Dictionary<string, uint> ret = new Dictionary<string, uint>();
             lock(_syncLock)
             {
-                var devices = this._devices.Where(d =>  d.DeviceState == DeviceState.Online && deviceIDList.Contains(d.DeviceID) && d.IsTransmitter && !d.IsReceiver && d.FolderID != folderID)
+                var devices = this._devices.Where(d =>  d.DeviceState == DeviceState.CONNECTED && deviceIDList.Contains(d.DeviceID) && d.IsTransmitter && !d.IsReceiver && d.FolderID != folderID)
                     .OrderBy(d => d.Order).ToList();
                 foreach (var device in devices)
                 {
@@ -805,14 +805,14 @@ namespace Echo.ConfigurationFile
         {
             lock(this._syncLock)
             {
-                var devices = sortDirection == SortDirection.Ascending?
-                    this._devices.Where(d => d.DeviceState == DeviceState.Online && d.FolderID == folderID && d.IsTransmitter && !d.IsReceiver)
+                var devices = sortDirection == SortDirection.AtoZ?
+                    this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.FolderID == folderID && d.IsTransmitter && !d.IsReceiver)
                         .OrderBy(d => d.Configuration.DeviceName)
                         .ToDictionary(d => d.DeviceID, d => d.Order) :
-                        this._devices.Where(d => d.DeviceState == DeviceState.Online && d.FolderID == folderID && d.IsTransmitter && !d.IsReceiver)
+                        this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.FolderID == folderID && d.IsTransmitter && !d.IsReceiver)
                         .OrderByDescending(d => d.Configuration.DeviceName)
                         .ToDictionary(d => d.DeviceID, d => d.Order);
-                var devicesToUpdate = this._devices.Where(d => d.DeviceState == DeviceState.Online && d.Order >= devices.Min(kvp => kvp.Value) && d.Order <= devices.Max(kvp => kvp.Value) && d.IsTransmitter && !d.IsReceiver)
+                var devicesToUpdate = this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.Order >= devices.Min(kvp => kvp.Value) && d.Order <= devices.Max(kvp => kvp.Value) && d.IsTransmitter && !d.IsReceiver)
                         .OrderBy(d => d.Order)
                         .ToDictionary(d => d.DeviceID, d => d.Order);
                 devices = Helpers.ReOrderShift(devicesToUpdate, devices);
@@ -843,9 +843,9 @@ namespace Echo.ConfigurationFile
             lock(this._syncLock)
             {
                 var currentDevice = this._devices.FirstOrDefault(d => d.DeviceID == deviceID);
-                var devices = (currentDevice.Order > order ? this._devices.Where(d => d.DeviceState == DeviceState.Online && d.Order >= order && d.Order <= currentDevice.Order && d.IsTransmitter && !d.IsReceiver)
+                var devices = (currentDevice.Order > order ? this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.Order >= order && d.Order <= currentDevice.Order && d.IsTransmitter && !d.IsReceiver)
                         .ToDictionary(d => d.DeviceID, d => d.Order) : 
-                        this._devices.Where(d => d.DeviceState == DeviceState.Online && d.Order >= currentDevice.Order && d.Order <= order && d.IsTransmitter && !d.IsReceiver)
+                        this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.Order >= currentDevice.Order && d.Order <= order && d.IsTransmitter && !d.IsReceiver)
                         .ToDictionary(d => d.DeviceID, d => d.Order));
 
                 devices = Helpers.ReOrderShift(devices, new KeyValuePair<string, uint>(deviceID, order));
@@ -1170,26 +1170,26 @@ namespace Echo.ConfigurationFile
             {
                 this._folderConfig.CheckDeleteFolder(folderToDelete.ID);
                 var newFolder = this._folderConfig.FolderList.FirstOrDefault(f => f.ID == newFolderID && f.EntityType == folderToDelete.EntityType);
-                if (newFolder == null || (entityType == EntityTypeEnum.Device && deleteEntities))
+                if (newFolder == null || (entityType == EntityTypeEnum.Transmitter && deleteEntities))
                 {
                     newFolder = this._folderConfig.GetDefaultFolder(folderToDelete.EntityType);
                 }
                 folderInfo.NewFolderID = newFolder.ID;
                 switch (folderToDelete.EntityType)
                 {
-                    case EntityTypeEnum.Device:
+                    case EntityTypeEnum.Transmitter:
                         lock (this._syncLock)
                         {
-                            var devices = this._devices.Where(d => d.DeviceState == DeviceState.Online && d.IsTransmitter && !d.IsReceiver && d.FolderID == folderID).Select(d => d.DeviceID).ToList();
+                            var devices = this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && d.IsTransmitter && !d.IsReceiver && d.FolderID == folderID).Select(d => d.DeviceID).ToList();
                             if (devices.Count > 0)
                             {
                                 var transmitters = this.UpdateTransmitterFolder(devices, newFolder.ID);
-                                folderInfo.AffectedEntityList = this._devices.Where(d => d.DeviceState == DeviceState.Online && transmitters.Select(t => t.Key).Contains(d.DeviceID))
+                                folderInfo.AffectedEntityList = this._devices.Where(d => d.DeviceState == DeviceState.CONNECTED && transmitters.Select(t => t.Key).Contains(d.DeviceID))
                                     .Select(d => new FolderDeleteInfo.AffectedEntity(d.DeviceID, d.Order, d.FolderID, false)).ToList();
                             }
                         }
                         break;
-                    case EntityTypeEnum.DisplayArrayLayout:
+                    case EntityTypeEnum.Layout:
                         var layoutIDList = this._layouts.Where(l => l.FolderID == folderID).Select(l => l.ID.ToString()).ToList();
                         if (layoutIDList.Count > 0 && !deleteEntities)
                         {
@@ -1353,7 +1353,7 @@ namespace Echo.ConfigurationFile
                 }
                 layout.ID = Guid.NewGuid();
                 layout.XYSwitchIndex = (uint)(this._layouts.Count>0? this._layouts.Max(l=> l.XYSwitchIndex) +1 : 1);
-                layout.FolderID = string.IsNullOrEmpty(layout.FolderID) ? this._folderConfig.GetDefaultFolder(EntityTypeEnum.DisplayArrayLayout).ID : layout.FolderID;
+                layout.FolderID = string.IsNullOrEmpty(layout.FolderID) ? this._folderConfig.GetDefaultFolder(EntityTypeEnum.Layout).ID : layout.FolderID;
                 layout.Order = (uint)(this._layouts.Count > 0 ? this._layouts.Max(l => l.Order) + 1 : 0);
                 this._layouts.Add(layout);
                 if (writeNow)
@@ -1508,7 +1508,7 @@ namespace Echo.ConfigurationFile
 
         public Dictionary<string, uint> ReOrderShiftLayout(string folderID, SortDirection sortDirection, bool writeNow = false)
         {
-            var layouts = sortDirection == SortDirection.Ascending ?
+            var layouts = sortDirection == SortDirection.AtoZ ?
                 this._layouts.Where(l => l.FolderID == folderID)
                     .OrderBy(l => l.Name)
                     .ToDictionary(l => l.ID.ToString(), l => l.Order) :
@@ -1839,11 +1839,11 @@ namespace Echo.ConfigurationFile
             {
                 if (string.IsNullOrEmpty(userID))
                 {
-                    return new LoginResult(LoginStatus.BlankUserID, string.Empty, string.Empty);
+                    return new LoginResult(LoginStatus.UserIDEmpty, string.Empty, string.Empty);
                 }
                 if (string.IsNullOrEmpty(plainTextPassword))
                 {
-                    return new LoginResult(LoginStatus.BlankPassword, string.Empty, string.Empty);
+                    return new LoginResult(LoginStatus.PasswordEmpty, string.Empty, string.Empty);
                 }
 
                 var user = this._users.FirstOrDefault(u => String.Equals(u.UserID, userID, StringComparison.OrdinalIgnoreCase));
@@ -1853,18 +1853,18 @@ namespace Echo.ConfigurationFile
                 }
                 if (user.SaltAndPasswordHashes == null)
                 {
-                    return new LoginResult(LoginStatus.InvalidPassword, string.Empty, string.Empty);
+                    return new LoginResult(LoginStatus.Failed, string.Empty, string.Empty);
                 }
                 if (user.SaltAndPasswordHashes.Count() == 0)
                 {
-                    return new LoginResult(LoginStatus.InvalidPassword, string.Empty, string.Empty);
+                    return new LoginResult(LoginStatus.Failed, string.Empty, string.Empty);
                 }
                 if (user.IsLocked)
                 {
                     return new LoginResult(LoginStatus.Locked, string.Empty, string.Empty);
                 }
                 var resp = this.ValidatePassword(ref user, plainTextPassword);
-                if (resp != LoginStatus.LoggedIn)
+                if (resp != LoginStatus.Success)
                 {
                     return new LoginResult(resp, string.Empty, string.Empty);
                 }
@@ -1880,7 +1880,7 @@ namespace Echo.ConfigurationFile
             }
             catch (Exception)
             {
-                return new LoginResult(LoginStatus.InvalidPassword, string.Empty, string.Empty);
+                return new LoginResult(LoginStatus.Failed, string.Empty, string.Empty);
             }
         }
 
@@ -1927,7 +1927,7 @@ namespace Echo.ConfigurationFile
                     throw new Exception("The User is Locked");
                 }
                 var resp = this.ValidatePassword(ref requestingUser, oldPlainTextPassword);
-                if (resp != LoginStatus.LoggedIn)
+                if (resp != LoginStatus.Success)
                 {
                     throw new Exception("The Old Password is invalid - " + resp.ToString());
                 }
@@ -1975,9 +1975,9 @@ namespace Echo.ConfigurationFile
                     user.IsLocked = true;
                     return LoginStatus.Locked;
                 }
-                return LoginStatus.InvalidPassword;
+                return LoginStatus.Failed;
             }
-            return LoginStatus.LoggedIn;
+            return LoginStatus.Success;
         }
 
         private void saveUsersToFile()
@@ -2312,7 +2312,7 @@ namespace Echo.ConfigurationFile
             lock (this._syncLock)
             {
                 List<DeviceObject> ret = new List<DeviceObject>();
-                var receivers = this._devices.Where(x => x.DeviceState == DeviceState.Online && x.IsReceiver).Select(z => z.DeviceID.ToUpper()).ToList();
+                var receivers = this._devices.Where(x => x.DeviceState == DeviceState.CONNECTED && x.IsReceiver).Select(z => z.DeviceID.ToUpper()).ToList();
                 var daDevices = this._displayArrays.SelectMany(x => x.Devices.Select(z => z.DeviceID.ToUpper())).ToList();
                 var devicesDAs = receivers.Where(x => !daDevices.Contains(x.ToUpper())).Distinct().ToList();
                 return this._devices.Where(x => devicesDAs.Contains(x.DeviceID.ToUpper())).Distinct().ToList();
@@ -2355,7 +2355,7 @@ namespace Echo.ConfigurationFile
 
         public Guid CreateSystemGenDisplayArray(DeviceObject device)
         {
-            if (device.DeviceState == DeviceState.Online && !this._displayArrays.Exists(x => x.SystemGenerated && x.Name.ToUpper() == device.SystemGenDisplayArrayName.ToUpper()))
+            if (device.DeviceState == DeviceState.CONNECTED && !this._displayArrays.Exists(x => x.SystemGenerated && x.Name.ToUpper() == device.SystemGenDisplayArrayName.ToUpper()))
             {
                 var devices = new List<DeviceArrayObject>();
                 devices.Add(new DeviceArrayObject(device.DeviceID, 0, 0));

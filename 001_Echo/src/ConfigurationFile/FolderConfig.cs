@@ -87,13 +87,13 @@ namespace Echo.ConfigurationFile
         /// </summary>
         private readonly List<DefaultFolderID> _defaultFolderIDList = new List<DefaultFolderID>()
         {
-            new DefaultFolderID("00000000-0000-0000-0000-000000000000", EntityTypeEnum.File),
-            new DefaultFolderID("11111111-1111-1111-1111-111111111111", EntityTypeEnum.Mailbox),
-            new DefaultFolderID("22222222-2222-2222-2222-222222222222", EntityTypeEnum.Process),
-            new DefaultFolderID("33333333-3333-3333-3333-333333333333", EntityTypeEnum.Printer),
-            new DefaultFolderID("44444444-4444-4444-4444-444444444444", EntityTypeEnum.Port),
-            new DefaultFolderID("55555555-5555-5555-5555-555555555555", EntityTypeEnum.OpticalDrive),
-            new DefaultFolderID("66666666-6666-6666-6666-666666666666", EntityTypeEnum.Storage)
+            new DefaultFolderID("00000000-0000-0000-0000-000000000000", EntityTypeEnum.Transmitter),
+            new DefaultFolderID("11111111-1111-1111-1111-111111111111", EntityTypeEnum.Receiver),
+            new DefaultFolderID("22222222-2222-2222-2222-222222222222", EntityTypeEnum.Layout),
+            new DefaultFolderID("33333333-3333-3333-3333-333333333333", EntityTypeEnum.DisplayArray),
+            new DefaultFolderID("44444444-4444-4444-4444-444444444444", EntityTypeEnum.Controller),
+            new DefaultFolderID("55555555-5555-5555-5555-555555555555", EntityTypeEnum.User),
+            new DefaultFolderID("66666666-6666-6666-6666-666666666666", EntityTypeEnum.Icron)
         };
 
         /// <summary>
@@ -122,13 +122,13 @@ namespace Echo.ConfigurationFile
         #endregion Default Folder Created event and class
 
         /// <summary>
-        /// Only Process and File defaults are created up front. Other types get their default
-        /// folder lazily, through GetDefaultFolder.
+        /// Only the Layout and Transmitter defaults are created up front. Other types get their
+        /// default folder lazily, through GetDefaultFolder.
         /// </summary>
         private void CreateNewFile()
         {
-            CreateDefaultFolder(EntityTypeEnum.Process);
-            CreateDefaultFolder(EntityTypeEnum.File);
+            CreateDefaultFolder(EntityTypeEnum.Layout);
+            CreateDefaultFolder(EntityTypeEnum.Transmitter);
             PerformSave();
         }
 

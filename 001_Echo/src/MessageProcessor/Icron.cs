@@ -43,16 +43,17 @@ namespace Echo.MessageProcessor
             activeObject.Enqueue(() =>
             {
                 int messageID = (int)(NextRequestID | 0xFF000000);
+                bool sent;
                 if (this.IsBroadcast(destinationRoutingKey))
                 {
-                    this.SendBroadcast(this.udpClient, base64Cmd, messageID);
+                    sent = this.SendBroadcast(this.udpClient, base64Cmd, messageID);
                 }
                 else
                 {
-                    this.Send(this.udpClient, base64Cmd, messageID, destinationRoutingKey);
+                    sent = this.Send(this.udpClient, base64Cmd, messageID, destinationRoutingKey);
                 }
-                tcs.SetResult(true);
-                return true;
+                tcs.SetResult(sent);
+                return sent;
             });
             return tcs.Task;
         }
@@ -82,12 +83,12 @@ namespace Echo.MessageProcessor
             TaskCompletionSource<TransportMessage> tcs = new TaskCompletionSource<TransportMessage>();
             activeObject.Enqueue(() =>
             {
-                return this.DoRequest(tcs, requestType, base64Cmd, destinationRoutingKey, replyTo, correlationID);
+                return this.DoRequest(tcs, requestType, base64Cmd, destinationRoutingKey, replyTo, correlationID, requestProcessingTimeoutInMilliseconds);
             });
             return tcs.Task;
         }
 
-        private bool DoRequest(TaskCompletionSource<TransportMessage> tcs, string requestType, string base64Cmd, string destinationRoutingKey, string replyTo, string correlationID)
+        private bool DoRequest(TaskCompletionSource<TransportMessage> tcs, string requestType, string base64Cmd, string destinationRoutingKey, string replyTo, string correlationID, double requestProcessingTimeoutInMilliseconds)
         {
             int messageID = NextRequestID;
             if (!this.dictWaitingRequests.ContainsKey(messageID))
@@ -95,6 +96,20 @@ namespace Echo.MessageProcessor
                 {
                     tcs.SetResult(r);
                 });
+            // A request nobody answers completes as a negative acknowledgement (a bare header)
+            // after its timeout.
+            activeObject.Schedule(() =>
+            {
+                if (this.dictWaitingRequests.Remove(messageID))
+                {
+                    byte[] nack = new byte[10];
+                    Array.Copy(BitConverter.GetBytes(unchecked((int)0xA2F4032F)), 0, nack, 0, 4);
+                    Array.Copy(BitConverter.GetBytes(messageID), 0, nack, 4, 4);
+                    nack[9] = (byte)Messages.Commands.NEGATIVE_ACKNOWLEDGE;
+                    tcs.SetResult(new TransportMessage(nack));
+                }
+                return true;
+            }, requestProcessingTimeoutInMilliseconds);
             if (this.IsBroadcast(destinationRoutingKey))
             {
                 return this.SendBroadcast(this.udpClient, base64Cmd, messageID);
@@ -229,6 +244,8 @@ namespace Echo.MessageProcessor
             NetworkChange.NetworkAddressChanged += NetworkChange_NetworkAddressChanged;
 
             udpClient = new UdpClient(ICRON_PORT);
+            // Subnet broadcasts need the broadcast option on Linux.
+            udpClient.EnableBroadcast = true;
             broadcastAddress = IPInformation.GetBroadcastAddress(WindowsManagement.GetLocalIPFromLocalMACRepository(this.traceToNLog), WindowsManagement.GetSubnetMaskFromLocalMACRepository(this.traceToNLog));
             udpClient.BeginReceive(new AsyncCallback(this.OnReceiveComplete), udpClient);
         }
