@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Text;
+using Echo.Icron.Requestor;
+using Echo.IcronTranslatorServer;
+using Echo.Utilities;
+using IcronExtender;
+using IcronHelper = Echo.IcronTranslatorServerHelper.Helper;
+
+namespace Echo.Tests
+{
+    /// <summary>
+    /// Two extender stand-ins (a LEX and a REX) in a network namespace of the test's own, reached from
+    /// this machine through a veth pair, and the Icron translator and requestor that
+    /// IcronTranslatorServerHelper builds. LocalMACs.txt names the host's end, so the host broadcasts
+    /// into that network only.
+    /// </summary>
+    internal sealed class UsbExtenders : IDisposable
+    {
+        public const string HostIP = "10.61.0.1", LexIP = "10.61.0.2", RexIP = "10.61.0.3", NobodyIP = "10.61.0.9";
+        public const string LexMac = "020000000A01", RexMac = "020000000A02";
+        private const string HostLink = "echo-icron-h", DeviceLink = "echo-icron-d";
+
+        public readonly SingleCommandTranslator Translator;
+        public readonly ITranslatorRequestor Requestor;
+        private readonly NetworkNamespace network;
+        private readonly ExtenderSegment segment;
+
+        public UsbExtenders()
+        {
+            network = new NetworkNamespace("echo-icron");
+            NetworkNamespace.Exec("ip", "link add " + HostLink + " type veth peer name " + DeviceLink + " netns " + network.Name);
+            NetworkNamespace.Exec("ip", "addr add " + HostIP + "/24 dev " + HostLink);
+            NetworkNamespace.Exec("ip", "link set " + HostLink + " up");
+            network.Ip("addr add " + LexIP + "/24 dev " + DeviceLink);
+            network.Ip("addr add " + RexIP + "/24 dev " + DeviceLink);
+            network.Ip("link set " + DeviceLink + " up");
+            segment = new ExtenderSegment(new[] { new Extender(LexMac, LexIP, true), new Extender(RexMac, RexIP, false) });
+            network.Run(segment.Start);
+
+            Directory.CreateDirectory(WelrolorPath.ConfigDirectory);
+            File.WriteAllText(WelrolorPath.LocalMACsFilePath, "[{\"Description\":\"" + HostLink + "\",\"MACAddress\":\"02-00-00-00-0A-00\",\"MACType\":\"Ethernet\"}]", Encoding.UTF8);
+
+            ServerOptions options = Broker.Options();
+            Translator = IcronHelper.ResolveSingleCommandTranslator(options);
+            Requestor = IcronHelper.ResolveCommandRequestorNullLogger(options);
+        }
+
+        public void Dispose()
+        {
+            Requestor.Dispose();
+            Translator.Dispose();
+            segment.Dispose();
+            network.Dispose();
+            File.Delete(WelrolorPath.LocalMACsFilePath);
+        }
+    }
+}
