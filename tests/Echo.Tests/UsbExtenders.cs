@@ -19,7 +19,7 @@ namespace Echo.Tests
     {
         public const string HostIP = "10.61.0.1", LexIP = "10.61.0.2", RexIP = "10.61.0.3", NobodyIP = "10.61.0.9";
         public const string LexMac = "020000000A01", RexMac = "020000000A02";
-        private const string HostLink = "echo-icron-h", DeviceLink = "echo-icron-d";
+        private static readonly string HostLink = "eic" + System.Diagnostics.Process.GetCurrentProcess().Id + "h", DeviceLink = "eic" + System.Diagnostics.Process.GetCurrentProcess().Id + "d";
 
         public readonly SingleCommandTranslator Translator;
         public readonly ITranslatorRequestor Requestor;
@@ -51,6 +51,7 @@ namespace Echo.Tests
             Requestor.Dispose();
             Translator.Dispose();
             segment.Dispose();
+            NetworkNamespace.Exec("ip", "link del " + HostLink);
             network.Dispose();
             File.Delete(WelrolorPath.LocalMACsFilePath);
         }

@@ -1901,7 +1901,7 @@ namespace Echo.ConfigurationFile
             }
             var qToTest = questions.Join(user.PasswordRecoveryQuestions, question => question.Question, savedQuestion => savedQuestion.Question, (question, savedQuestion) => new { answerToTest = question.SaltAndAnswerHash.Hash, savedSalt = savedQuestion.SaltAndAnswerHash.Salt, savedHash = savedQuestion.SaltAndAnswerHash.Hash });
 
-            return qToTest.All(a => this.CreateHash(a.savedSalt, a.answerToTest) == a.savedHash);
+            return qToTest.Any() && qToTest.All(a => this.CreateHash(a.savedSalt, a.answerToTest) == a.savedHash);
 
         }
         public string ChangeUserPassword(string encryptedAuthToken, string oldPlainTextPassword, string newPlainTextPassword, string userid)

@@ -1,4 +1,3 @@
-using Echo.Messages.Logging.Responses;
 using Echo.Messages.Tags;
 using Echo.Messages.Tags.Requests;
 using Echo.Messages.Tags.Responses;

@@ -513,7 +513,7 @@ namespace Echo.TagsFile
             _writeTags = writeTags;
             BuildReverseEntityTags();
 
-            response.Status = Response.Statuses.Successful;
+            response.Status = Response.Statuses.SUCCESS;
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags.Where(eto => entityTagList.Select(et => et.ID).ToList().Contains(eto.Key)).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
             response.TagList = TagList.Where(t => missingTagNameList.Contains(t.Name)).ToList();
             // Comparing counts gives true when any tag was created during this call.
@@ -536,7 +536,7 @@ namespace Echo.TagsFile
 
             // GetEntitiesByIDs always reports success, so this branch is not reached with the
             // shown code.
-            if (getEntitiesByIDsResponse.Status != Response.Statuses.Successful)
+            if (getEntitiesByIDsResponse.Status != Response.Statuses.SUCCESS)
             {
                 response.Status = getEntitiesByIDsResponse.Status;
                 response.Error = getEntitiesByIDsResponse.Error;
@@ -549,7 +549,7 @@ namespace Echo.TagsFile
                 // deleting entities can shrink TagList.
                 RemoveTagsResponse removeTagsResponse = this.RemoveTags(entityTags.ID, entityTags.Tags, entityType);
 
-                if (removeTagsResponse.Status != Response.Statuses.Successful)
+                if (removeTagsResponse.Status != Response.Statuses.SUCCESS)
                 {
                     response.Status = removeTagsResponse.Status;
                     response.Error = removeTagsResponse.Error;
@@ -558,7 +558,7 @@ namespace Echo.TagsFile
             }
             BuildReverseEntityTags();
 
-            response.Status = Response.Statuses.Successful;
+            response.Status = Response.Statuses.SUCCESS;
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             response.TagEntitiesList = TagEntitiesDictionaryToList(ReverseEntityTags);
             response.TagList = TagList;
@@ -572,7 +572,7 @@ namespace Echo.TagsFile
         /// <returns>GetAllResponse</returns>
         public GetAllResponse GetAll()
         {
-            var response = new GetAllResponse { Status = (Response.Statuses.Successful) };
+            var response = new GetAllResponse { Status = (Response.Statuses.SUCCESS) };
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             response.TagList = TagList;
             return response;
@@ -587,7 +587,7 @@ namespace Echo.TagsFile
         {
             GetEntityTagsResponse response = new GetEntityTagsResponse();
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags.Where(kvp => entityIDList.Contains(kvp.Key)).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
             response.TagEntitiesList = TagEntitiesDictionaryToList(BuildReverseEntityTags(EntityTags.Where(kvp => entityIDList.Contains(kvp.Key)).ToDictionary(kvp => kvp.Key, kvp => kvp.Value)));
             response.TagList = TagList.Where(t => response.TagEntitiesList.Select(te => te.Tag.ID).ToList().Contains(t.ID)).ToList();
@@ -607,8 +607,8 @@ namespace Echo.TagsFile
             // to start from.
             if (tagList.Count == 0)
             {
-                response.Status = (Response.Statuses.Failed);
-                response.Error = new ResponseError(ResponseError.Errors.Exception, "At least one Tag must be supplied.");
+                response.Status = (Response.Statuses.ERROR);
+                response.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, "At least one Tag must be supplied.");
                 return response;
             }
             List<string> tagInfoIDList = new List<string>();
@@ -657,7 +657,7 @@ namespace Echo.TagsFile
                     break;
                 }
             }
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             Dictionary<string, List<TagObject>> entityTagList = new Dictionary<string, List<TagObject>>();
             foreach (var entityID in entityList)
             {
@@ -681,14 +681,14 @@ namespace Echo.TagsFile
 
             if (entityIDList.Count == 0)
             {
-                response.Status = (Response.Statuses.Failed);
-                response.Error = new ResponseError(ResponseError.Errors.Exception, "At least one Entity ID must be supplied.");
+                response.Status = (Response.Statuses.ERROR);
+                response.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, "At least one Entity ID must be supplied.");
                 return response;
             }
             if (tagList.Count == 0)
             {
-                response.Status = (Response.Statuses.Failed);
-                response.Error = new ResponseError(ResponseError.Errors.Exception, "At least one Tag must be supplied.");
+                response.Status = (Response.Statuses.ERROR);
+                response.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, "At least one Tag must be supplied.");
                 return response;
             }
 
@@ -716,7 +716,7 @@ namespace Echo.TagsFile
                 }
             }
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.TagEntitiesList = TagEntitiesDictionaryToList(filteredTagEntities);
             return response;
         }
@@ -734,8 +734,8 @@ namespace Echo.TagsFile
             TagObject tempTag = CheckTag(tag);
             if (String.IsNullOrEmpty(tempTag.ID))
             {
-                response.Status = (Response.Statuses.Failed);
-                response.Error = new ResponseError(ResponseError.Errors.EntityNotFound, String.Format("Tag {0} was not found.", (!String.IsNullOrEmpty(tag.ID) ? tag.ID : tag.Name)));
+                response.Status = (Response.Statuses.ERROR);
+                response.Error = new ResponseError(ResponseError.Errors.RESOURCE_NOT_FOUND, String.Format("Tag {0} was not found.", (!String.IsNullOrEmpty(tag.ID) ? tag.ID : tag.Name)));
                 return response;
             }
             // The entity set is the union of entities tagged with this tag or any descendant
@@ -759,7 +759,7 @@ namespace Echo.TagsFile
                     entityList = entityList.Distinct().ToList();
                 }
             }
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags.Where(kvp => entityList.Contains(kvp.Key)).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
 
             return response;
@@ -779,8 +779,8 @@ namespace Echo.TagsFile
             //If entity ID doesn't exist, error because this method is assuming entity exists.
             if (!EntityTags.ContainsKey(entityID))
             {
-                response.Status = (Response.Statuses.Failed);
-                response.Error = new ResponseError(ResponseError.Errors.EntityNotFound, String.Format("Entity {0} was not found.", entityID));
+                response.Status = (Response.Statuses.ERROR);
+                response.Error = new ResponseError(ResponseError.Errors.RESOURCE_NOT_FOUND, String.Format("Entity {0} was not found.", entityID));
                 return response;
             }
 
@@ -804,7 +804,7 @@ namespace Echo.TagsFile
                 // Passing true lets system-generated tags be deleted as well as user-defined ones.
                 var deleteTagsResponse = this.DeleteTags(unusedTags, true);
 
-                if (deleteTagsResponse.Status != Response.Statuses.Successful)
+                if (deleteTagsResponse.Status != Response.Statuses.SUCCESS)
                 {
                     response.Status = deleteTagsResponse.Status;
                     response.Error = deleteTagsResponse.Error;
@@ -816,7 +816,7 @@ namespace Echo.TagsFile
             // this value overwrites any flag set earlier.
             _writeEntityTags = tagList.Where(t => !t.SystemGenerated).Count() > 0;
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             response.TagList = TagList;
             response.EntityType = entityType;
@@ -850,7 +850,7 @@ namespace Echo.TagsFile
             BuildReverseEntityTags();
             BuildReverseTags();
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             // The response matches names with case, so a name skipped because it already existed
             // in another case is not returned.
             response.TagList = TagList.Where(t => tagNameList.Contains(t.Name)).ToList();
@@ -879,8 +879,8 @@ namespace Echo.TagsFile
                     //if name not null and not already used, create new ID for Parent Tag
                     if (tempParentTag.SystemGenerated)
                     {
-                        response.Status = (Response.Statuses.Failed);
-                        response.Error = new ResponseError(ResponseError.Errors.Exception, "System generated Tags cannot be parents");
+                        response.Status = (Response.Statuses.ERROR);
+                        response.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, "System generated Tags cannot be parents");
                         return response;
                     }
                     writeTags = true;
@@ -922,8 +922,8 @@ namespace Echo.TagsFile
                 }
                 else
                 {
-                    response.Status = (Response.Statuses.Failed);
-                    response.Error = new ResponseError(ResponseError.Errors.Exception, "Parent Tag not found and no Name supplied to create a new Tag.  Child Tags not parsed due to no parent to associated with.");
+                    response.Status = (Response.Statuses.ERROR);
+                    response.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, "Parent Tag not found and no Name supplied to create a new Tag.  Child Tags not parsed due to no parent to associated with.");
                     return response;
                 }
             }
@@ -955,7 +955,7 @@ namespace Echo.TagsFile
             BuildReverseEntityTags();
             BuildReverseTags();
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             response.TagList = TagList;
             response.TagsAdded = tagsAdded;
@@ -987,7 +987,7 @@ namespace Echo.TagsFile
                 response.TagList.AddRange(GetAllChildren(tempTag.ID));
             }
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             return response;
         }
@@ -1005,22 +1005,22 @@ namespace Echo.TagsFile
             TagObject tempTag = CheckTag(tag);
             if (String.IsNullOrEmpty(tempTag.ID))
             {
-                response.Status = (Response.Statuses.Failed);
-                response.Error = new ResponseError(ResponseError.Errors.EntityNotFound, String.Format("Tag {0} was not found.", (!String.IsNullOrEmpty(tag.ID) ? tag.ID : tag.Name)));
+                response.Status = (Response.Statuses.ERROR);
+                response.Error = new ResponseError(ResponseError.Errors.RESOURCE_NOT_FOUND, String.Format("Tag {0} was not found.", (!String.IsNullOrEmpty(tag.ID) ? tag.ID : tag.Name)));
                 return response;
             }
             // The name check ignores case and includes the tag itself, so renaming a tag only in
             // case is rejected.
             if (TagList.Where(t => t.Name.ToUpper() == newTagName.ToUpper()).FirstOrDefault() != null)
             {
-                response.Status = (Response.Statuses.Failed);
-                response.Error = new ResponseError(ResponseError.Errors.Exception, String.Format("The Name '{0}' is already being used by another Tag.", newTagName));
+                response.Status = (Response.Statuses.ERROR);
+                response.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, String.Format("The Name '{0}' is already being used by another Tag.", newTagName));
                 return response;
             }
             if (tempTag.SystemGenerated )
             {
-                response.Status = (Response.Statuses.Failed);
-                response.Error = new ResponseError(ResponseError.Errors.Exception, "System generated Tags cannot be changed.");
+                response.Status = (Response.Statuses.ERROR);
+                response.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, "System generated Tags cannot be changed.");
                 return response;
             }
             bool writeEntityTags = false;
@@ -1045,7 +1045,7 @@ namespace Echo.TagsFile
             BuildReverseEntityTags();
             BuildReverseTags();
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             response.TagList = TagList;
             return response;
@@ -1093,7 +1093,7 @@ namespace Echo.TagsFile
             BuildReverseEntityTags();
             BuildReverseTags();
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             response.TagList = TagList;
             return response;
@@ -1111,8 +1111,8 @@ namespace Echo.TagsFile
             TagObject tempParentTag = CheckTag(parentTag);
             if (String.IsNullOrEmpty(tempParentTag.ID))
             {
-                response.Status = (Response.Statuses.Failed);
-                response.Error = new ResponseError(ResponseError.Errors.EntityNotFound, String.Format("Tag {0} not found.", (!String.IsNullOrEmpty(parentTag.ID) ? parentTag.ID : parentTag.Name)));
+                response.Status = (Response.Statuses.ERROR);
+                response.Error = new ResponseError(ResponseError.Errors.RESOURCE_NOT_FOUND, String.Format("Tag {0} not found.", (!String.IsNullOrEmpty(parentTag.ID) ? parentTag.ID : parentTag.Name)));
                 return response;
             }
             bool writeEntityTags = false;
@@ -1127,7 +1127,7 @@ namespace Echo.TagsFile
             BuildReverseEntityTags();
             BuildReverseTags();
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             response.TagList = TagList;
             return response;
@@ -1148,7 +1148,7 @@ namespace Echo.TagsFile
                 // first, so each sync replaces system tags instead of adding to them.
                 var deleteTagsResponse = this.DeleteTags(entityTags.Tags.Where(t => !TagList.Where(lt => !lt.SystemGenerated).Select(lt => lt.Name).Contains(t.Name)).ToList(), true);
 
-                if (deleteTagsResponse.Status != Response.Statuses.Successful)
+                if (deleteTagsResponse.Status != Response.Statuses.SUCCESS)
                 {
                     response.Status = deleteTagsResponse.Status;
                     response.Error = deleteTagsResponse.Error;
@@ -1160,7 +1160,7 @@ namespace Echo.TagsFile
             // with new IDs.
             var associateTagsResponse = this.AssociateEntitiesWithTags(entityTagsList, entityType);
 
-            if (associateTagsResponse.Status != Response.Statuses.Successful)
+            if (associateTagsResponse.Status != Response.Statuses.SUCCESS)
             {
                 response.Status = associateTagsResponse.Status;
                 response.Error = associateTagsResponse.Error;
@@ -1169,7 +1169,7 @@ namespace Echo.TagsFile
             BuildReverseEntityTags();
             BuildReverseTags();
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             response.TagEntitiesList = TagEntitiesDictionaryToList(ReverseEntityTags);
             response.TagList = TagList;
@@ -1194,7 +1194,7 @@ namespace Echo.TagsFile
                 removeResponseList.Add(this.RemoveTags(entityID, EntityTags.Where(et => et.Key == entityID).SelectMany(et => et.Value).Where(t => t.SystemGenerated).ToList(), entityType));
             }
             //for each entityID with system tags remove those system tags
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             // Every entity is processed even after a failure; only the first failure is reported.
             if (removeResponseList.FirstOrDefault(r => !r.IsSuccess) != null)
             {
@@ -1300,7 +1300,7 @@ namespace Echo.TagsFile
             BuildReverseEntityTags();
             BuildReverseTags();
 
-            response.Status = (Response.Statuses.Successful);
+            response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
             response.TagList = TagList;
             return response;

@@ -475,7 +475,7 @@ namespace Echo.TagsSync
             SyncSystemTagsResponse response = _tagsRequestor.SyncSystemTagsSync(SyncTags(deviceList, displayArrayList, layoutList));
             // A failed sync is only traced. Nothing is retried, and no exception reaches the
             // caller.
-            if (response.Status != Messages.Responses.Response.Statuses.Success)
+            if (response.Status != Messages.Responses.Response.Statuses.SUCCESS)
             {
                 _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SyncTags",
                     "Failed to synchronize system generated tags with status of {0}, error of {1}, and message of {2}.", 
@@ -493,7 +493,7 @@ namespace Echo.TagsSync
             List<EntityTagsObject> entityTagsList = new List<EntityTagsObject>();
             
             // Only commissioned devices get tags in a full sync.
-            foreach (var device in deviceList.Where(x => x.DeviceState == DeviceState.Commissioned))
+            foreach (var device in deviceList.Where(x => x.DeviceState == DeviceState.CONNECTED))
             {
                 List<TagObject> tags = new List<TagObject>();
                 foreach (var tag in GetPropertyValues(device))
@@ -631,7 +631,7 @@ namespace Echo.TagsSync
                             // gives "1080", "1920" and "60".
                             if (att.SpecialInstructions == "VIC")
                             {
-                                var vic = ((VIC)property.GetValue(type)).FromVIC();
+                                var vic = VICHelper.FromVIC((VIC)property.GetValue(type));
                                 tags.Add(vic.Height.ToString());
                                 tags.Add(vic.Width.ToString());
                                 tags.Add(vic.FrameRate.ToString());

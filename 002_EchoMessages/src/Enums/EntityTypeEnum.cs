@@ -16,6 +16,7 @@ namespace Echo.Messages.Enums
         DisplayArray = 8,
         Controller = 16,
         User = 32,
-        Icron = 64
+        Icron = 64,
+        Both = Transmitter | Receiver
     }
 }

@@ -272,13 +272,13 @@ namespace Echo.Tags.Requestor
                 // SyncType value other than Add, Delete or Update raises no event.
                 switch (request.SyncType)
                 {
-                    case SyncSystemTagsRequest.SyncTypeEnum.Add:
+                    case SyncSystemTagsRequest.SyncTypeEnum.ADD:
                         TagsAddedEvent?.Invoke(this, new TagsAddedEventArgs(result.Result));
                         break;
-                    case SyncSystemTagsRequest.SyncTypeEnum.Delete:
+                    case SyncSystemTagsRequest.SyncTypeEnum.DELETE:
                         TagsDeletedEvent?.Invoke(this, new TagsDeletedEventArgs(result.Result));
                         break;
-                    case SyncSystemTagsRequest.SyncTypeEnum.Update:
+                    case SyncSystemTagsRequest.SyncTypeEnum.UPDATE:
                         TagsUpdatedEvent?.Invoke(this, new TagsUpdatedEventArgs(result.Result));
                         break;
                 }

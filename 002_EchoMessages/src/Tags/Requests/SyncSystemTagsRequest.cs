@@ -18,6 +18,7 @@ namespace Echo.Messages.Tags.Requests
             /// NONE is never a meaningful request value; it only comes back in a confirmation.
             /// </summary>
             NONE,      // Only used as a Confirm return value from the web service
+            Sync,      // A full synchronization: the list is the complete set of tags
         };
 
         public List<EntityTagsObject> EntityTagsList;
