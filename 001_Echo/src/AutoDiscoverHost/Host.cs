@@ -87,7 +87,7 @@ namespace Echo.AutoDiscoverHost
             string encryptedAuthToken)
         {
             this._rabbitHandler = new RabbitHandler(GetType().Name, tracer, messageProcessor, messageSerializerDeserializer);
-            Util.Log += Util_Log;
+            WindowsManagement.Log += Util_Log;
             this._ixtaRio = ixtaRio;
             this._ixtaRioListener = ixtaRioListener;
             this._icronRequestor = icronRequestor;
@@ -140,8 +140,8 @@ namespace Echo.AutoDiscoverHost
             foreach (var device in deviceList)
             {
                 InitializeDeviceState(device);
-                this.HostDeviceState.UpdateDeviceState(device.DeviceID, AutoDiscoverHostState.StateBlank);
-                this.HostDeviceState.UpdateIcronState(device.DeviceID, AutoDiscoverHostState.StateBlank);
+                this.HostDeviceState.UpdateDeviceState(device.DeviceID, AutoDiscoverHostState.Ready);
+                this.HostDeviceState.UpdateIcronState(device.DeviceID, AutoDiscoverHostState.Ready);
             }
         }
 
@@ -173,10 +173,10 @@ namespace Echo.AutoDiscoverHost
             {
                 // Entity type rule: only a transmitter gives Transmitter, only a receiver gives
                 // Receiver, and anything else (both or neither) gives Codec.
-                this.HostDeviceState.AddState(device.DeviceID, device.Configuration?.DeviceName, entityType: device.IsTransmitter && !device.IsReceiver ? EntityTypeEnum.Transmitter : (device.IsReceiver && !device.IsTransmitter ? EntityTypeEnum.Receiver : EntityTypeEnum.Codec));
+                this.HostDeviceState.AddState(device.DeviceID, device.Configuration?.DeviceName, entityType: device.IsTransmitter && !device.IsReceiver ? EntityTypeEnum.Transmitter : (device.IsReceiver && !device.IsTransmitter ? EntityTypeEnum.Receiver : EntityTypeEnum.Both));
                 this.HostDeviceState.UpdateState(device.DeviceID, state);
-                this.HostDeviceState.UpdateDeviceState(device.DeviceID, AutoDiscoverHostState.StateBlank);
-                this.HostDeviceState.UpdateIcronState(device.DeviceID, AutoDiscoverHostState.StateBlank);
+                this.HostDeviceState.UpdateDeviceState(device.DeviceID, AutoDiscoverHostState.Ready);
+                this.HostDeviceState.UpdateIcronState(device.DeviceID, AutoDiscoverHostState.Ready);
             }
             else
             {
@@ -293,7 +293,7 @@ namespace Echo.AutoDiscoverHost
         /// </summary>
         private void ReserveIP(DeviceObject device)
         {
-            if (device != null && device.DeviceState == DeviceState.Connected)
+            if (device != null && device.DeviceState == DeviceState.CONNECTED)
             {
                 // Assumes a connected device has NetworkSettings.IPConfiguration populated; a
                 // missing block throws here.
@@ -331,12 +331,12 @@ namespace Echo.AutoDiscoverHost
         }
 
         /// <summary>
-        /// Util raises a plain EventArgs, so it is cast to Util.LogArgs. With an exception it is
+        /// WindowsManagement raises a plain EventArgs, so it is cast to WindowsManagement.LogArgs. With an exception it is
         /// traced as an error with the exception; otherwise the message is traced at Error level.
         /// </summary>
         private void Util_Log(object sender, EventArgs e)
         {
-            Util.LogArgs logArgs = (Util.LogArgs)e;
+            WindowsManagement.LogArgs logArgs = (WindowsManagement.LogArgs)e;
             if (logArgs.Exception != null)
             {
                 this._rabbitHandler?.TraceError(logArgs.ClassName, logArgs.FunctionName, logArgs.Exception);
@@ -385,20 +385,20 @@ namespace Echo.AutoDiscoverHost
 
             foreach (var deviceID in request.DeviceIDList)
             {
-                AutoDiscoverHostState deviceState = AutoDiscoverHostState.StateBlank;
-                AutoDiscoverHostState icronState = AutoDiscoverHostState.StateBlank;
+                AutoDiscoverHostState deviceState = AutoDiscoverHostState.Ready;
+                AutoDiscoverHostState icronState = AutoDiscoverHostState.Ready;
 
                 // IPChangeHalt sets the device to SetIPManual and the Icron to IPChangeHalt.
                 // AutoDiscoverHalt sets the device to SetIPDHCP and the Icron to AutoDiscoverHalt.
                 // Any other value sets both to blank.
                 switch (request.AllowedState)
                 {
-                    case AutoDiscoverUpdateDeviceStateRequest.AllowedStateEnum.IPChangeHalt:
-                        deviceState = AutoDiscoverHostState.StateSetIPManual;
+                    case AutoDiscoverUpdateDeviceStateRequest.AllowedStateEnum.AssignIP:
+                        deviceState = AutoDiscoverHostState.AssignDeviceIPInformation;
                         icronState = AutoDiscoverHostState.StateIPChangeHalt;
                         break;
-                    case AutoDiscoverUpdateDeviceStateRequest.AllowedStateEnum.AutoDiscoverHalt:
-                        deviceState = AutoDiscoverHostState.StateSetIPDHCP;
+                    case AutoDiscoverUpdateDeviceStateRequest.AllowedStateEnum.UseDHCP:
+                        deviceState = AutoDiscoverHostState.SetDeviceDHCP;
                         icronState = AutoDiscoverHostState.StateAutoDiscoverHalt;
                         break;
                     default:
@@ -409,7 +409,7 @@ namespace Echo.AutoDiscoverHost
                 this.HostDeviceState.UpdateIcronState(deviceID, icronState);
             }
 
-            AutoDiscoverUpdateDeviceStateResponse response = new AutoDiscoverUpdateDeviceStateResponse(Response.Statuses.Successful);
+            AutoDiscoverUpdateDeviceStateResponse response = new AutoDiscoverUpdateDeviceStateResponse(Response.Statuses.SUCCESS, null, null);
 
             this._rabbitHandler.SendResponse(response, tm);
         }
@@ -450,8 +450,8 @@ namespace Echo.AutoDiscoverHost
             // background, so the browser sees busy until it finishes.
             request.DeviceIDList.ForEach(deviceID =>
             {
-                this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.StateGetDeviceInfoBusy);
-                this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.StateGetIcronInfoBusy);
+                this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.GetDeviceInformation);
+                this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.GetIcronInformation);
             });
 
             AutoDiscoverGetDeviceInfoResponse response = GetDeviceInfo(request.DeviceIDList);
@@ -573,7 +573,7 @@ namespace Echo.AutoDiscoverHost
             catch (Exception ex)
             {
                 this._rabbitHandler?.TraceError(this.GetType().Name, "EnableDHCP", ex);
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, ex.GetBaseException().Message + Environment.NewLine + ex.GetBaseException().StackTrace);
                 return response;
             }
@@ -590,14 +590,14 @@ namespace Echo.AutoDiscoverHost
         /// <returns></returns>
         private AutoDiscoverGetDeviceInfoResponse GetDeviceInfo(List<string> deviceIDList)
         {
-            AutoDiscoverGetDeviceInfoResponse response = new AutoDiscoverGetDeviceInfoResponse(Response.Statuses.Successful);
+            AutoDiscoverGetDeviceInfoResponse response = new AutoDiscoverGetDeviceInfoResponse(Response.Statuses.SUCCESS, null, null);
             try
             {
                 PerformGetDeviceInfo(deviceIDList);
             }
             catch (Exception ex)
             {
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, ex.Message);
             }
 
@@ -638,8 +638,8 @@ namespace Echo.AutoDiscoverHost
                     // nothing more to get for these devices
                     .ForEach(si =>
                     {
-                        this.HostDeviceState.UpdateDeviceState(si.DeviceID, AutoDiscoverHostState.StateBlank);
-                        this.HostDeviceState.UpdateIcronState(si.DeviceID, AutoDiscoverHostState.StateBlank);
+                        this.HostDeviceState.UpdateDeviceState(si.DeviceID, AutoDiscoverHostState.Ready);
+                        this.HostDeviceState.UpdateIcronState(si.DeviceID, AutoDiscoverHostState.Ready);
                     });
 
                 // get all Icron information, and update the HostDeviceState
@@ -679,8 +679,8 @@ namespace Echo.AutoDiscoverHost
                         var device = getDevicesByIDResponse.Devices?.FirstOrDefault(d => d.DeviceID == deviceID);
                         ReserveIP(device);
 
-                        this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.StateBlank);
-                        this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.StateBlank);
+                        this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.Ready);
+                        this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.Ready);
                     });
                 }
             });
@@ -717,14 +717,14 @@ namespace Echo.AutoDiscoverHost
             catch (DuplicateDeviceException ex)
             {
                 this._rabbitHandler?.Trace(TraceType.Error, GetType().Name, "SetIPInformation", ex.Message);
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, ex.Message);
                 return response;
             }
             catch (Exception ex)
             {
                 this._rabbitHandler?.TraceError(GetType().Name, "SetIPInformation", ex);
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, ex.GetBaseException().Message + Environment.NewLine + ex.GetBaseException().StackTrace);
                 return response;
             }
@@ -754,7 +754,7 @@ namespace Echo.AutoDiscoverHost
             }
             catch (Exception ex)
             {
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, ex.GetBaseException().Message + Environment.NewLine + ex.GetBaseException().StackTrace);
                 return response;
             }
@@ -771,7 +771,7 @@ namespace Echo.AutoDiscoverHost
         {
             // Returns a copy of the states dictionary, so the response does not hold the live
             // store.
-            return new AutoDiscoverGetStatusResponse(Response.Statuses.Successful)
+            return new AutoDiscoverGetStatusResponse(Response.Statuses.SUCCESS, null, null)
             {
                 DeviceStates = this.HostDeviceState.DeviceStates.ToDictionary(kvp => kvp.Key, kvp => kvp.Value)
             };
@@ -785,13 +785,13 @@ namespace Echo.AutoDiscoverHost
         /// <returns></returns>
         private async Task<AutoDiscoverBlinkDeviceResponse> BlinkDevice(string target, bool blink)
         {
-            AutoDiscoverBlinkDeviceResponse response = new AutoDiscoverBlinkDeviceResponse() { Status = Response.Statuses.Successful };
+            AutoDiscoverBlinkDeviceResponse response = new AutoDiscoverBlinkDeviceResponse() { Status = Response.Statuses.SUCCESS };
 
             try
             {
                 // Sets the LED function on the device node. Blink on sends "1", blink off sends
                 // "8".
-                var request = new SetPropertyRequest(TargetGroups.Device, target, "nodes[LED:0].configuration.function.value", blink ? "1" : "8");
+                var request = new SetPropertyRequest(TargetGroups.NONE, target, "nodes[LED:0].configuration.function.value", blink ? "1" : "8");
                 DeviceOrDeviceGroupInformationResponse deviceOrDeviceGroupInformationResponse = await this._ixtaRio.SetProperty(request);
                 if (!deviceOrDeviceGroupInformationResponse.IsSuccess)
                 {
@@ -801,7 +801,7 @@ namespace Echo.AutoDiscoverHost
             }
             catch (Exception ex)
             {
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, ex.Message);
             }
 
@@ -815,14 +815,14 @@ namespace Echo.AutoDiscoverHost
         /// <returns></returns>
         private AutoDiscoverRebootDeviceResponse RebootDevice(List<string> targetList)
         {
-            AutoDiscoverRebootDeviceResponse response = new AutoDiscoverRebootDeviceResponse() { Status = Response.Statuses.Successful };
+            AutoDiscoverRebootDeviceResponse response = new AutoDiscoverRebootDeviceResponse() { Status = Response.Statuses.SUCCESS };
 
             // Each target gets its own reboot request, and the response records each target's
             // device errors (or an empty list) keyed by target.
             Parallel.ForEach(targetList, async (target) =>
             {
                 _rabbitHandler.Trace(TraceType.Debug, GetType().Name, "RebootDevice", "Telling " + target + " to reboot");
-                var rebootResponse = await this._ixtaRio.Reboot(new RebootRequest(TargetGroups.Device, target));
+                var rebootResponse = await this._ixtaRio.Reboot(new RebootRequest(TargetGroups.NONE, target));
                 response.RebootSuccesses.Add(target, rebootResponse.ResponseResult?.DeviceErrors ?? new List<DeviceError>());
             });
 
@@ -841,13 +841,13 @@ namespace Echo.AutoDiscoverHost
             try
             {
                 this._rabbitHandler?.Trace(TraceType.Debug, GetType().Name, "UseDHCP", "Building task list");
-                BuildSetIP(macAddressList, IPAddressType.DHCP);
+                BuildSetIP(macAddressList, IPAddressType.dhcp);
                 this._rabbitHandler?.Trace(TraceType.Debug, GetType().Name, "UseDHCP", "Finished with task list");
             }
             catch (Exception ex)
             {
                 this._rabbitHandler?.TraceError(GetType().Name, "UseDHCP", ex);
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, $"Errors were encountered while setting DHPC: {ex.GetBaseException().Message + Environment.NewLine + ex.GetBaseException().StackTrace}");
                 return response;
             }
@@ -867,7 +867,7 @@ namespace Echo.AutoDiscoverHost
         /// <returns></returns>
         private async Task<AutoDiscoverSetIndividualIPResponse> SetIndividualIP(string macAddress, string ip, string usbIP, string subnet, string gateway)
         {
-            AutoDiscoverSetIndividualIPResponse response = new AutoDiscoverSetIndividualIPResponse() { Status = Response.Statuses.Successful };
+            AutoDiscoverSetIndividualIPResponse response = new AutoDiscoverSetIndividualIPResponse() { Status = Response.Statuses.SUCCESS };
             string ixtaRioMAC = MACToIxtaRio(macAddress);
 
             var getDevicesByIDResponse = await this._configurationSender.GetDevicesByIDAsync(this._encryptedAuthToken, MACToIxtaRio(macAddress));
@@ -880,13 +880,13 @@ namespace Echo.AutoDiscoverHost
                 }
                 else
                 {
-                    response.Status = Response.Statuses.Failure;
+                    response.Status = Response.Statuses.ERROR;
                     response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, $"Device {ixtaRioMAC} was not found.");
                 }
             }
             else
             {
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, $"Could not find a device with MAC Address of {macAddress}");
             }
 
@@ -927,7 +927,7 @@ namespace Echo.AutoDiscoverHost
 
                 var setIPInfoList = new List<SetIPInfo>();
                 var setIPInfo = new SetIPInfo();
-                setIPInfo.SetIPRequest = new SetIPRequest(TargetGroups.Device, fixedMacAddress, IPAddressType.Manual, ip, subnet, gateway);
+                setIPInfo.SetIPRequest = new SetIPRequest(TargetGroups.NONE, fixedMacAddress, IPAddressType.manual, ip, subnet, gateway);
                 // PreviousIP lets SetIPResult restore the old reservation if the static change
                 // fails.
                 setIPInfo.PreviousIP = device.NetworkSettings.IPConfiguration.IPAddress;
@@ -935,7 +935,7 @@ namespace Echo.AutoDiscoverHost
                 {
                     // The Icron request is added only when the device has an Icron and an Icron IP
                     // was given.
-                    setIPInfo.SetIcronIPRequest = new SetIcronIPRequest(new SetIPRequest(TargetGroups.Device, fixedMacAddress, IPAddressType.Manual, usbIP, subnet, gateway), device.Icron.MACAddress, device.NetworkSettings.IPConfiguration.IPAddress);
+                    setIPInfo.SetIcronIPRequest = new SetIcronIPRequest(new SetIPRequest(TargetGroups.NONE, fixedMacAddress, IPAddressType.manual, usbIP, subnet, gateway), device.Icron.MACAddress, device.NetworkSettings.IPConfiguration.IPAddress);
                 }
 
                 setIPInfoList.Add(setIPInfo);
@@ -956,13 +956,13 @@ namespace Echo.AutoDiscoverHost
             try
             {
                 this._rabbitHandler?.Trace(TraceType.Debug, GetType().Name, "SetIP", "Building task list");
-                BuildSetIP(macAddressList, IPAddressType.Manual);
+                BuildSetIP(macAddressList, IPAddressType.manual);
                 this._rabbitHandler?.Trace(TraceType.Debug, GetType().Name, "SetIP", "Finished with task list");
             }
             catch (Exception ex)
             {
                 this._rabbitHandler?.TraceError(GetType().Name, "SetIP", ex);
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, ex.GetBaseException().Message + Environment.NewLine + ex.GetBaseException().StackTrace);
                 return response;
             }
@@ -997,7 +997,7 @@ namespace Echo.AutoDiscoverHost
                     {
                         // Only connected devices get a request. Others fall into the else branch
                         // below and have their states blanked.
-                        deviceList = getDevicesByIDResponse.Devices.Where(d => d.DeviceState == DeviceState.Connected).ToList();
+                        deviceList = getDevicesByIDResponse.Devices.Where(d => d.DeviceState == DeviceState.CONNECTED).ToList();
                     }
 
                     foreach (var macAddress in macAddressList)
@@ -1013,8 +1013,8 @@ namespace Echo.AutoDiscoverHost
                         else
                         {
                             string ixtaRioDeviceID = MACToIxtaRio(macAddress);
-                            this.HostDeviceState.UpdateDeviceState(ixtaRioDeviceID, AutoDiscoverHostState.StateBlank);
-                            this.HostDeviceState.UpdateIcronState(ixtaRioDeviceID, AutoDiscoverHostState.StateBlank);
+                            this.HostDeviceState.UpdateDeviceState(ixtaRioDeviceID, AutoDiscoverHostState.Ready);
+                            this.HostDeviceState.UpdateIcronState(ixtaRioDeviceID, AutoDiscoverHostState.Ready);
                         }
                     }
 
@@ -1048,8 +1048,8 @@ namespace Echo.AutoDiscoverHost
             macAddressList.ForEach(macAddress =>
             {
                 string deviceID = MACToIxtaRio(macAddress);
-                this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.StateBlank);
-                this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.StateBlank);
+                this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.Ready);
+                this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.Ready);
             });
         }
 
@@ -1072,7 +1072,7 @@ namespace Echo.AutoDiscoverHost
             string gateway = string.Empty;
             bool haveIcron = device.IsIcronChipPresent;
 
-            if (ipAddressType == IPAddressType.Manual)
+            if (ipAddressType == IPAddressType.manual)
             {
                 try
                 {
@@ -1080,7 +1080,7 @@ namespace Echo.AutoDiscoverHost
                     // range is kept unless another non-mock device already uses it.
                     if (!this.HostConfiguration.IPRepository.IPInformation.InRange(device.NetworkSettings.IPConfiguration.IPAddress))
                     {
-                        targetIP = await this.HostConfiguration.IPRepository.GetNextIP(macAddress);
+                        targetIP = await this.HostConfiguration.IPRepository.GetNextIP(macAddress, false);
                     }
                     else
                     {
@@ -1095,14 +1095,14 @@ namespace Echo.AutoDiscoverHost
                             if (getAllDevicesFromIxtaRioResponse.Devices?.Where(d => !d.MockDevice && d.DeviceID != device.DeviceID).Select(d => d.NetworkSettings?.IPConfiguration?.IPAddress).Contains(device.NetworkSettings.IPConfiguration.IPAddress) ?? false)
                             {
                                 this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "GetSetIPInfo", $"{device.DeviceID} IP of {device.NetworkSettings.IPConfiguration.IPAddress} was found to be a duplicate, so it will be assigned");
-                                targetIP = await this.HostConfiguration.IPRepository.GetNextIP(macAddress);
+                                targetIP = await this.HostConfiguration.IPRepository.GetNextIP(macAddress, false);
                             }
                             else
                             {
                                 this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "GetSetIPInfo", $"{device.DeviceID} IP of {device.NetworkSettings.IPConfiguration.IPAddress} was not found to be a duplicate, so it will be skipped");
                                 // Keeping the current IP leaves targetIP empty, which makes
                                 // PerformSetIPIndividual skip the device change.
-                                this.HostDeviceState.UpdateDeviceState(device.DeviceID, AutoDiscoverHostState.StateBlank);
+                                this.HostDeviceState.UpdateDeviceState(device.DeviceID, AutoDiscoverHostState.Ready);
                             }
                         }
                     }
@@ -1154,7 +1154,7 @@ namespace Echo.AutoDiscoverHost
                                         // built and changes the trace below to "Not changing
                                         // Icron".
                                         haveIcron = false;
-                                        this.HostDeviceState.UpdateIcronState(device.DeviceID, AutoDiscoverHostState.StateBlank);
+                                        this.HostDeviceState.UpdateIcronState(device.DeviceID, AutoDiscoverHostState.Ready);
                                         this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "GetSetIPInfo", $"{device.DeviceID} Icron's IP of {device.Icron.IPAddress} was not found to be a duplicate, so it will be skipped");
                                     }
                                 }
@@ -1206,17 +1206,17 @@ namespace Echo.AutoDiscoverHost
                 this._rabbitHandler?.Trace(TraceType.Debug, GetType().Name, "GetSetIPInfoDHCP", $"Telling {macAddress}{(haveIcron ? " and its Icron" : string.Empty)} to use DHCP");
             }
 
-            setIPInfo.SetIPRequest = new SetIPRequest(TargetGroups.Device, device.DeviceID, ipAddressType, targetIP, subnet, gateway);
+            setIPInfo.SetIPRequest = new SetIPRequest(TargetGroups.NONE, device.DeviceID, ipAddressType, targetIP, subnet, gateway);
             // PreviousIP is taken from the device's reported interface IP. On a failed static
             // change, SetIPResult re-registers this value.
             setIPInfo.PreviousIP = device.NetworkInterface.IP.IPAddress;
             // For manual mode an Icron request is built only when a new Icron IP was chosen. For
             // DHCP mode it is built whenever the device has an Icron.
             if (haveIcron &&
-                ((!string.IsNullOrEmpty(targetIcronIP) && ipAddressType == IPAddressType.Manual) ||
-                 ipAddressType == IPAddressType.DHCP))
+                ((!string.IsNullOrEmpty(targetIcronIP) && ipAddressType == IPAddressType.manual) ||
+                 ipAddressType == IPAddressType.dhcp))
             {
-                setIPInfo.SetIcronIPRequest = new SetIcronIPRequest(new SetIPRequest(TargetGroups.Device, device.DeviceID, ipAddressType, targetIcronIP, subnet, gateway), device.Icron.MACAddress, device.Icron.IPAddress);
+                setIPInfo.SetIcronIPRequest = new SetIcronIPRequest(new SetIPRequest(TargetGroups.NONE, device.DeviceID, ipAddressType, targetIcronIP, subnet, gateway), device.Icron.MACAddress, device.Icron.IPAddress);
             }
 
             return setIPInfo;
@@ -1288,8 +1288,8 @@ namespace Echo.AutoDiscoverHost
             {
                 // SetIcronIPRequest is null for devices without an Icron change, so a null target
                 // is passed in that case.
-                this.HostDeviceState.UpdateIcronState(setIPInfo.SetIcronIPRequest?.IPRequest.Target, AutoDiscoverHostState.StateBlank);
-                this.HostDeviceState.UpdateDeviceState(setIPInfo.SetIPRequest.Target, AutoDiscoverHostState.StateBlank);
+                this.HostDeviceState.UpdateIcronState(setIPInfo.SetIcronIPRequest?.IPRequest.Target, AutoDiscoverHostState.Ready);
+                this.HostDeviceState.UpdateDeviceState(setIPInfo.SetIPRequest.Target, AutoDiscoverHostState.Ready);
             }
 
             return macAddress;
@@ -1307,7 +1307,7 @@ namespace Echo.AutoDiscoverHost
             string macAddress = string.Empty;
 
             // nothing to set
-            if (string.IsNullOrEmpty(setIPInfo.SetIPRequest?.Address) && setIPInfo.SetIPRequest?.Type == IPAddressType.Manual && setIPInfo.SetIcronIPRequest == null)
+            if (string.IsNullOrEmpty(setIPInfo.SetIPRequest?.Address) && setIPInfo.SetIPRequest?.Type == IPAddressType.manual && setIPInfo.SetIcronIPRequest == null)
             {
                 return macAddress;
             }
@@ -1323,9 +1323,9 @@ namespace Echo.AutoDiscoverHost
                 {
                     // Marks the Icron busy with the state matching the requested mode; the state
                     // is cleared back to blank later.
-                    this.HostDeviceState.UpdateIcronState(setIPInfo.SetIcronIPRequest.IPRequest.Target, setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.DHCP ? AutoDiscoverHostState.StateSetIPDHCP : AutoDiscoverHostState.StateSetIPManual);
+                    this.HostDeviceState.UpdateIcronState(setIPInfo.SetIcronIPRequest.IPRequest.Target, setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.dhcp ? AutoDiscoverHostState.SetDeviceDHCP : AutoDiscoverHostState.AssignDeviceIPInformation);
 
-                    this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", "Telling Icron for " + setIPInfo.SetIcronIPRequest.IPRequest.Target + " to " + (setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.DHCP ? "use dhcp" : "set manual: IP " + setIPInfo.SetIcronIPRequest.IPRequest.Address + ", Subnet " + setIPInfo.SetIcronIPRequest.IPRequest.Mask + ", Gateway " + setIPInfo.SetIcronIPRequest.IPRequest.Gateway));
+                    this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", "Telling Icron for " + setIPInfo.SetIcronIPRequest.IPRequest.Target + " to " + (setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.dhcp ? "use dhcp" : "set manual: IP " + setIPInfo.SetIcronIPRequest.IPRequest.Address + ", Subnet " + setIPInfo.SetIcronIPRequest.IPRequest.Mask + ", Gateway " + setIPInfo.SetIcronIPRequest.IPRequest.Gateway));
 
                     // A random message ID is used for the Icron command. The same value is printed
                     // next to the acknowledgement's own ID in the trace below, so the two can be
@@ -1337,24 +1337,24 @@ namespace Echo.AutoDiscoverHost
                     // Icron server, or the mode is neither DHCP nor Manual, the check below
                     // therefore falls through to the IxtaRio path.
                     AcknowledgeResponse acknowledgeResponse = new AcknowledgeResponse();
-                    acknowledgeResponse.Command = Commands.ManagedReset;
+                    acknowledgeResponse.Command = Commands.RESET_DEVICE;
 
                     var getAllDevicesResponse = await _icronRequestor.GetAllDevicesInformation(new GetAllDevicesInformationRequest());
                     var icronInformationResponse = getAllDevicesResponse.Devices?.FirstOrDefault(d => d.MacAddress.ToLower() == MACToIxtaRio(setIPInfo.SetIcronIPRequest.IcronMACAddress));
                     if (icronInformationResponse != null)
                     {
-                        if (setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.DHCP)
+                        if (setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.dhcp)
                         {
                             acknowledgeResponse = await _icronRequestor.UseDhcp(new UseDhcpRequest(messageID, setIPInfo.SetIcronIPRequest.IcronMACAddress, this.HostConfiguration.IPRepository.IPInformation.Broadcast));
                         }
-                        else if (setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.Manual)
+                        else if (setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.manual)
                         {
                             acknowledgeResponse = await _icronRequestor.UseStaticIP(new UseStaticIPRequest(messageID, setIPInfo.SetIcronIPRequest.IcronMACAddress, setIPInfo.SetIcronIPRequest.IPRequest.Address, setIPInfo.SetIcronIPRequest.IPRequest.Mask, setIPInfo.SetIcronIPRequest.IPRequest.Gateway, this.HostConfiguration.IPRepository.IPInformation.Broadcast));
                         }
                     }
 
                     // if it wasn't found or was not acknowledged, tell IxtaRio to set it
-                    if (acknowledgeResponse.Command != Commands.Ack)
+                    if (acknowledgeResponse.Command != Commands.ACKNOWLEDGE)
                     {
                         this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", $"MessageID {messageID}:{acknowledgeResponse.MessageID} Setting Icron ({setIPInfo.SetIcronIPRequest.IcronMACAddress}) for {setIPInfo.SetIcronIPRequest.IPRequest.Target} to {setIPInfo.SetIcronIPRequest.IPRequest.Type}: {acknowledgeResponse.Command}.  Setting IP information through IxtaRio Server");
 
@@ -1370,8 +1370,8 @@ namespace Echo.AutoDiscoverHost
                         // On Ack, the response is built locally from the request values because no
                         // server reply describes the new Icron settings. PreviousIP is carried
                         // over so SetIPResult can restore the old reservation on failure.
-                        setIndividualIcronInfoResponse = new SetIndividualIcronInfoResponse(Response.Statuses.Successful);
-                        setIndividualIcronInfoResponse.IcronInfo = new IcronInfo(setIPInfo.SetIcronIPRequest.IPRequest.Target, setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.DHCP ? NetworkMode.DHCP : NetworkMode.Static, setIPInfo.SetIcronIPRequest.IPRequest.Address, setIPInfo.SetIcronIPRequest.IPRequest.Mask, setIPInfo.SetIcronIPRequest.IPRequest.Gateway);
+                        setIndividualIcronInfoResponse = new SetIndividualIcronInfoResponse(Response.Statuses.SUCCESS, null, null);
+                        setIndividualIcronInfoResponse.IcronInfo = new IcronInfo(setIPInfo.SetIcronIPRequest.IPRequest.Target, setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.dhcp ? NetworkMode.DHCP : NetworkMode.MANUAL, setIPInfo.SetIcronIPRequest.IPRequest.Address, setIPInfo.SetIcronIPRequest.IPRequest.Mask, setIPInfo.SetIcronIPRequest.IPRequest.Gateway);
                         setIndividualIcronInfoResponse.PreviousIP = setIPInfo.SetIcronIPRequest.PreviousIP;
                         this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", $"Setting Icron ({setIPInfo.SetIcronIPRequest.IcronMACAddress}) for {setIPInfo.SetIcronIPRequest.IPRequest.Target} to {setIPInfo.SetIcronIPRequest.IPRequest.Type}: {acknowledgeResponse.Command}");
                     }
@@ -1381,11 +1381,11 @@ namespace Echo.AutoDiscoverHost
                 // The device is only told to change when there is a manual address or the request
                 // is DHCP. The same condition guards the result handling near the end of this
                 // method.
-                if ((!string.IsNullOrEmpty(setIPInfo.SetIPRequest.Address) && setIPInfo.SetIPRequest.Type == IPAddressType.Manual) || setIPInfo.SetIPRequest.Type == IPAddressType.DHCP)
+                if ((!string.IsNullOrEmpty(setIPInfo.SetIPRequest.Address) && setIPInfo.SetIPRequest.Type == IPAddressType.manual) || setIPInfo.SetIPRequest.Type == IPAddressType.dhcp)
                 {
-                    this.HostDeviceState.UpdateDeviceState(setIPInfo.SetIPRequest.Target, setIPInfo.SetIPRequest.Type == IPAddressType.DHCP ? AutoDiscoverHostState.StateSetIPDHCP : AutoDiscoverHostState.StateSetIPManual);
+                    this.HostDeviceState.UpdateDeviceState(setIPInfo.SetIPRequest.Target, setIPInfo.SetIPRequest.Type == IPAddressType.dhcp ? AutoDiscoverHostState.SetDeviceDHCP : AutoDiscoverHostState.AssignDeviceIPInformation);
 
-                    this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", "Telling Device " + setIPInfo.SetIPRequest.Target + " to " + (setIPInfo.SetIPRequest.Type == IPAddressType.DHCP ? "use dhcp" : "set manual: IP " + setIPInfo.SetIPRequest.Address + ", Subnet " + setIPInfo.SetIPRequest.Mask + ", Gateway " + setIPInfo.SetIPRequest.Gateway));
+                    this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", "Telling Device " + setIPInfo.SetIPRequest.Target + " to " + (setIPInfo.SetIPRequest.Type == IPAddressType.dhcp ? "use dhcp" : "set manual: IP " + setIPInfo.SetIPRequest.Address + ", Subnet " + setIPInfo.SetIPRequest.Mask + ", Gateway " + setIPInfo.SetIPRequest.Gateway));
                     deviceOrDeviceGroupInformationResponse = await this._ixtaRio.SetIP(setIPInfo.SetIPRequest);
                     if (deviceOrDeviceGroupInformationResponse.IsSuccess)
                     {
@@ -1399,7 +1399,7 @@ namespace Echo.AutoDiscoverHost
                                 string message = $"DeviceError: {deviceError.DeviceID}, {deviceError.Message}, {deviceError.Reason}";
                                 this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", $"{message}");
 
-                                if (setIPInfo.SetIPRequest.Type == IPAddressType.Manual)
+                                if (setIPInfo.SetIPRequest.Type == IPAddressType.manual)
                                 {
                                     // Builds a placeholder device from the error so it can be
                                     // converted to a DeviceInfo and reported.
@@ -1414,7 +1414,7 @@ namespace Echo.AutoDiscoverHost
                                         icronDeviceInfo.IP = setIndividualIcronInfoResponse.IcronInfo?.IP;
                                         icronDeviceInfo.DeviceNetworkMode = setIndividualIcronInfoResponse.IcronInfo?.NetworkMode ?? NetworkMode.DHCP;
                                         icronDeviceInfo.ErrorMessage = setIndividualIcronInfoResponse.ErrorMessage;
-                                        icronDeviceInfo.TargetNetworkMode = setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.DHCP ? NetworkMode.DHCP : NetworkMode.Static;
+                                        icronDeviceInfo.TargetNetworkMode = setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.dhcp ? NetworkMode.DHCP : NetworkMode.MANUAL;
 
                                         if (setIndividualIcronInfoResponse.IsSuccess)
                                         {
@@ -1427,7 +1427,7 @@ namespace Echo.AutoDiscoverHost
                                             this.HostDeviceState.SetIcronValidationError(setIPInfo.SetIcronIPRequest.IPRequest.Target, icronDeviceInfo.ErrorMessage);
                                         }
 
-                                        errorDeviceInfo.TargetNetworkMode = setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.DHCP ? NetworkMode.DHCP : NetworkMode.Static;
+                                        errorDeviceInfo.TargetNetworkMode = setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.dhcp ? NetworkMode.DHCP : NetworkMode.MANUAL;
                                         // Static failures put the Icron's previous IP back into
                                         // the repository; see SetIPResult.
                                         SetIPResult(setIndividualIcronInfoResponse.IsSuccess, errorDeviceInfo.DeviceNetworkMode, errorDeviceInfo.IcronMACAddress, setIPInfo.SetIcronIPRequest.PreviousIP);
@@ -1435,14 +1435,14 @@ namespace Echo.AutoDiscoverHost
 
                                     UpdateDeviceErrorState(setIPInfo.SetIPRequest.Target, device, " was not found from IxtaRio");
 
-                                    errorDeviceInfo.TargetNetworkMode = setIPInfo.SetIPRequest.Type == IPAddressType.DHCP ? NetworkMode.DHCP : NetworkMode.Static;
+                                    errorDeviceInfo.TargetNetworkMode = setIPInfo.SetIPRequest.Type == IPAddressType.dhcp ? NetworkMode.DHCP : NetworkMode.MANUAL;
                                     // Always reported as a failure here, so a manual static
                                     // reservation falls back to the previous IP.
                                     SetIPResult(false, errorDeviceInfo.DeviceNetworkMode, errorDeviceInfo.MACAddress, setIPInfo.PreviousIP);
                                 }
                             }
 
-                            if (setIPInfo.SetIPRequest.Type == IPAddressType.Manual)
+                            if (setIPInfo.SetIPRequest.Type == IPAddressType.manual)
                             {
                                 // Returning the MAC here skips the reboot and ping; the device
                                 // goes back into the retry list built by BuildSetIP.
@@ -1450,14 +1450,14 @@ namespace Echo.AutoDiscoverHost
                             }
                         }
 
-                        if (setIPInfo.SetIPRequest.Type == IPAddressType.Manual)
+                        if (setIPInfo.SetIPRequest.Type == IPAddressType.manual)
                         {
                             device = deviceOrDeviceGroupInformationResponse.ResponseResult.Devices?.FirstOrDefault();
                             if (device != null)
                             {
                                 if (setIPInfo.SetIcronIPRequest != null)
                                 {
-                                    device.Icron = new IcronObject(setIndividualIcronInfoResponse.IcronInfo.NetworkMode, setIndividualIcronInfoResponse.IcronInfo.IP, setIndividualIcronInfoResponse.IcronInfo.Subnet, setIndividualIcronInfoResponse.IcronInfo.Gateway, USBFiltering.Allow, IcronObject.UpdateFunction.SetNetwork);
+                                    device.Icron = new IcronObject(setIndividualIcronInfoResponse.IcronInfo.NetworkMode, setIndividualIcronInfoResponse.IcronInfo.IP, setIndividualIcronInfoResponse.IcronInfo.Subnet, setIndividualIcronInfoResponse.IcronInfo.Gateway, USBFiltering.ALLOWALL, IcronObject.UpdateFunction.IP);
                                 }
 
                                 // Compares what the device reports after the set with what was
@@ -1465,11 +1465,11 @@ namespace Echo.AutoDiscoverHost
                                 // manual, DHCP for DHCP), turns the response into a failure, which
                                 // later puts the device into a validation error and the retry
                                 // list.
-                                if (device.NetworkSettings.IPConfiguration.IPAddress != setIPInfo.SetIPRequest.Address || device.NetworkSettings.IPConfiguration.Subnet != setIPInfo.SetIPRequest.Mask || device.NetworkSettings.IPConfiguration.Gateway != setIPInfo.SetIPRequest.Gateway || (setIPInfo.SetIPRequest.Type == IPAddressType.DHCP ? device.NetworkSettings.IPConfiguration.Mode != NetworkMode.DHCP : device.NetworkSettings.IPConfiguration.Mode != NetworkMode.Static))
+                                if (device.NetworkSettings.IPConfiguration.IPAddress != setIPInfo.SetIPRequest.Address || device.NetworkSettings.IPConfiguration.Subnet != setIPInfo.SetIPRequest.Mask || device.NetworkSettings.IPConfiguration.Gateway != setIPInfo.SetIPRequest.Gateway || (setIPInfo.SetIPRequest.Type == IPAddressType.dhcp ? device.NetworkSettings.IPConfiguration.Mode != NetworkMode.DHCP : device.NetworkSettings.IPConfiguration.Mode != NetworkMode.MANUAL))
                                 {
                                     string message = $"Device {device.DeviceID} network settings do not match what was supposed to be set.  Device values:  NetworkMode: {device.NetworkSettings.IPConfiguration.Mode}, IP: {device.NetworkSettings.IPConfiguration.IPAddress}, Subnet: {device.NetworkSettings.IPConfiguration.Subnet}, Gateway: {device.NetworkSettings.IPConfiguration.Gateway}.  Set values:  NetworkMode: {setIPInfo.SetIPRequest.Type}, IP: {setIPInfo.SetIPRequest.Address}, Subnet: {setIPInfo.SetIPRequest.Mask}, Gateway: {setIPInfo.SetIPRequest.Gateway}";
-                                    deviceOrDeviceGroupInformationResponse.Status = Response.Statuses.Failure;
-                                    deviceOrDeviceGroupInformationResponse.Error = new ResponseError(ResponseError.Errors.CommunicationError, message);
+                                    deviceOrDeviceGroupInformationResponse.Status = Response.Statuses.ERROR;
+                                    deviceOrDeviceGroupInformationResponse.Error = new ResponseError(ResponseError.Errors.IO_ERROR, message);
                                     this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", message);
                                 }
                             }
@@ -1497,7 +1497,7 @@ namespace Echo.AutoDiscoverHost
                             // Assumes the Icron block above produced IcronInfo; this dereference
                             // is inside the outer try, so any exception here ends in the catch
                             // that blanks both states.
-                            device.Icron = new IcronObject(setIndividualIcronInfoResponse.IcronInfo.NetworkMode, setIndividualIcronInfoResponse.IcronInfo.IP, setIndividualIcronInfoResponse.IcronInfo.Subnet, setIndividualIcronInfoResponse.IcronInfo.Gateway, USBFiltering.Allow, IcronObject.UpdateFunction.SetNetwork);
+                            device.Icron = new IcronObject(setIndividualIcronInfoResponse.IcronInfo.NetworkMode, setIndividualIcronInfoResponse.IcronInfo.IP, setIndividualIcronInfoResponse.IcronInfo.Subnet, setIndividualIcronInfoResponse.IcronInfo.Gateway, USBFiltering.ALLOWALL, IcronObject.UpdateFunction.IP);
                         }
                     }
                 }
@@ -1522,7 +1522,7 @@ namespace Echo.AutoDiscoverHost
                 // reboot the device
                 this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", "Telling Device " + setIPInfo.SetIPRequest.Target + " to reboot");
 
-                var rebootResponse = await this._ixtaRio.Reboot(new RebootRequest(TargetGroups.Device, setIPInfo.SetIPRequest.Target));
+                var rebootResponse = await this._ixtaRio.Reboot(new RebootRequest(TargetGroups.NONE, setIPInfo.SetIPRequest.Target));
                 if (!rebootResponse.IsSuccess)
                 {
                     this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", $"Failed to reboot {setIPInfo.SetIPRequest.Target}: Error {rebootResponse.Error?.Error}, Message '{rebootResponse.Error?.Message}'");
@@ -1543,7 +1543,7 @@ namespace Echo.AutoDiscoverHost
                     currentWait += millisecondsTimeout;
                     if (currentWait > maxWait)
                     {
-                        this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", $"Device {setIPInfo.SetIPRequest.Target} did not reboot within {maxWait / 1000} seconds, going to{(setIPInfo.SetIPRequest.Type == IPAddressType.Manual || setIPInfo.SetIcronIPRequest?.IPRequest.Type == IPAddressType.Manual ? " try and ping" : " continue")} anyway");
+                        this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", $"Device {setIPInfo.SetIPRequest.Target} did not reboot within {maxWait / 1000} seconds, going to{(setIPInfo.SetIPRequest.Type == IPAddressType.manual || setIPInfo.SetIcronIPRequest?.IPRequest.Type == IPAddressType.manual ? " try and ping" : " continue")} anyway");
                         break;
                     }
                 }
@@ -1558,7 +1558,7 @@ namespace Echo.AutoDiscoverHost
 
                 // Only a manual device IP is pinged. A DHCP address is not known in advance, so a
                 // DHCP change is judged only by the earlier SetIP response.
-                if ((setIPInfo.SetIPRequest.Type == IPAddressType.Manual) && !string.IsNullOrEmpty(setIPInfo.SetIPRequest.Address))
+                if ((setIPInfo.SetIPRequest.Type == IPAddressType.manual) && !string.IsNullOrEmpty(setIPInfo.SetIPRequest.Address))
                 {
                     this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", "Pinging Device " + setIPInfo.SetIPRequest.Target + " IP: " + setIPInfo.SetIPRequest.Address);
                     var pingSuccess = await PerformPing(setIPInfo.SetIPRequest.Address);
@@ -1568,15 +1568,15 @@ namespace Echo.AutoDiscoverHost
                         // Assumes deviceOrDeviceGroupInformationResponse was set, which holds
                         // because this branch requires a manual address, the same condition under
                         // which SetIP was called above.
-                        deviceOrDeviceGroupInformationResponse.Status = Response.Statuses.Failure;
-                        deviceOrDeviceGroupInformationResponse.Error = new ResponseError(ResponseError.Errors.CommunicationError, message);
+                        deviceOrDeviceGroupInformationResponse.Status = Response.Statuses.ERROR;
+                        deviceOrDeviceGroupInformationResponse.Error = new ResponseError(ResponseError.Errors.IO_ERROR, message);
                         this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", message);
                     }
                 }
 
                 // A manual Icron is pinged through the Icron server and its reported configuration
                 // is compared with the request. A DHCP Icron has no expected address to check.
-                if (setIPInfo.SetIcronIPRequest?.IPRequest.Type == IPAddressType.Manual)
+                if (setIPInfo.SetIcronIPRequest?.IPRequest.Type == IPAddressType.manual)
                 {
                     // check if Icron is pingable after changing from DHCP
                     setIndividualIcronInfoResponse = await PerformIcronPing(setIPInfo.SetIcronIPRequest.IPRequest, setIPInfo.SetIcronIPRequest.IcronMACAddress, setIndividualIcronInfoResponse);
@@ -1601,13 +1601,13 @@ namespace Echo.AutoDiscoverHost
                     // The Icron info is only attached for an Icron DHCP request on a device
                     // without a reported error. Otherwise the Icron record stays as the
                     // configuration server returned it.
-                    if (device != null && setIPInfo.SetIcronIPRequest?.IPRequest.Type == IPAddressType.DHCP)
+                    if (device != null && setIPInfo.SetIcronIPRequest?.IPRequest.Type == IPAddressType.dhcp)
                     {
                         if (string.IsNullOrEmpty(device.Error?.Message))
                         {
                             if (setIPInfo.SetIcronIPRequest != null)
                             {
-                                device.Icron = new IcronObject(setIndividualIcronInfoResponse.IcronInfo.NetworkMode, setIndividualIcronInfoResponse.IcronInfo.IP, setIndividualIcronInfoResponse.IcronInfo.Subnet, setIndividualIcronInfoResponse.IcronInfo.Gateway, USBFiltering.Allow, IcronObject.UpdateFunction.SetNetwork);
+                                device.Icron = new IcronObject(setIndividualIcronInfoResponse.IcronInfo.NetworkMode, setIndividualIcronInfoResponse.IcronInfo.IP, setIndividualIcronInfoResponse.IcronInfo.Subnet, setIndividualIcronInfoResponse.IcronInfo.Gateway, USBFiltering.ALLOWALL, IcronObject.UpdateFunction.IP);
                             }
                         }
                         else
@@ -1630,7 +1630,7 @@ namespace Echo.AutoDiscoverHost
                     deviceInfo.IP = setIndividualIcronInfoResponse.IcronInfo?.IP;
                     deviceInfo.DeviceNetworkMode = setIndividualIcronInfoResponse.IcronInfo?.NetworkMode ?? NetworkMode.DHCP;
                     deviceInfo.ErrorMessage = setIndividualIcronInfoResponse.ErrorMessage;
-                    deviceInfo.TargetNetworkMode = setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.DHCP ? NetworkMode.DHCP : NetworkMode.Static;
+                    deviceInfo.TargetNetworkMode = setIPInfo.SetIcronIPRequest.IPRequest.Type == IPAddressType.dhcp ? NetworkMode.DHCP : NetworkMode.MANUAL;
 
                     this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", $"setIndividualIcronInfoResponse.IsSuccess for device {setIPInfo.SetIcronIPRequest.IPRequest.Target} is: {setIndividualIcronInfoResponse.IsSuccess}");
                     if (setIndividualIcronInfoResponse.IsSuccess)
@@ -1653,10 +1653,10 @@ namespace Echo.AutoDiscoverHost
 
                 // Same condition as the set step above. A device whose set was skipped (manual
                 // with no address) gets no result handling here.
-                if ((!string.IsNullOrEmpty(setIPInfo.SetIPRequest.Address) && setIPInfo.SetIPRequest.Type == IPAddressType.Manual) || setIPInfo.SetIPRequest.Type == IPAddressType.DHCP)
+                if ((!string.IsNullOrEmpty(setIPInfo.SetIPRequest.Address) && setIPInfo.SetIPRequest.Type == IPAddressType.manual) || setIPInfo.SetIPRequest.Type == IPAddressType.dhcp)
                 {
                     deviceInfo = DeviceObjectToDeviceInfo(device);
-                    deviceInfo.TargetNetworkMode = setIPInfo.SetIPRequest.Type == IPAddressType.DHCP ? NetworkMode.DHCP : NetworkMode.Static;
+                    deviceInfo.TargetNetworkMode = setIPInfo.SetIPRequest.Type == IPAddressType.dhcp ? NetworkMode.DHCP : NetworkMode.MANUAL;
 
                     if (deviceOrDeviceGroupInformationResponse.IsSuccess)
                     {
@@ -1680,12 +1680,12 @@ namespace Echo.AutoDiscoverHost
                 this._rabbitHandler.Trace(TraceType.Error, GetType().Name, "PerformSetIPIndividual", $"Issue setting IP for device {ixtarioID}");
                 if (setIPInfo.SetIPRequest != null)
                 {
-                    this.HostDeviceState.UpdateDeviceState(setIPInfo.SetIPRequest.Target, AutoDiscoverHostState.StateBlank);
+                    this.HostDeviceState.UpdateDeviceState(setIPInfo.SetIPRequest.Target, AutoDiscoverHostState.Ready);
                 }
 
                 if (setIPInfo.SetIcronIPRequest != null)
                 {
-                    this.HostDeviceState.UpdateIcronState(setIPInfo.SetIcronIPRequest.IPRequest.Target, AutoDiscoverHostState.StateBlank);
+                    this.HostDeviceState.UpdateIcronState(setIPInfo.SetIcronIPRequest.IPRequest.Target, AutoDiscoverHostState.Ready);
                 }
             }
 
@@ -1704,11 +1704,11 @@ namespace Echo.AutoDiscoverHost
             {
                 this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformSetIPIndividual", deviceID + notFoundMessage);
             }
-            else if (device.DeviceState == DeviceState.Error)
+            else if (device.DeviceState == DeviceState.ERROR)
             {
                 this.HostDeviceState.SetDeviceValidationError(deviceID, device.Error?.Message);
             }
-            else if (device.DeviceState != DeviceState.Connected)
+            else if (device.DeviceState != DeviceState.CONNECTED)
             {
                 this.HostDeviceState.ClearDeviceError(deviceID);
                 this.HostDeviceState.SetDeviceError(deviceID, device.DeviceState.ToString());
@@ -1772,8 +1772,8 @@ namespace Echo.AutoDiscoverHost
             {
                 // A missing or invalid address fails right away, so Icron requests built without
                 // an IP fail here rather than after 30 seconds.
-                setIndividualIcronInfoResponse.Status = Response.Statuses.Failure;
-                setIndividualIcronInfoResponse.Error = new ResponseError(ResponseError.Errors.Unknown, setIPRequest.Address + " is not a valid IP");
+                setIndividualIcronInfoResponse.Status = Response.Statuses.ERROR;
+                setIndividualIcronInfoResponse.Error = new ResponseError(ResponseError.Errors.INTERNAL_ERROR, setIPRequest.Address + " is not a valid IP");
                 return setIndividualIcronInfoResponse;
             }
 
@@ -1789,7 +1789,7 @@ namespace Echo.AutoDiscoverHost
             {
                 var pingResponse = await _icronRequestor.Ping(new PingRequest(random.Next(), setIPRequest.Address));
 
-                if (pingResponse.Command == Commands.Ack)
+                if (pingResponse.Command == Commands.ACKNOWLEDGE)
                 {
                     success = true;
                     break;
@@ -1808,19 +1808,19 @@ namespace Echo.AutoDiscoverHost
                 if (configurationInformationResponse.IP != setIPRequest.Address ||
                     configurationInformationResponse.Subnet != setIPRequest.Mask ||
                     configurationInformationResponse.Gateway != setIPRequest.Gateway ||
-                    (setIPRequest.Type == IPAddressType.Manual ? configurationInformationResponse.Mode != NetworkAcquisitionMode.Static : configurationInformationResponse.Mode != NetworkAcquisitionMode.DHCP))
+                    (setIPRequest.Type == IPAddressType.manual ? configurationInformationResponse.Mode != NetworkAcquisitionMode.STATIC : configurationInformationResponse.Mode != NetworkAcquisitionMode.DHCP))
                 {
                     string message = $"USB for Device {setIPRequest.Target} network settings do not match what was supposed to be set.  Device values:  NetworkMode: {setIPRequest.Type}, IP: {setIPRequest.Address}, Subnet: {setIPRequest.Mask}, Gateway: {setIPRequest.Gateway}.  Set values:  NetworkMode: {configurationInformationResponse.Mode}, IP: {configurationInformationResponse.IP}, Subnet: {configurationInformationResponse.Subnet}, Gateway: {configurationInformationResponse.Gateway}";
-                    setIndividualIcronInfoResponse.Status = Response.Statuses.Failure;
-                    setIndividualIcronInfoResponse.Error = new ResponseError(ResponseError.Errors.CommunicationError, message);
+                    setIndividualIcronInfoResponse.Status = Response.Statuses.ERROR;
+                    setIndividualIcronInfoResponse.Error = new ResponseError(ResponseError.Errors.IO_ERROR, message);
                     this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformIcronPing", message);
                 }
             }
             else
             {
                 string message = "Failed to ping address " + setIPRequest.Address + " for USB of Device " + setIPRequest.Target;
-                setIndividualIcronInfoResponse.Status = Response.Statuses.Failure;
-                setIndividualIcronInfoResponse.Error = new ResponseError(ResponseError.Errors.CommunicationError, message);
+                setIndividualIcronInfoResponse.Status = Response.Statuses.ERROR;
+                setIndividualIcronInfoResponse.Error = new ResponseError(ResponseError.Errors.IO_ERROR, message);
                 this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformIcronPing", message);
             }
 
@@ -1830,7 +1830,7 @@ namespace Echo.AutoDiscoverHost
             if (icronInformationResponse != null)
             {
                 if (icronInformationResponse.IP != setIPRequest.Address ||
-                    (setIPRequest.Type == IPAddressType.Manual ? icronInformationResponse.Mode != NetworkAcquisitionMode.Static : icronInformationResponse.Mode != NetworkAcquisitionMode.DHCP))
+                    (setIPRequest.Type == IPAddressType.manual ? icronInformationResponse.Mode != NetworkAcquisitionMode.STATIC : icronInformationResponse.Mode != NetworkAcquisitionMode.DHCP))
                 {
                     this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "PerformIcronPing", $"Icron for {setIPRequest.Target} expected to be IP '{setIPRequest.Address}' and NetworkMode '{setIPRequest.Type}', but was found to be IP '{icronInformationResponse.IP}' and NetworkMode '{icronInformationResponse.Mode}'");
                 }
@@ -1852,7 +1852,7 @@ namespace Echo.AutoDiscoverHost
         {
             switch (networkMode)
             {
-                case NetworkMode.Static:
+                case NetworkMode.MANUAL:
                     if (!isSuccess)
                     {
                         // The release happens before the register so the MAC's old address can be
@@ -1885,7 +1885,7 @@ namespace Echo.AutoDiscoverHost
         {
             try
             {
-                response.Status = Response.Statuses.Successful;
+                response.Status = Response.Statuses.SUCCESS;
 
                 var getAllDevicesResponse = this._configurationSender.GetAllDevicesNoLicense(this._encryptedAuthToken);
                 if (getAllDevicesResponse.IsSuccess)
@@ -1904,13 +1904,13 @@ namespace Echo.AutoDiscoverHost
             catch (DuplicateDeviceException ex)
             {
                 this._rabbitHandler?.Trace(TraceType.Error, GetType().Name, "GetBaseResponse", ex.Message);
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, ex.Message);
             }
             catch (Exception ex)
             {
                 this._rabbitHandler?.TraceError(GetType().Name, "GetBaseResponse", ex);
-                response.Status = Response.Statuses.Failure;
+                response.Status = Response.Statuses.ERROR;
                 response.Error = new ResponseError(ResponseError.Errors.AutoDiscover, ex.GetBaseException().Message + Environment.NewLine + ex.GetBaseException().StackTrace);
             }
 
@@ -1980,10 +1980,10 @@ namespace Echo.AutoDiscoverHost
             string ipAddress = device?.NetworkSettings?.IPConfiguration?.IPAddress;
             NetworkMode ipAddressMode = device?.NetworkSettings?.IPConfiguration?.Mode ?? NetworkMode.DHCP;
 
-            EntityTypeEnum entityType = device?.IsTransmitter == true && device?.IsReceiver == false ? EntityTypeEnum.Transmitter : (device?.IsReceiver == true && device?.IsTransmitter == false ? EntityTypeEnum.Receiver : EntityTypeEnum.Codec);
+            EntityTypeEnum entityType = device?.IsTransmitter == true && device?.IsReceiver == false ? EntityTypeEnum.Transmitter : (device?.IsReceiver == true && device?.IsTransmitter == false ? EntityTypeEnum.Receiver : EntityTypeEnum.Both);
             // Error text rule: a device in Error state gives its error message, a connected device
             // gives an empty string, and any other state gives the state's name.
-            string errorMessage = device?.DeviceState == DeviceState.Error ? device?.Error?.Message : (device?.DeviceState == DeviceState.Connected ? string.Empty : device?.DeviceState.ToString());
+            string errorMessage = device?.DeviceState == DeviceState.ERROR ? device?.Error?.Message : (device?.DeviceState == DeviceState.CONNECTED ? string.Empty : device?.DeviceState.ToString());
             return new DeviceInfo(deviceID, haveIcron, deviceMAC, icronMAC, name, ipAddress, ipAddressMode, entityType, errorMessage);
         }
 
@@ -1997,23 +1997,23 @@ namespace Echo.AutoDiscoverHost
             var stateInfo = this.HostDeviceState.GetState(device?.DeviceID);
             if (stateInfo == null)
             {
-                stateInfo = new StateInfo(device?.DeviceID, device?.Configuration?.DeviceName, entityType: device?.IsTransmitter == true && device?.IsReceiver == false ? EntityTypeEnum.Transmitter : (device?.IsReceiver == true && device?.IsTransmitter == false ? EntityTypeEnum.Receiver : EntityTypeEnum.Codec));
+                stateInfo = new StateInfo(device?.DeviceID, device?.Configuration?.DeviceName, entityType: device?.IsTransmitter == true && device?.IsReceiver == false ? EntityTypeEnum.Transmitter : (device?.IsReceiver == true && device?.IsTransmitter == false ? EntityTypeEnum.Receiver : EntityTypeEnum.Both));
             }
 
             stateInfo = new StateInfo(stateInfo);
 
-            stateInfo.EntityType = device?.IsTransmitter == true && device?.IsReceiver == false ? EntityTypeEnum.Transmitter : (device?.IsReceiver == true && device?.IsTransmitter == false ? EntityTypeEnum.Receiver : EntityTypeEnum.Codec);
+            stateInfo.EntityType = device?.IsTransmitter == true && device?.IsReceiver == false ? EntityTypeEnum.Transmitter : (device?.IsReceiver == true && device?.IsTransmitter == false ? EntityTypeEnum.Receiver : EntityTypeEnum.Both);
             stateInfo.DeviceMACAddress = IxtaRioToMAC(device?.NetworkInterface?.MacAddress);
             stateInfo.Name = device?.Configuration?.DeviceName;
             stateInfo.DeviceNetworkMode = device?.NetworkSettings?.IPConfiguration?.Mode ?? NetworkMode.DHCP;
             stateInfo.DeviceIP = device?.NetworkSettings?.IPConfiguration?.IPAddress;
             stateInfo.DeviceSubnet = device?.NetworkSettings?.IPConfiguration?.Subnet;
             stateInfo.DeviceGateway = device?.NetworkSettings?.IPConfiguration?.Gateway;
-            stateInfo.Error.IsDeviceError = device?.DeviceState != DeviceState.Connected;
+            stateInfo.Error.IsDeviceError = device?.DeviceState != DeviceState.CONNECTED;
             // For a connected device the existing error message is kept only if the starting state
             // was already flagged as an error. Since IsDeviceError was just set to false on the
             // line above, this yields an empty string.
-            stateInfo.Error.DeviceErrorMessage = device?.DeviceState == DeviceState.Error ? device?.Error?.Message : (device?.DeviceState == DeviceState.Connected ? (stateInfo.Error?.IsDeviceError ?? false ? stateInfo.Error?.DeviceErrorMessage : string.Empty) : device?.DeviceState.ToString());
+            stateInfo.Error.DeviceErrorMessage = device?.DeviceState == DeviceState.ERROR ? device?.Error?.Message : (device?.DeviceState == DeviceState.CONNECTED ? (stateInfo.Error?.IsDeviceError ?? false ? stateInfo.Error?.DeviceErrorMessage : string.Empty) : device?.DeviceState.ToString());
 
             stateInfo.HasIcron = device?.IsIcronChipPresent ?? false;
             stateInfo.Icron.MACAddress = IxtaRioToMAC(device?.Icron?.MACAddress);
@@ -2049,7 +2049,7 @@ namespace Echo.AutoDiscoverHost
 
                 IcronInfo icronInfo = new IcronInfo();
                 icronInfo.DeviceID = foundIcronDevice.Key;
-                icronInfo.NetworkMode = foundIcronDevice.Value.Mode == NetworkAcquisitionMode.DHCP ? NetworkMode.DHCP : NetworkMode.Static;
+                icronInfo.NetworkMode = foundIcronDevice.Value.Mode == NetworkAcquisitionMode.DHCP ? NetworkMode.DHCP : NetworkMode.MANUAL;
                 icronInfo.IP = foundIcronDevice.Value.IP;
                 icronInfo.Subnet = configurationInformationResponse?.Subnet;
                 icronInfo.Gateway = configurationInformationResponse?.Gateway;
@@ -2090,14 +2090,14 @@ namespace Echo.AutoDiscoverHost
                         this.HostDeviceState.UpdateIcronIPInformation(icronInfo.DeviceID, true, icronInfo.NetworkMode, icronInfo.IP, icronInfo.Subnet, icronInfo.Gateway);
                         ClearIcronStateError(icronInfo.DeviceID);
 
-                        this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.StateBlank);
-                        this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.StateBlank);
+                        this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.Ready);
+                        this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.Ready);
                     }
                     catch (Exception ex)
                     {
                         this.HostDeviceState.SetIcronValidationError(deviceID, ex.Message);
-                        this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.StateBlank);
-                        this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.StateBlank);
+                        this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.Ready);
+                        this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.Ready);
 
                         this._rabbitHandler.TraceError(GetType().Name, "GetIcronInformationFromIxtaRioServer", ex);
                     }
@@ -2108,8 +2108,8 @@ namespace Echo.AutoDiscoverHost
                     // two texts must stay in step.
                     string message = $"Failed to get USB information for {deviceID}: Error: {getIndividualIcronInfoResponse.Error?.Error}, Message: '{getIndividualIcronInfoResponse.Error?.Message}'";
                     this.HostDeviceState.SetIcronValidationError(deviceID, message);
-                    this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.StateBlank);
-                    this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.StateBlank);
+                    this.HostDeviceState.UpdateDeviceState(deviceID, AutoDiscoverHostState.Ready);
+                    this.HostDeviceState.UpdateIcronState(deviceID, AutoDiscoverHostState.Ready);
                     this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, "GetIcronInformationFromIxtaRioServer", message);
                 }
             });
@@ -2139,18 +2139,18 @@ namespace Echo.AutoDiscoverHost
         /// </summary>
         private async Task UpdateConfigurationIcron(IcronInfo icronInfo)
         {
-            USBFiltering usbFiltering = USBFiltering.Allow;
+            USBFiltering usbFiltering = USBFiltering.ALLOWALL;
             var getDeviceResponse = await this._configurationSender.GetDevicesByIDAsync(this._encryptedAuthToken, icronInfo.DeviceID);
             if (getDeviceResponse.IsSuccess)
             {
-                usbFiltering = getDeviceResponse.Devices?.FirstOrDefault()?.Icron.FilterStrategy ?? USBFiltering.Allow;
+                usbFiltering = getDeviceResponse.Devices?.FirstOrDefault()?.Icron.FilterStrategy ?? USBFiltering.ALLOWALL;
             }
             else
             {
                 this._rabbitHandler.Trace(TraceType.Debug, GetType().Name, nameof(UpdateConfigurationIcron), $"Unable to get USBFiltering for {icronInfo.DeviceID} from Configuration Server: '{getDeviceResponse.ErrorMessage}'.  USBFiltering of {usbFiltering} will be used.");
             }
 
-            var icron = new IcronObject(icronInfo.NetworkMode, icronInfo.IP, icronInfo.Subnet, icronInfo.Gateway, usbFiltering, IcronObject.UpdateFunction.SetNetwork);
+            var icron = new IcronObject(icronInfo.NetworkMode, icronInfo.IP, icronInfo.Subnet, icronInfo.Gateway, usbFiltering, IcronObject.UpdateFunction.IP);
             var updateIcronResponse = await this._configurationSender.UpdateIcron(this._encryptedAuthToken, icronInfo.DeviceID, icron);
             if (!updateIcronResponse.IsSuccess)
             {
@@ -2221,7 +2221,7 @@ namespace Echo.AutoDiscoverHost
             {
                 if (disposing)
                 {
-                    // Util.Log, subscribed in the full constructor, is not detached here.
+                    // WindowsManagement.Log, subscribed in the full constructor, is not detached here.
                     IPRepository.LogEvent -= IPRepository_LogEvent;
 
                     DisposeHostDeviceState();

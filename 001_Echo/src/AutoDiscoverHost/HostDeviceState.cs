@@ -29,7 +29,7 @@ namespace Echo.AutoDiscoverHost
         private List<AutoDiscoverHostState> _invalidLoadStates = new List<AutoDiscoverHostState>()
         {
             AutoDiscoverHostState.Error,
-            AutoDiscoverHostState.Startup,
+            AutoDiscoverHostState.Initializing,
             AutoDiscoverHostState.ClearDevice,
             AutoDiscoverHostState.Validation,
             AutoDiscoverHostState.Active,
@@ -229,7 +229,7 @@ namespace Echo.AutoDiscoverHost
             {
                 //If the device has an icron running update the state,
                 //otherwise reset the icron state to idle
-                prevState.IcronState = prevState.HasIcron ? state : AutoDiscoverHostState.Idle;
+                prevState.IcronState = prevState.HasIcron ? state : AutoDiscoverHostState.Ready;
                 return UpdateState(deviceID, prevState);
             }
             return false;
@@ -417,12 +417,12 @@ namespace Echo.AutoDiscoverHost
                     //Ensure the device state is set to idle after load since no processes are running.
                     if (_invalidLoadStates.Contains(kvp.Value.DeviceState))
                     {
-                        kvp.Value.DeviceState = AutoDiscoverHostState.Idle;
+                        kvp.Value.DeviceState = AutoDiscoverHostState.Ready;
                     }
                     //Ensure the icron device state is set to idle after load since no processes are running.
                     if (_invalidLoadStates.Contains(kvp.Value.IcronState))
                     {
-                        kvp.Value.IcronState = AutoDiscoverHostState.Idle;
+                        kvp.Value.IcronState = AutoDiscoverHostState.Ready;
                     }
                     DeviceStates.TryAdd(kvp.Key, kvp.Value);
                 }
@@ -437,7 +437,7 @@ namespace Echo.AutoDiscoverHost
           StateInfo stateInfo = GetState(deviceID);
           // Flags only DHCP device with static extender; the error check keeps a second concurrent
           // update from setting it again.
-          if (stateInfo.DeviceNetworkMode == NetworkMode.DHCP && stateInfo.HasIcron && stateInfo.Icron.Mode == NetworkMode.Static
+          if (stateInfo.DeviceNetworkMode == NetworkMode.DHCP && stateInfo.HasIcron && stateInfo.Icron.Mode == NetworkMode.MANUAL
                && !stateInfo.Error.IsIcronValidationError)
           {
             //Throw error when a network mismatch occurs and the icron is static when the projector is set to DHCP
@@ -447,7 +447,7 @@ namespace Echo.AutoDiscoverHost
 
           //If we are back to validation and there was an icron network validation error where the icron was static and the projector dhcp
           //Clear the error and allow the projector to attempt to connect to commstation
-          else if ((stateInfo.DeviceNetworkMode == NetworkMode.Static
+          else if ((stateInfo.DeviceNetworkMode == NetworkMode.MANUAL
                || (stateInfo.DeviceNetworkMode == NetworkMode.DHCP && stateInfo.Icron.Mode == NetworkMode.DHCP))
                && stateInfo.Error.IsIcronValidationError && (stateInfo.Error.IcronValidationErrorMessage == NETWORK_MISMATCH_MESSAGE))
           {

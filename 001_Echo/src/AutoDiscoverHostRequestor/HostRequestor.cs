@@ -42,22 +42,22 @@ namespace Echo.AutoDiscoverHostRequestor
             // The routing key is the full type name of StateChange, so renaming or moving that
             // type changes which messages arrive here.
             _rabbitHandler.Subscribe(typeof(StateChange).ToString(), OnStateChange);
-            // Util.Log is a static event, so this handler keeps the instance reachable and keeps
+            // WindowsManagement.Log is a static event, so this handler keeps the instance reachable and keeps
             // running after Dispose; nothing here unsubscribes it.
-            Util.Log += Util_Log;
+            WindowsManagement.Log += Util_Log;
         }
         #endregion
 
         #region Event Handlers
 
         /// <summary>
-        /// Forwards Util log entries to the handler's tracer: entries with an exception go to the
+        /// Forwards WindowsManagement log entries to the handler's tracer: entries with an exception go to the
         /// error trace and all others are traced at Debug level.
         /// </summary>
         private void Util_Log(object sender, EventArgs e)
         {
             // A direct cast, so a Log raised with any other EventArgs type throws here.
-            var a = (Util.LogArgs)e;
+            var a = (WindowsManagement.LogArgs)e;
             if (a.Exception != null)
                 _rabbitHandler.TraceError(a.ClassName, a.FunctionName, a.Exception);
             else

@@ -12,6 +12,14 @@ namespace Echo.Messages.Enums
         AssignDeviceIPInformation,
         AssignIcronIPInformation,
         SetDeviceDHCP,
-        SetIcronDHCP
+        SetIcronDHCP,
+        StateIPChangeHalt,
+        StateAutoDiscoverHalt,
+        Error,
+        ClearDevice,
+        Validation,
+        Active,
+        Updating,
+        BatteryDead
     }
 }

@@ -35,6 +35,8 @@ namespace Echo.Messages.Responses
             RABBITMQ_TIMEOUT,
 
             ACCESS_DENIED,
+
+            AutoDiscover,
         };
 
         public Errors Error { get; set; }
