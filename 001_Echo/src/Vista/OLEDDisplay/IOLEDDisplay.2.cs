@@ -4,33 +4,6 @@ namespace Vista.OLEDDisplay
     using System.Drawing;
 
     /// <summary>
-    /// How text will be displayed.
-    /// </summary>
-    public enum DisplayMode
-    {
-        /// <summary>
-        /// Fit and Fixed differ in how text is sized to the panel; the AutoScroll variants add
-        /// scrolling when the text does not fit.
-        /// </summary>
-        Fit,
-        FitAutoScroll,
-        Fixed,
-        FixedAutoScroll
-    }
-
-    /// <summary>
-    /// Indicates whether pixels will be on or off.
-    /// </summary>
-    public enum DisplayColor
-    {
-        /// <summary>
-        /// Black means the pixel is off and White means it is on; the panel has no other colors.
-        /// </summary>
-        Black,
-        White
-    }
-
-    /// <summary>
     /// Defines the interface for interacting with an OLED Display on
     /// the hardware.
     /// </summary>

@@ -4,6 +4,33 @@ using System.Drawing;
 namespace Vista.OLEDDisplay
 {
     /// <summary>
+    /// How text will be displayed.
+    /// </summary>
+    public enum DisplayMode
+    {
+        /// <summary>
+        /// Fit and Fixed differ in how text is sized to the panel; the AutoScroll variants add
+        /// scrolling when the text does not fit.
+        /// </summary>
+        Fit,
+        FitAutoScroll,
+        Fixed,
+        FixedAutoScroll
+    }
+
+    /// <summary>
+    /// Indicates whether pixels will be on or off.
+    /// </summary>
+    public enum DisplayColor
+    {
+        /// <summary>
+        /// Black means the pixel is off and White means it is on; the panel has no other colors.
+        /// </summary>
+        Black,
+        White
+    }
+
+    /// <summary>
     /// Carries the text of a failure raised through ErrorEvent. OLEDDisplay passes the whole
     /// exception string from its auto-scroll loop.
     /// </summary>

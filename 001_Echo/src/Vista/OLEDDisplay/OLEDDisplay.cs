@@ -289,7 +289,7 @@ namespace Vista.OLEDDisplay
 
                     // Grows in 0.25 pt steps until width or height reaches the area, then shrinks
                     // until both fit. It stops at 1 pt even if the text still overflows.
-                    if (TextDisplayMode == DisplayMode.Auto)
+                    if (TextDisplayMode == DisplayMode.Fit)
                     {
                         do
                         {
@@ -335,7 +335,7 @@ namespace Vista.OLEDDisplay
                     _sf.Alignment = _textWidth > Width ? StringAlignment.Near : StringAlignment.Center;
                     // In the scrolling modes, text wider than the margin area is not drawn here.
                     // AutoScroll draws it frame by frame.
-                    if (TextDisplayMode == DisplayMode.Auto || TextDisplayMode == DisplayMode.Fixed || _textWidth <= _textSize.Width)
+                    if (TextDisplayMode == DisplayMode.Fit || TextDisplayMode == DisplayMode.Fixed || _textWidth <= _textSize.Width)
                     {
                         Graphics.DrawString(_text, _drawingFont,
                                             ForeColor == DisplayColor.White ? Brushes.White : Brushes.Black,
