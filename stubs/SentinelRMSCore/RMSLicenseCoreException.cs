@@ -8,7 +8,7 @@ namespace SentinelRMSCore.RMSException
     {
         private readonly int _errorCode;
 
-        public RMSLicenseCoreException(int errorCode, string errorMessage)
+        internal RMSLicenseCoreException(int errorCode, string errorMessage)
             : base(errorMessage)
         {
             _errorCode = errorCode;
