@@ -182,9 +182,9 @@ namespace Echo.AutoDiscoverUtilities
 					RangeIPs.AddRange(_assignedIPs.Select(kvp => IPInformation.IPToUInt(kvp.Value)));
 					RangeIPs.AddRange(_reservedIPs.Select(kvp => kvp.Key));
 					RangeIPs.AddRange(_ipsToIgnore.Select(ipti => (IPInformation.IPToUInt(ipti))));
-					// EndIP is exclusive. Icron devices only get odd addresses and others only
+					// EndIP is inclusive, as in InRange. Icron devices only get odd addresses and others only
 					// even ones, so each kind can use about half the range.
-					for(uint i = IPInformation.IPToUInt(IPInformation.StartIP); i < IPInformation.IPToUInt(IPInformation.EndIP); i++)
+					for(uint i = IPInformation.IPToUInt(IPInformation.StartIP); i <= IPInformation.IPToUInt(IPInformation.EndIP); i++)
 					{
 						if(!RangeIPs.Contains(i))
 						{
