@@ -184,6 +184,10 @@ namespace IxtaRioControlServer
                         return StartStop(cmd == "start", t);
                     case "set":
                         return Set(line, t, changed);
+                    case "reboot":
+                        Expect(t.Length == 2);
+                        var rebooted = new JArray(Targets(t[1]).Select(d => new JObject { ["device_id"] = d["device_id"] }));
+                        return Reply("SUCCESS", null, new JObject { ["reboot"] = rebooted, ["error"] = new JArray() }, null, null);
                     case "event":
                         int last = 0;
                         Expect(t.Length == 1 || (t.Length == 2 && int.TryParse(t[1], out last)));

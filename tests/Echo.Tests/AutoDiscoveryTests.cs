@@ -93,6 +93,22 @@ namespace Echo.Tests
         }
 
         [Fact]
+        public void BlinkAndRebootReachTheDevice()
+        {
+            using (var video = new VideoControl())
+            using (var auto = new AutoDiscovery())
+            {
+                video.Device("tx1");
+
+                Assert.True(Broker.Wait(auto.Requestor.BlinkDevice(new AutoDiscoverBlinkDeviceRequest("tx1", true))).IsSuccess);
+                Assert.Equal(1, (int)video.Server.GetDevice("tx1")["nodes"].Single(n => (string)n["type"] == "LED")["configuration"]["function"]["value"]);
+
+                var reboot = Broker.Wait(auto.Requestor.RebootDevice(new AutoDiscoverRebootDeviceRequest(new List<string> { "tx1" })));
+                Assert.Empty(Assert.Contains("tx1", reboot.RebootSuccesses));
+            }
+        }
+
+        [Fact]
         public void UnknownDevicesAnswerWithAnError()
         {
             using (var auto = new AutoDiscovery())

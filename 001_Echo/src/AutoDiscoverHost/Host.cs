@@ -819,12 +819,13 @@ namespace Echo.AutoDiscoverHost
 
             // Each target gets its own reboot request, and the response records each target's
             // device errors (or an empty list) keyed by target.
-            Parallel.ForEach(targetList, async (target) =>
+            Task.WaitAll(targetList.Select(async (target) =>
             {
                 _rabbitHandler.Trace(TraceType.Debug, GetType().Name, "RebootDevice", "Telling " + target + " to reboot");
                 var rebootResponse = await this._ixtaRio.Reboot(new RebootRequest(TargetGroups.NONE, target));
-                response.RebootSuccesses.Add(target, rebootResponse.ResponseResult?.DeviceErrors ?? new List<DeviceError>());
-            });
+                lock (response.RebootSuccesses)
+                    response.RebootSuccesses.Add(target, rebootResponse.ResponseResult?.DeviceErrors ?? new List<DeviceError>());
+            }).ToArray());
 
             return response;
         }
