@@ -507,10 +507,10 @@ namespace Echo.TagsFile
                     }
                 }
             }
-            // These assignments overwrite the shared flags, so a pending write flagged earlier and
-            // not yet flushed is cleared when this call changes nothing.
-            _writeEntityTags = writeEntityTags;
-            _writeTags = writeTags;
+            // The shared flags are only raised here, so a pending write flagged earlier and not yet
+            // flushed is kept when this call changes nothing.
+            _writeEntityTags |= writeEntityTags;
+            _writeTags |= writeTags;
             BuildReverseEntityTags();
 
             response.Status = Response.Statuses.SUCCESS;
@@ -797,7 +797,7 @@ namespace Echo.TagsFile
             RemoveTagsFromEntity(entityID, foundTagsList.Select(t => t.ID).ToList());
 
             //Remove Unused Tags
-            var unusedTags = foundTagsList.Where(vt => !ReverseEntityTags.Select(ret => ret.Key).Contains(vt)).Where(vt => !_parentToChildren.Select(p => p.Key).Contains(vt.ID)).ToList();
+            var unusedTags = foundTagsList.Where(vt => !ReverseEntityTags.Keys.Any(k => k.ID == vt.ID)).Where(vt => !_parentToChildren.Select(p => p.Key).Contains(vt.ID)).ToList();
             //Passing true for systemRequest in order to delete any system generated tags with no remaining entity associations.
             if (unusedTags.Count() > 0)
             {

@@ -608,7 +608,7 @@ namespace Echo.TagsSync
                     // Framework types such as string, int and bool come from this module and are
                     // turned into text directly. Anything else is an enum or an object that is
                     // walked recursively.
-                    if (property.PropertyType.Module.ScopeName == "CommonLanguageRuntimeLibrary") // <---Any basic type has this ScopeName
+                    if (property.PropertyType.Module == typeof(object).Module) // <---Any basic type is in the core library's module
                     {
                         string tag = property.GetValue(type)?.ToString() ?? string.Empty;
                         // Empty values and the text "0" are skipped, so a zero number or an enum

@@ -168,11 +168,10 @@ namespace Echo.Utilities
             var queueDir = Path.Combine(WelrolorPath.MessagesDirectory, queue);
             if (Directory.Exists(queueDir))
             {
-                foreach (var path in Directory.GetFiles(queueDir))
+                foreach (var path in Directory.GetFiles(queueDir).OrderBy(File.GetCreationTimeUtc))
                 {
                     var fi = new FileInfo(path);
-                    // Unlike ProcessMessages, this reads without deleting and in directory order,
-                    // not creation order.
+                    // Unlike ProcessMessages, this reads without deleting; oldest first as well.
                     returnValue.Add(new FileMessageBaseArgs(fi.Name, fi.CreationTimeUtc, GetFileMessageBase(path)));
                 }
             }

@@ -493,11 +493,11 @@ namespace Vista.OLEDDisplay
                 gpio.Write_Gpo(DC, HIGH);
                 gpio.Write_Gpo(CS, LOW);
 
-                // Assumes one byte per pixel with rows 128 bytes apart. A nonzero pixel byte
-                // drives DATA high.
-                BitmapData bd = _image.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.ReadOnly, PixelFormat.Format8bppIndexed);
+                // One 32-bit pixel each, rows 128 pixels apart (Mono's GDI+ cannot lock the canvas
+                // as 8bpp indexed). A nonzero blue byte (white) drives DATA high.
+                BitmapData bd = _image.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);
 
-                byte* ptr = (byte*)bd.Scan0;
+                int* ptr = (int*)bd.Scan0;
                 int pixels;
                 int x = 0;
                 int bit;
@@ -513,7 +513,7 @@ namespace Vista.OLEDDisplay
                         {
                             gpio.Write_Gpo(CLK, LOW); // CLK Low
 
-                            gpio.Write_Gpo(DATA, ptr[(bit * YARRAY) + pixels]);
+                            gpio.Write_Gpo(DATA, (byte)ptr[(bit * YARRAY) + pixels]);
 
                             gpio.Write_Gpo(CLK, HIGH); // CLK High
                         }
@@ -571,7 +571,7 @@ namespace Vista.OLEDDisplay
 
 
         /// <summary>
-        /// Does not update IsInverted, so a later Invert toggles from the old flag.
+        /// Keeps IsInverted in step, so a later Invert toggles from what was sent.
         /// </summary>
         public void InvertDisplay(bool inverted)
         {
@@ -579,6 +579,7 @@ namespace Vista.OLEDDisplay
             {
                 if (IsInitialized)
                 {
+                    IsInverted = inverted;
                     if (inverted)
                     {
                         SendCommand(COMMAND_INVERTDISPLAY);
