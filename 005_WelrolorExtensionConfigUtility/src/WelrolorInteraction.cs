@@ -27,6 +27,8 @@ namespace WelrolorExtensionConfigUtility
     {
         public Boolean IsConnected;
         private TcpClient _tcpClient;
+        private StreamReader _reader;
+        private readonly SemaphoreSlim _oneAtATime = new SemaphoreSlim(1, 1);
         private IxtaRio _ixtaRioSerializerDeserializer;
         
         public WelrolorInteraction(String ip)
@@ -139,6 +141,7 @@ namespace WelrolorExtensionConfigUtility
             _tcpClient.Client.Bind(new IPEndPoint(IPAddress.Parse(ip), 0));
             // The control service listens on port 6970 at the address it was given.
             _tcpClient.Connect(ip, 6970);
+            _reader = new StreamReader(_tcpClient.GetStream());
             IsConnected = true;
         }
 
@@ -162,15 +165,19 @@ namespace WelrolorExtensionConfigUtility
         private async Task<String> SendMessage(String command)
         {
             var stream = _tcpClient.GetStream();
-            // A new reader and writer are created on each call and are never disposed, because
-            // disposing them would close the shared network stream.
-            var reader = new StreamReader(stream);
+            // A new writer is created on each call and is never disposed, because disposing it
+            // would close the shared network stream. The reader is the connection's own, so what it
+            // has buffered past one reply is not lost; calls take turns, and the notifications the
+            // server pushes between replies are skipped.
             var writer = new StreamWriter(stream);
             writer.AutoFlush = true;
+            await _oneAtATime.WaitAsync();
             try
             {
                 await writer.WriteLineAsync(command);
-                String result = await reader.ReadLineAsync();
+                String result;
+                do result = await _reader.ReadLineAsync();
+                while (result != null && (string)JObject.Parse(result)["status"] == "NOTIFICATION");
                 return result;
             }
             catch (Exception e)
@@ -178,6 +185,10 @@ namespace WelrolorExtensionConfigUtility
                 // On failure the exception text is returned in place of the reply, so callers will
                 // try to parse it as JSON and that will throw there.
                 return e.Message;
+            }
+            finally
+            {
+                _oneAtATime.Release();
             }
         }
 

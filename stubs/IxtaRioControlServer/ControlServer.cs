@@ -33,6 +33,9 @@ namespace IxtaRioControlServer
         TcpListener listener;
         volatile bool disposed;
 
+        /// <summary>New connections start in async mode (as after "mode async on").</summary>
+        public bool AsyncByDefault { get; set; }
+
         public ControlServer(string devicesJsonPath)
         {
             devices = JArray.Parse(File.ReadAllText(devicesJsonPath));
@@ -87,7 +90,7 @@ namespace IxtaRioControlServer
                 TcpClient tcp;
                 try { tcp = listener.AcceptTcpClient(); }
                 catch (Exception) { return; } // listener stopped
-                var c = new Connection(tcp);
+                var c = new Connection(tcp) { Async = AsyncByDefault };
                 lock (clientsLock)
                 {
                     if (disposed) { c.Close(); return; }
