@@ -134,10 +134,11 @@ namespace IxtaRioControlServer
             lock (sync)
             {
                 var changed = new List<JObject>();
+                var rebooted = new List<JObject>();
                 if (c.Async && AsyncCommands.Contains(cmd))
                 {
                     int n = nextRequestId++;
-                    JObject reply = Execute(c, cmd, t, line, changed);
+                    JObject reply = Execute(c, cmd, t, line, changed, rebooted);
                     reply["request_id"] = n;
                     replies[n] = reply;
                     c.Send(Reply("PROCESSING", n, null, null, null));
@@ -145,14 +146,15 @@ namespace IxtaRioControlServer
                 }
                 else
                 {
-                    c.Send(Execute(c, cmd, t, line, changed));
+                    c.Send(Execute(c, cmd, t, line, changed, rebooted));
                 }
                 foreach (JObject d in changed) PushDeviceEvent(d, "SETTINGS_CHANGED");
+                foreach (JObject d in rebooted) Reboot(d);
             }
             return true;
         }
 
-        JObject Execute(Connection c, string cmd, string[] t, string line, List<JObject> changed)
+        JObject Execute(Connection c, string cmd, string[] t, string line, List<JObject> changed, List<JObject> rebooted)
         {
             try
             {
@@ -189,8 +191,9 @@ namespace IxtaRioControlServer
                         return Set(line, t, changed);
                     case "reboot":
                         Expect(t.Length == 2);
-                        var rebooted = new JArray(Targets(t[1]).Select(d => new JObject { ["device_id"] = d["device_id"] }));
-                        return Reply("SUCCESS", null, new JObject { ["reboot"] = rebooted, ["error"] = new JArray() }, null, null);
+                        rebooted.AddRange(Targets(t[1]));
+                        var ids = new JArray(rebooted.Select(d => new JObject { ["device_id"] = d["device_id"] }));
+                        return Reply("SUCCESS", null, new JObject { ["reboot"] = ids, ["error"] = new JArray() }, null, null);
                     case "event":
                         int last = 0;
                         Expect(t.Length == 1 || (t.Length == 2 && int.TryParse(t[1], out last)));
@@ -379,6 +382,16 @@ namespace IxtaRioControlServer
             var nodes = targets.Select(d => Matching(d["nodes"], "type", type, 0).FirstOrDefault()).ToList();
             if (nodes.Contains(null)) throw Error("ILLEGAL_ARGUMENT", "device has no " + type + " node");
             return nodes;
+        }
+
+        // Call with sync held. The device goes off line and comes back, announcing its identity again.
+        void Reboot(JObject device)
+        {
+            Obj(device, "status")["active"] = false;
+            PushDeviceEvent(device, "DEVICE_DISCONNECTED");
+            Obj(device, "status")["active"] = true;
+            PushDeviceEvent(device, "DEVICE_CONNECTED");
+            PushDeviceEvent(device, "IdentityChanged");
         }
 
         // Call with sync held.

@@ -8,7 +8,9 @@ using Echo.AutoDiscoverHostRequestor;
 using Echo.AutoDiscoverUtilities;
 using Echo.ConfigurationRabbitMQ;
 using Echo.Messages;
+using Echo.Messages.Enums;
 using Echo.Messages.AutoDiscover.Requests;
+using Echo.Messages.Config.EventArgs.Requests;
 using Echo.Messages.Config.Responses;
 using Echo.Messages.Responses;
 using Echo.Utilities;
@@ -24,6 +26,10 @@ namespace Echo.Tests
         private const string Tx1 = "{\"device_id\":\"020000000C01\",\"identity\":{\"engine\":\"BLUERIVER_NT\",\"is_receiver\":false,\"is_transmitter\":true}," +
             "\"configuration\":{\"device_name\":\"tx1\"},\"status\":{\"active\":true},\"streams\":[],\"subscriptions\":[],\"nodes\":[]}";
 
+        // tx1 with the LEX stand-in as its local USB chip.
+        private static readonly string IcronTx1 = Tx1.Replace("020000000C01", "tx1").Replace("\"nodes\":[]",
+            "\"nodes\":[{\"type\":\"USB_ICRON_CHIP_LOCAL\",\"index\":0,\"status\":{\"chip_present\":true,\"mac_address\":\"" + UsbExtenders.LexMac + "\"}}]");
+
         /// <summary>
         /// The host as its helper builds it, with the configuration server's answers given by a
         /// listener of the test (the devices it knows: one transmitter), and the host's requestor.
@@ -32,19 +38,20 @@ namespace Echo.Tests
         {
             public readonly Host Host;
             public readonly HostRequestor Requestor;
-            private readonly RabbitMQConfigurationListener configuration;
+            public readonly RabbitMQConfigurationListener Configuration;
 
-            public AutoDiscovery()
+            public AutoDiscovery(params string[] deviceJson)
             {
                 ServerOptions options = new ServerOptions("127.0.0.1", Broker.Password, "token");
-                var devices = new List<DeviceObject> { JsonConvert.DeserializeObject<DeviceObject>(Tx1) };
-                configuration = ConfigurationHelper.ResolveConfigurationListenerNullLogger(options);
-                configuration.OnGetAllDevicesNoLicenseRequestEvent += (s, e) => configuration.SendResponse(new GetAllDevicesNoLicenseResponse(true, null, devices), e.ReplyTo, e.CorrelationID);
-                configuration.OnGetDevicesByIDRequestEvent += (s, e) => configuration.SendResponse(
+                var devices = (deviceJson.Length == 0 ? new[] { Tx1 } : deviceJson).Select(JsonConvert.DeserializeObject<DeviceObject>).ToList();
+                Configuration = ConfigurationHelper.ResolveConfigurationListenerNullLogger(options);
+                Configuration.OnGetAllDevicesNoLicenseRequestEvent += (s, e) => Configuration.SendResponse(new GetAllDevicesNoLicenseResponse(true, null, devices), e.ReplyTo, e.CorrelationID);
+                Configuration.OnGetDevicesByIDRequestEvent += (s, e) => Configuration.SendResponse(
                     new GetDevicesByIDResponse(true, null, devices.Where(d => e.ID.Contains(d.DeviceID)).ToList()), e.ReplyTo, e.CorrelationID);
 
                 Directory.CreateDirectory(WelrolorPath.ConfigDirectory);
                 File.WriteAllText(WelrolorPath.IPInformationFilePath, "{\"startIP\":\"\",\"endIP\":\"\",\"subnet\":\"\",\"gateway\":\"\"}", Encoding.UTF8);
+                File.Delete(WelrolorPath.HostDeviceStateFilePath);
                 Host = AutoDiscoverHelper.ResolveHost(options);
                 Requestor = AutoDiscoverHelper.ResolveHostRequestor(options);
             }
@@ -53,7 +60,7 @@ namespace Echo.Tests
             {
                 Requestor.Dispose();
                 Host.Dispose();
-                configuration.Dispose();
+                Configuration.Dispose();
             }
         }
 
@@ -89,6 +96,59 @@ namespace Echo.Tests
 
                 Assert.True(Broker.Wait(auto.Requestor.UpdateDeviceState(new AutoDiscoverUpdateDeviceStateRequest(new List<string> { "020000000C01" }, AutoDiscoverUpdateDeviceStateRequest.AllowedStateEnum.AssignIP))).IsSuccess);
                 Broker.WaitFor(() => { lock (changes) return changes.Contains("020000000C01"); });
+            }
+        }
+
+        [Fact]
+        public void DeviceInfoComesFromTheIcronServer()
+        {
+            using (new UsbExtenders())
+            using (var auto = new AutoDiscovery(IcronTx1))
+            {
+                var updates = new List<UpdateIcronRequestArgs>();
+                auto.Configuration.OnUpdateIcronRequestEvent += (s, e) => { lock (updates) updates.Add(e); auto.Configuration.SendResponse(new UpdateIcronResponse(true, null), e.ReplyTo, e.CorrelationID); };
+
+                Assert.True(Broker.Wait(auto.Requestor.GetDeviceInfo(new AutoDiscoverGetDeviceInfoRequest(new List<string> { "tx1" }))).IsSuccess);
+                Broker.WaitFor(() => { lock (updates) return updates.Count > 0; });
+
+                Assert.Equal("tx1", updates[0].DeviceID);
+                Assert.Equal(new[] { UsbExtenders.LexIP, "255.255.255.0", "0.0.0.0" }, new[] { updates[0].Icron.IPAddress, updates[0].Icron.Subnet, updates[0].Icron.Gateway });
+                Assert.Equal(UsbExtenders.LexIP, Broker.Wait(auto.Requestor.GetStatus(new AutoDiscoverGetStatusRequest())).DeviceStates["tx1"].Icron.IPAddress);
+            }
+        }
+
+        [Fact]
+        public void AddressesAreAssignedSetAndGivenBackToDhcp()
+        {
+            // The host finds a device by its MAC, which is its ID: tx1 under the ID its MAC gives.
+            const string Id = "020000000001", Mac = "02-00-00-00-00-01";
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            File.WriteAllText(Path.Combine(folder, "devices-mac.json"), File.ReadAllText(Path.Combine(folder, "devices.json")).Replace("\"tx1\"", "\"" + Id + "\"").Replace("02:00:00:00:00:01", Id));
+            using (var usb = new UsbExtenders())
+            using (var video = new VideoControl("devices-mac.json"))
+            using (var auto = new AutoDiscovery(video.Server.GetDevice(Id).ToString()))
+            {
+                video.Device(Id);
+                Func<string, string> ip = key => (string)video.Server.GetDevice(Id)["nodes"].Single(n => (string)n["type"] == "NETWORK_INTERFACE")["configuration"]["ip"][key];
+                Action<string, string> settles = (key, value) =>
+                {
+                    // Set, then the device answers at its new address, reboots and is ready again.
+                    Broker.WaitFor(() => ip(key) == value, 30);
+                    if (key == "address") usb.AddAddress(value);
+                    Broker.WaitFor(() => Broker.Wait(auto.Requestor.GetStatus(new AutoDiscoverGetStatusRequest())).DeviceStates[Id].DeviceState == AutoDiscoverHostState.Ready, 30);
+                };
+                Assert.True(Broker.Wait(auto.Requestor.SetIPInformation(new AutoDiscoverSetIPInformationRequest("10.61.0.10", "10.61.0.20", "255.255.255.0", UsbExtenders.HostIP))).IsSuccess);
+
+                Assert.True(Broker.Wait(auto.Requestor.SetIP(new AutoDiscoverSetIPRequest(new List<string> { Mac }))).IsSuccess);
+                settles("address", "10.61.0.10");
+                Assert.Equal(new[] { "MANUAL", "255.255.255.0", UsbExtenders.HostIP }, new[] { ip("mode"), ip("mask"), ip("gateway") });
+
+                Assert.True(Broker.Wait(auto.Requestor.SetIndividualIP(new AutoDiscoverSetIndividualIPRequest(Mac, "10.61.0.12", null, "255.255.255.0", UsbExtenders.HostIP))).IsSuccess);
+                settles("address", "10.61.0.12");
+
+                Assert.True(Broker.Wait(auto.Requestor.UseDHCP(new AutoDiscoverUseDHCPRequest(new List<string> { Mac }))).IsSuccess);
+                settles("mode", "DHCP");
+                Assert.DoesNotContain(Mac, auto.Host.HostConfiguration.IPRepository.AssignedIPs.Keys);
             }
         }
 

@@ -29,11 +29,11 @@ namespace Echo.Tests
             return task.Result;
         }
 
-        public static void WaitFor(Func<bool> condition)
+        public static void WaitFor(Func<bool> condition, int seconds = 10)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < seconds * 10 && !condition(); i++)
                 System.Threading.Thread.Sleep(100);
-            Assert.True(condition(), "not seen in 10 s");
+            Assert.True(condition(), "not seen in " + seconds + " s");
         }
     }
 }

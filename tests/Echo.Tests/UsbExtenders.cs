@@ -46,6 +46,14 @@ namespace Echo.Tests
             Requestor = IcronHelper.ResolveCommandRequestorNullLogger(options);
         }
 
+        /// <summary>
+        /// Puts one more address on the extenders' network, so that it answers pings.
+        /// </summary>
+        public void AddAddress(string ip)
+        {
+            network.Ip("addr add " + ip + "/24 dev " + DeviceLink);
+        }
+
         public void Dispose()
         {
             Requestor.Dispose();

@@ -33,9 +33,9 @@ namespace Echo.Tests
         private readonly Listener controller;
         private readonly Echo.Interprocess.Requestor.Requestor interprocess;
 
-        public VideoControl()
+        public VideoControl(string devicesFile = "devices.json")
         {
-            Server = new ControlServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "devices.json"));
+            Server = new ControlServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, devicesFile));
             Options = new ServerOptions("127.0.0.1", Broker.Password, "token");
             Options.IxtaRioAPIPort = Server.Start(0);
 
