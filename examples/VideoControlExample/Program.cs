@@ -15,7 +15,7 @@ using TranslatorHelper = Echo.IxtaRioTranslatorServerHelper.Helper;
 namespace VideoControlExample
 {
     /// <summary>
-    /// Starts the single command translator from the server options, asks it for every device
+    /// Starts the single and aggregate (display array) command translators from the server options, asks for every device
     /// through the helper's requestor, and prints them.
     /// Usage: VideoControlExample &lt;broker password&gt; [server options, e.g. -p 6970]
     /// </summary>
@@ -43,6 +43,8 @@ namespace VideoControlExample
                         new List<ServerStatusInfo> { new ServerStatusInfo("configuration", ServerStatus.STARTED) }, false)), e.ReplyTo, e.CorrelationID);
 
                 using (var translator = TranslatorHelper.ResolveSingleCommandTranslator(options, interprocess, new NullLogger()))
+                using (var aggregate = TranslatorHelper.ResolveAggregateCommandTranslator(options, new NullLogger(), new Echo.Messages.GlobalSettings.Settings(),
+                    TranslatorHelper.ResolveCommandRequestorNullLogger(options)))
                 using (ITranslatorRequestor requestor = TranslatorHelper.ResolveCommandRequestorNullLogger(options))
                 {
                     DeviceOrDeviceGroupInformationResponse response = requestor.GetDevicesSync(new DeviceOrDeviceGroupInformationRequest(TargetGroups.ALL, null, InformationSubsets.device));

@@ -21,6 +21,11 @@ namespace IxtaRioControlServer
         static readonly string[] Subsets = { "device", "edid", "settings", "list", "identity", "gpio", "hello", "temperature" };
         static readonly string[] AsyncCommands = { "get", "join", "switch", "leave", "start", "stop", "set", "event" };
         static readonly string[] Modes = { "async", "human", "split_hdmi_audio", "filter_rs232_event" };
+        static readonly Dictionary<string, string> VideoModes = new Dictionary<string, string>
+        {
+            ["fastswitch"] = "FAST_SWITCHED", ["genlock"] = "GENLOCK", ["genlock_scaling"] = "GENLOCK_SCALING",
+            ["wall"] = "WALL_GENLOCKED", ["wall_fs"] = "WALL_FAST_SWITCHED"
+        };
         static readonly Regex Segment = new Regex(@"^(\w+)(?:\[([^:\[\]]+):(\d{1,9})\])?$");
 
         readonly object sync = new object(); // devices, request/event counters, stored replies, events
@@ -28,6 +33,8 @@ namespace IxtaRioControlServer
         readonly JArray devices;
         readonly Dictionary<int, JObject> replies = new Dictionary<int, JObject>();
         readonly List<JObject> events = new List<JObject>();
+        readonly Dictionary<string, byte[]> registers = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase); // I2C device 0xA0 behind each device's RS232
+        readonly Dictionary<string, JObject> layouts = new Dictionary<string, JObject>(StringComparer.OrdinalIgnoreCase);
         readonly List<Connection> clients = new List<Connection>();
         int nextRequestId = 1, nextEventId = 1;
         TcpListener listener;
@@ -181,7 +188,7 @@ namespace IxtaRioControlServer
                         return DevicesReply(Targets(t[1]));
                     case "join":
                     case "switch":
-                        return Join(t);
+                        return Join(t, changed);
                     case "leave":
                         return Leave(t);
                     case "start":
@@ -189,6 +196,10 @@ namespace IxtaRioControlServer
                         return StartStop(cmd == "start", t);
                     case "set":
                         return Set(line, t, changed);
+                    case "layout":
+                        return Layout(t);
+                    case "send":
+                        return Send(line, t);
                     case "reboot":
                         Expect(t.Length == 2);
                         rebooted.AddRange(Targets(t[1]));
@@ -215,22 +226,29 @@ namespace IxtaRioControlServer
             }
         }
 
-        // join|switch <src>:<type>:<txIndex> <dst>[:<subType>]:<rxIndex>[ video ...]
-        JObject Join(string[] t)
+        // join|switch <src>:<type>:<txIndex> <dst>[:<subType>]:<rxIndex>[ video ...] | switch <src>:<type>:<txIndex> <address>
+        JObject Join(string[] t, List<JObject> changed)
         {
             int txIndex = 0, rxIndex = 0;
             IPAddress ip;
             Expect(t.Length >= 3);
             string[] src = t[1].Split(':');
             Expect(src.Length == 3 && int.TryParse(src[2], out txIndex));
-            if (t[2].IndexOf('.') >= 0 && IPAddress.TryParse(t[2], out ip)) throw Error("INVALID_COMMAND", "switching to an address is not supported");
-            string[] dst = t[2].Split(':');
+            bool toAddress = t[2].IndexOf('.') >= 0 && IPAddress.TryParse(t[2], out ip);
+            string[] dst = toAddress ? new[] { t[2], "0" } : t[2].Split(':');
             Expect((dst.Length == 2 || dst.Length == 3) && int.TryParse(dst[dst.Length - 1], out rxIndex));
 
             JObject source = Find(src[0]);
             if (source == null) throw Error("RESOURCE_NOT_FOUND", "unknown device: " + src[0]);
             JObject stream = Matching(source["streams"], "type", src[1], txIndex).FirstOrDefault();
             if (stream == null) throw Error("RESOURCE_NOT_FOUND", "unknown stream: " + t[1]);
+            if (toAddress)
+            {
+                Obj(stream, "configuration")["address"] = t[2];
+                Obj(stream, "status")["state"] = "STREAMING";
+                changed.Add(source);
+                return DevicesReply(new[] { source });
+            }
             List<JObject> targets = Targets(dst[0]);
             string type = (dst.Length == 3 ? dst[1] : src[1]).ToUpperInvariant();
             JToken address = Obj(stream, "configuration")["address"] ?? "";
@@ -293,6 +311,7 @@ namespace IxtaRioControlServer
         }
 
         // set <target> property <key> <value...> | edid <hex> | ip mode <manual|dhcp>[ address A mask M gateway G]
+        //   | video <mode> ...[ size W H][ fps F][ offset H V] | multiview <layout> ... (kept as the FRAME_BUFFER node) | scaler size W H
         JObject Set(string line, string[] t, List<JObject> changed)
         {
             Expect(t.Length >= 4);
@@ -335,12 +354,116 @@ namespace IxtaRioControlServer
                     if (fields.ContainsKey("address")) Obj(Obj(n, "status"), "ip")["address"] = fields["address"];
                 }
             }
+            else if (kind == "video" || kind == "multiview")
+            {
+                string mode;
+                Expect(kind == "multiview" || VideoModes.TryGetValue(t[3].ToLowerInvariant(), out mode));
+                if (kind == "multiview" && !layouts.ContainsKey(t[3])) throw Error("RESOURCE_NOT_FOUND", "unknown layout: " + t[3]);
+                targets = Targets(t[1]);
+                RequireNodes(targets, "HDMI_ENCODER");
+                foreach (JObject d in targets)
+                {
+                    var nodes = (JArray)d["nodes"];
+                    JObject frame = Matching(nodes, "type", "FRAME_BUFFER", 0).FirstOrDefault();
+                    if (frame == null) nodes.Add(frame = new JObject { ["type"] = "FRAME_BUFFER", ["index"] = 0, ["status"] = new JObject(), ["inputs"] = null });
+                    frame["configuration"] = new JObject
+                    {
+                        ["display_mode"] = kind == "multiview" ? "MULTIVIEW" : VideoModes[t[3].ToLowerInvariant()],
+                        ["width"] = Number(t, "size", 1), ["height"] = Number(t, "size", 2), ["frames_per_second"] = Number(t, "fps", 1),
+                        ["horiz_offset"] = Number(t, "offset", 1), ["vert_offset"] = Number(t, "offset", 2)
+                    };
+                }
+            }
+            else if (kind == "scaler")
+            {
+                Expect(Is(t[3], "size"));
+                targets = Targets(t[1]);
+                RequireNodes(targets, "HDMI_DECODER");
+                foreach (JObject d in targets)
+                {
+                    var nodes = (JArray)d["nodes"];
+                    JObject scaler = Matching(nodes, "type", "SCALER", 0).FirstOrDefault();
+                    if (scaler == null) nodes.Add(scaler = new JObject { ["type"] = "SCALER", ["index"] = 0, ["configuration"] = new JObject(),
+                        ["inputs"] = new JArray(new JObject { ["name"] = "main", ["index"] = 0, ["configuration"] = new JObject { ["source"] = new JObject { ["value"] = 0 } } }) });
+                    scaler["status"] = new JObject { ["video"] = new JObject { ["width"] = Number(t, "size", 1), ["height"] = Number(t, "size", 2) } };
+                }
+            }
             else
             {
                 throw Error("INVALID_COMMAND", "unsupported set: " + t[2]);
             }
             changed.AddRange(targets);
             return DevicesReply(targets);
+        }
+
+        // send <target> rs232[:<index>] <data>; on a stream switched to an address, "#i2cw 3 0xA0 <reg> <value>" writes a register
+        // of the device's I2C chip and "#i2cr 3 0xA0 <reg> 0x01" answers "Dev[a0] Reg[<reg>] <value>" as an RS232_RECEIVED event.
+        JObject Send(string line, string[] t)
+        {
+            int index = 0;
+            string[] p = SplitN(line, 4);
+            Expect(p.Length == 4 && t[2].StartsWith("rs232", StringComparison.OrdinalIgnoreCase));
+            string[] port = t[2].Split(':');
+            Expect(port.Length == 1 || int.TryParse(port[1], out index));
+            JObject device = Targets(p[1]).Single();
+            JObject stream = Matching(device["streams"], "type", "RS232", index).FirstOrDefault();
+            if (stream == null || (string)stream["status"]?["state"] != "STREAMING") throw Error("ILLEGAL_ARGUMENT", "RS232 stream " + index + " is not streaming");
+            Match m = Regex.Match(p[3], @"^#i2c([rw]) 3 0xA0 0x([0-9A-Fa-f]{2}) 0x([0-9A-Fa-f]{2})(\\r|\r)?$");
+            if (m.Success)
+            {
+                byte[] chip;
+                if (!registers.TryGetValue(p[1], out chip)) registers[p[1]] = chip = new byte[256];
+                int register = Convert.ToInt32(m.Groups[2].Value, 16);
+                if (m.Groups[1].Value == "w") chip[register] = Convert.ToByte(m.Groups[3].Value, 16);
+                else
+                {
+                    int r = nextRequestId++;
+                    var data = new JObject { ["device_id"] = device["device_id"], ["rs232_data"] = string.Format("Dev[a0] Reg[{0:x2}] 0x{1:X2}", register, chip[register]), ["stream_idx"] = index };
+                    replies[r] = Reply("SUCCESS", r, new JObject { ["rs232"] = new JArray(data) }, null, null);
+                    JObject note = Notification(AddEvent((string)device["device_id"], "RS232_RECEIVED", r));
+                    Connection[] all;
+                    lock (clientsLock) all = clients.ToArray();
+                    foreach (Connection c in all) c.Send(note);
+                }
+            }
+            return Reply("SUCCESS", null, null, null, null);
+        }
+
+        // layout <name> create size W H | delete | describe | window|surface <i> <delete|position X Y size W H[ target S|black]|target black>
+        JObject Layout(string[] t)
+        {
+            int index = 0;
+            Expect(t.Length >= 3);
+            JObject layout;
+            layouts.TryGetValue(t[1], out layout);
+            string kind = t[2].ToLowerInvariant();
+            if (kind == "create")
+            {
+                layouts[t[1]] = layout = new JObject { ["name"] = t[1], ["width"] = Number(t, "size", 1), ["height"] = Number(t, "size", 2),
+                    ["window"] = new JObject(), ["surface"] = new JObject() };
+                return Reply("SUCCESS", null, new JObject { ["layout"] = layout.DeepClone() }, null, null);
+            }
+            if (layout == null) throw Error("RESOURCE_NOT_FOUND", "unknown layout: " + t[1]);
+            if (kind == "delete") layouts.Remove(t[1]);
+            else if (kind == "window" || kind == "surface")
+            {
+                Expect(t.Length >= 5 && int.TryParse(t[3], out index));
+                var parts = (JObject)layout[kind];
+                int target = Array.FindIndex(t, w => Is(w, "target")) + 1;
+                if (Is(t[4], "delete")) parts.Remove(t[3]);
+                else parts[t[3]] = new JObject { ["left"] = Number(t, "position", 1), ["top"] = Number(t, "position", 2), ["width"] = Number(t, "size", 1),
+                    ["height"] = Number(t, "size", 2), ["target"] = target > 0 && target < t.Length ? t[target] : null };
+            }
+            else Expect(kind == "describe");
+            return Reply("SUCCESS", null, new JObject { ["layout"] = layout.DeepClone() }, null, null);
+        }
+
+        /// <summary>The number n words after keyword, 0 when the keyword is absent.</summary>
+        static int Number(string[] t, string keyword, int n)
+        {
+            int i = Array.FindIndex(t, w => Is(w, keyword)), value = 0;
+            Expect(i < 0 || (i + n < t.Length && int.TryParse(t[i + n], out value)));
+            return value;
         }
 
         /// <summary>Resolves a dotted path like nodes[BUTTON:0].configuration.action.value to its parent object.</summary>

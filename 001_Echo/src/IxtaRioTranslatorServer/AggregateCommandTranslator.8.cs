@@ -26,7 +26,7 @@ namespace Echo.IxtaRioTranslatorServer
 			_rabbitHandler.Deserialize(tm.JSON, out request);
 
 			var result = await SetIcronIP(request.IPRequest);
-			var response = new SetIndividualIcronInfoResponse();
+			var response = new SetIndividualIcronInfoResponse(Messages.Responses.Response.Statuses.SUCCESS, null, null);
 			response.IcronInfo.DeviceID = request.IPRequest.Target;
 
 			// Any type other than Dynamic is reported as IPv4Static, matching SetIcronIP, which
@@ -36,8 +36,7 @@ namespace Echo.IxtaRioTranslatorServer
 			response.IcronInfo.Subnet = request.IPRequest.Mask;
 			response.IcronInfo.Gateway = request.IPRequest.Gateway;
 
-			// Status is changed only on failure, so success relies on the response's own default
-			// status.
+			// The response starts as SUCCESS; only a failed set changes it.
 			if (result == false)
 			{
 				response.Status = Messages.Responses.Response.Statuses.ERROR;

@@ -316,11 +316,11 @@ namespace Echo.IxtaRioTranslatorServer
                 
                 // Releases the RS232 stream once every register has answered. If the stop fails,
                 // the whole call is reported as failed even though the values were read.
-                DeviceOrDeviceGroupInformationResponse singleStopRS232StreamResponse = await singleCommandRequestor.Stop(new StopRequest(TargetGroups.NONE, deviceID, StreamTypes.RS232, 0, false));
+                DeviceOrDeviceGroupInformationResponse singleStopRS232StreamResponse = await singleCommandRequestor.Stop(new StopRequest(TargetGroups.NONE, deviceID, StreamTypes.RS232, 1, false));
 
                 if (!singleStopRS232StreamResponse.IsSuccess)
                 {
-                    _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, this.GetType().Name, "GetIcronInfo", $"RS232 Stop for 0 failed for {deviceID}: {singleStopRS232StreamResponse.Error?.Error}: {singleStopRS232StreamResponse.Error?.Message}.");
+                    _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, this.GetType().Name, "GetIcronInfo", $"RS232 Stop for 1 failed for {deviceID}: {singleStopRS232StreamResponse.Error?.Error}: {singleStopRS232StreamResponse.Error?.Message}.");
 
                     response.Status = Response.Statuses.ERROR;
                     response.Error = new ResponseError(ResponseError.Errors.IO_ERROR, string.Empty);
@@ -334,9 +334,9 @@ namespace Echo.IxtaRioTranslatorServer
 
                     var networkModeHit = ixtaRioIPOctetList.FirstOrDefault(avipo => avipo.RS232Type == IxtaRioRS232Translation.RS232TypeEnum.NetworkMode);
                     int? tmpNetworkMode = networkModeHit?.Value;
-                    // Only a value of 0 gives Static. Any other value, or no NetworkMode reply at
-                    // all, gives DHCP, because a missing value falls back to 1.
-                    icronInfo.NetworkMode = (tmpNetworkMode ?? 1) == 0 ? NetworkMode.MANUAL : NetworkMode.DHCP;
+                    // Only a value of 1 (what SetIcronStaticIPAsync writes) gives Static. Any other value, or no
+                    // NetworkMode reply at all, gives DHCP, because a missing value falls back to 0.
+                    icronInfo.NetworkMode = (tmpNetworkMode ?? 0) == 1 ? NetworkMode.MANUAL : NetworkMode.DHCP;
 
                     // Each First call targets a type whose wait loop already saw a value, so a
                     // match is expected. Should one throw anyway, the catch below traces it and
@@ -360,13 +360,13 @@ namespace Echo.IxtaRioTranslatorServer
                 response.Error = new ResponseError(ResponseError.Errors.IO_ERROR, string.Empty);
 
                 // Sent even on timeout so the device is not left on the RS232 stream.
-                DeviceOrDeviceGroupInformationResponse singleStopRS232StreamResponse1 = await singleCommandRequestor.Stop(new StopRequest(TargetGroups.NONE, deviceID, StreamTypes.RS232, 0, false));
+                DeviceOrDeviceGroupInformationResponse singleStopRS232StreamResponse1 = await singleCommandRequestor.Stop(new StopRequest(TargetGroups.NONE, deviceID, StreamTypes.RS232, 1, false));
 
                 // Status and Error are already set to failed above; this branch only adds a trace
                 // of the stop failure.
                 if (!singleStopRS232StreamResponse1.IsSuccess)
                 {
-                    _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, this.GetType().Name, "GetIcronInfo", $"RS232 Stop for 0 failed for {deviceID}: {singleStopRS232StreamResponse1.Error?.Error}: {singleStopRS232StreamResponse1.Error?.Message}.");
+                    _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, this.GetType().Name, "GetIcronInfo", $"RS232 Stop for 1 failed for {deviceID}: {singleStopRS232StreamResponse1.Error?.Error}: {singleStopRS232StreamResponse1.Error?.Message}.");
 
                     response.Status = Response.Statuses.ERROR;
                     response.Error = new ResponseError(ResponseError.Errors.IO_ERROR, string.Empty);
