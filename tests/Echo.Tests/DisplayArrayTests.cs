@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Echo.IxtaRio.Requestor;
 using Echo.IxtaRioTranslatorServer;
@@ -33,7 +34,7 @@ namespace Echo.Tests
             public DisplayArrays(string devicesFile = "devices.json")
             {
                 Video = new VideoControl(devicesFile);
-                System.IO.Directory.CreateDirectory(Echo.Utilities.WelrolorPath.ConfigDirectory);
+                Directory.CreateDirectory(Echo.Utilities.WelrolorPath.ConfigDirectory);
                 icron = Echo.IcronTranslatorServerHelper.Helper.ResolveSingleCommandTranslator(Video.Options);
                 aggregate = TranslatorHelper.ResolveAggregateCommandTranslator(Video.Options, new NullLogger(), new Settings(),
                     TranslatorHelper.ResolveCommandRequestorNullLogger(Video.Options));
@@ -163,9 +164,9 @@ namespace Echo.Tests
         public void ApplyLayoutPutsReceiversInTheLayoutsModesAndReportsItsLayers()
         {
             // Multiview layouts are named after the last four characters of their receiver's ID.
-            string devicesJson = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "devices.multiview.json");
-            System.IO.File.WriteAllText(devicesJson, System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "devices.json")).Replace("\"rx3\"", "\"rx000003\""));
-            using (var arrays = new DisplayArrays(devicesJson))
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            File.WriteAllText(Path.Combine(folder, "devices.multiview.json"), File.ReadAllText(Path.Combine(folder, "devices.json")).Replace("\"rx3\"", "\"rx000003\""));
+            using (var arrays = new DisplayArrays("devices.multiview.json"))
             using (var configuration = Echo.ConfigurationServerHelper.Helper.ResolveConfigurationListenerNullLogger(arrays.Video.Options))
             {
                 DisplayArrayConfigurationObject wall = Array(1920, 1080, "rx1", "rx2", "rx000003");
@@ -192,7 +193,7 @@ namespace Echo.Tests
                 Assert.Equal("239.10.1.2 STREAMING", second.Configuration.Address + " " + second.Status.State);
             }
         }
-    
+
         [Fact]
         public void IcronIPWrittenOverRS232ReadsBackTheSame()
         {
