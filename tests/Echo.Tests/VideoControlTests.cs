@@ -42,8 +42,24 @@ namespace Echo.Tests
                 Assert.Equal("239.10.0.1", subscription.Configuration.Address);
                 Assert.Equal(StreamState.STREAMING, subscription.Status.State);
 
-                Assert.True(Broker.Wait(video.Requestor.Leave(new LeaveRequest("rx1", TargetGroups.NONE, StreamTypes.HDMI, 0))).IsSuccess);
+                var left = Broker.Wait(video.Requestor.Leave(new LeaveRequest("rx1", TargetGroups.NONE, StreamTypes.HDMI, 0)));
+                Assert.True(left.IsSuccess, left.ErrorMessage);
                 Assert.Equal(StreamState.STOPPED, video.Device("rx1").Subscriptions.Single().Status.State);
+                Assert.Equal(StreamState.STOPPED, left.ResponseResult.Devices.Single(d => d.DeviceID == "rx1").Subscriptions.Single().Status.State);
+
+                // The translator learns of the leave, so joining again is sent to the server.
+                Assert.True(Broker.Wait(video.Requestor.Join(new JoinRequest("tx1", StreamTypes.HDMI, 0, "rx1", TargetGroups.NONE, StreamTypes.NONE, 0, null, null))).IsSuccess);
+                Assert.Equal(StreamState.STREAMING, video.Device("rx1").Subscriptions.Single().Status.State);
+
+                // Likewise after a switch to another source.
+                video.Device("tx2");
+                video.Device("rx3");
+                Assert.True(Broker.Wait(video.Requestor.Join(new JoinRequest("tx1", StreamTypes.HDMI, 0, "rx3", TargetGroups.NONE, StreamTypes.NONE, 0, null, null))).IsSuccess);
+                var switched = Broker.Wait(video.Requestor.Switch(new SwitchRequest("tx2", StreamTypes.HDMI, 0, "rx3", StreamTypes.HDMI, 0)));
+                Assert.True(switched.IsSuccess, switched.ErrorMessage);
+                Assert.Equal("239.10.0.2", switched.ResponseResult.Devices.Single(d => d.DeviceID == "rx3").Subscriptions.Single().Configuration.Address);
+                Assert.True(Broker.Wait(video.Requestor.Join(new JoinRequest("tx1", StreamTypes.HDMI, 0, "rx3", TargetGroups.NONE, StreamTypes.NONE, 0, null, null))).IsSuccess);
+                Assert.Equal("239.10.0.1", video.Device("rx3").Subscriptions.Single().Configuration.Address);
             }
         }
 

@@ -821,7 +821,7 @@ namespace Echo.IxtaRioTranslatorServer
 
         private void OnSwitchRequest(MessageProcessor.TransportMessage obj)
         {
-            OnRequestResponse<SwitchRequest, SwitchResponse>(obj, 0);
+            OnRequestResponse<SwitchRequest, DeviceOrDeviceGroupInformationResponse>(obj, 0);
         }
 
         private void OnStopRequest(MessageProcessor.TransportMessage obj)
@@ -1229,7 +1229,7 @@ namespace Echo.IxtaRioTranslatorServer
             if (CheckForDevice(incomingRequest.Destination, obj) == false)
                 return;
 
-            OnRequestResponse<LeaveRequest, Response>(incomingRequest, obj, 0);
+            OnRequestResponse<LeaveRequest, DeviceOrDeviceGroupInformationResponse>(incomingRequest, obj, 0);
         }
 
         private void OnLayoutWindowRequest(MessageProcessor.TransportMessage obj)
