@@ -81,6 +81,30 @@ namespace Echo.Tests
         }
 
         [Fact]
+        public void ALaterChangeKeepsAnEarlierUnsavedChange()
+        {
+            Clean();
+            ServerOptions options = Broker.Options();
+            using (var repository = TagsHelper.ResolveTagRepository(options))
+            using (var requestor = TagsHelper.ResolveTagsRequestor(options))
+            {
+                Associate(requestor, Entity("000948000011", "Alpha"));
+                Broker.Wait(requestor.AddTags(new AddTagsRequest(new List<string> { "Lonely" })));
+                Broker.Wait(requestor.UpdateTag(new UpdateTagRequest(Tag("Lonely"), "Solo")));
+                Broker.Wait(requestor.DeleteTags(new DeleteTagsRequest(Tags("Nowhere"), false)));
+
+                repository.TagsFile.PerformWriteToFile(false);
+                Assert.Equal(new[] { "Alpha", "Solo" }, FileHandle.ReadConfigFile(null, WelrolorPath.TagsFilePath, new List<TagObject>()).Select(t => t.Name));
+                Assert.Equal("Alpha", Assert.Single(FileHandle.ReadConfigFile(null, WelrolorPath.EntityTagsFilePath, new Dictionary<string, List<TagObject>>())["000948000011"]).Name);
+
+                // Deleting an entity's tags on its own is saved too.
+                Assert.True(Broker.Wait(requestor.DeleteEntitiesTags(new DeleteEntitiesTagsRequest(new List<string> { "000948000011" }, EntityTypeEnum.Transmitter))).IsSuccess);
+                repository.TagsFile.PerformWriteToFile(false);
+                Assert.Empty(FileHandle.ReadConfigFile(null, WelrolorPath.EntityTagsFilePath, new Dictionary<string, List<TagObject>>()));
+            }
+        }
+
+        [Fact]
         public void RequestsAboutUnknownTagsOrEntitiesAnswerWithAnError()
         {
             Clean();

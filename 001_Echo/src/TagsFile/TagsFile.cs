@@ -547,7 +547,7 @@ namespace Echo.TagsFile
             {
                 // RemoveTags also deletes tags that are left with no entity and no children, so
                 // deleting entities can shrink TagList.
-                RemoveTagsResponse removeTagsResponse = this.RemoveTags(entityTags.ID, entityTags.Tags, entityType);
+                RemoveTagsResponse removeTagsResponse = this.RemoveTags(entityTags.ID, entityTags.Tags.ToList(), entityType);
 
                 if (removeTagsResponse.Status != Response.Statuses.SUCCESS)
                 {
@@ -812,9 +812,8 @@ namespace Echo.TagsFile
                 }
             }
 
-            // The entity file is flagged only when the removed tags include a user-defined one;
-            // this value overwrites any flag set earlier.
-            _writeEntityTags = tagList.Where(t => !t.SystemGenerated).Count() > 0;
+            // The entity file is flagged when the removed tags include a user-defined one.
+            _writeEntityTags |= tagList.Where(t => !t.SystemGenerated).Count() > 0;
 
             response.Status = (Response.Statuses.SUCCESS);
             response.EntityTagsList = EntityTagsDictionaryToList(EntityTags);
@@ -846,7 +845,7 @@ namespace Echo.TagsFile
                     writeTags = true;
                 }
             }
-            _writeTags = writeTags;
+            _writeTags |= writeTags;
             BuildReverseEntityTags();
             BuildReverseTags();
 
@@ -950,8 +949,8 @@ namespace Echo.TagsFile
                     }
                 }
             }
-            _writeEntityTags = writeEntityTags;
-            _writeTags = writeTags;
+            _writeEntityTags |= writeEntityTags;
+            _writeTags |= writeTags;
             BuildReverseEntityTags();
             BuildReverseTags();
 
@@ -1040,7 +1039,7 @@ namespace Echo.TagsFile
                     }
                 }
             }
-            _writeEntityTags = writeEntityTags;
+            _writeEntityTags |= writeEntityTags;
             _writeTags = true;
             BuildReverseEntityTags();
             BuildReverseTags();
@@ -1088,8 +1087,8 @@ namespace Echo.TagsFile
                     }
                 }
             }
-            _writeEntityTags = writeEntityTags;
-            _writeTags = writeTags;
+            _writeEntityTags |= writeEntityTags;
+            _writeTags |= writeTags;
             BuildReverseEntityTags();
             BuildReverseTags();
 
@@ -1121,7 +1120,7 @@ namespace Echo.TagsFile
             if (TagList.Count(t => t.ParentID == tempParentTag.ID) > 0)
             {
                 RemoveParentFromList(tempParentTag.ID, ref writeEntityTags);
-                _writeEntityTags = writeEntityTags;
+                _writeEntityTags |= writeEntityTags;
                 _writeTags = true;
             }
             BuildReverseEntityTags();
@@ -1293,8 +1292,8 @@ namespace Echo.TagsFile
                     // is to be written.
                     tagsUpdated = tagsUpdated ? tagsUpdated : writeEntityTags;
                 }
-                _writeEntityTags = writeEntityTags;
-                _writeTags = writeTags;
+                _writeEntityTags |= writeEntityTags;
+                _writeTags |= writeTags;
                 response.TagsUpdated = tagsUpdated;
             }
             BuildReverseEntityTags();
