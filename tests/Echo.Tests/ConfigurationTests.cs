@@ -151,6 +151,38 @@ namespace Echo.Tests
         }
 
         [Fact]
+        public void ANewDeviceGetsItsExtendersSettings()
+        {
+            using (ConfigFile config = Open())
+            {
+                var device = JsonConvert.DeserializeObject<DeviceObject>(string.Format(Tx, "000948000011", "Camera A", "", 0));
+                device.Icron = new IcronObject { MACAddress = "000B78000B01" };
+                var extender = JsonConvert.DeserializeObject<Messages.Icron.Responses.ConfigurationInformationResponse>(
+                    "{\"macAddress\":\"000b78000b01\",\"ip\":\"10.20.0.22\",\"subnet\":\"255.255.255.0\",\"gateway\":\"10.20.0.1\",\"mode\":1}");
+
+                Assert.Equal(new[] { "000948000011" }, config.SyncDevices(new List<DeviceObject> { device }, new List<Messages.Icron.Responses.ConfigurationInformationResponse> { extender }, new List<DeviceError>()).Item1);
+                IcronObject stored = Assert.Single(config.GetAllDevices(config.ValidateUser("service", "service").JWT)).Icron;
+                Assert.Equal(new[] { "MANUAL", "10.20.0.22" }, new[] { stored.Mode.ToString(), stored.IPAddress });
+            }
+        }
+
+        [Fact]
+        public void ResettingTheServiceAccountRestoresItsPasswordAndUnlocksIt()
+        {
+            using (ConfigFile config = Open())
+            {
+                string token = config.ValidateUser("service", "service").JWT;
+                config.ChangeUserPassword(token, "service", "changed", null);
+                config.ResetServiceAccount(token);
+                Assert.Equal(LoginStatus.Success, config.ValidateUser("service", "service").Result);
+
+                Assert.Equal(LoginStatus.Locked, new[] { "bad", "bad", "bad", "bad" }.Select(p => config.ValidateUser("service", p).Result).ToArray().Last());
+                config.ResetServiceAccount(token);
+                Assert.Equal(LoginStatus.Success, config.ValidateUser("service", "service").Result);
+            }
+        }
+
+        [Fact]
         public void ConfigurationRequestsAndFanoutsReachTheListener()
         {
             ServerOptions options = Broker.Options();

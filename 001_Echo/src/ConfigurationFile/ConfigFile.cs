@@ -305,7 +305,7 @@ namespace Echo.ConfigurationFile
                             icronDevice = null;
                             if (icronDevices != null)
                             {
-                                icronDevice = icronDevices.FirstOrDefault(i => i.MacAddress?.ToLower() == rec?.Icron?.MACAddress?.ToLower());
+                                icronDevice = icronDevices.FirstOrDefault(i => i.MacAddress?.ToLower() == (rec ?? item).Icron?.MACAddress?.ToLower());
                             }
                             
                             if (rec != null)
@@ -1808,6 +1808,7 @@ namespace Echo.ConfigurationFile
                 throw new Exception("Only an administrator can reset the service account");
             }
             this._users.RemoveAll(u => u.ID == DefaultUserConfiguration.Constants.serviceUserGUID);
+            DefaultUserConfiguration.Defaults.ServiceUser = DefaultUserConfiguration.Defaults.NewServiceUser();
             this._users.Add(DefaultUserConfiguration.Defaults.ServiceUser);
             this.saveUsersToFile();
         }

@@ -9,8 +9,8 @@ using Echo.Messages.Config;
 namespace Echo.DefaultUserConfiguration
 {
     /// <summary>
-    /// Holds the built-in account setup; every value is built once in the static constructor, and
-    /// the setters replace it for the whole process.
+    /// Holds the built-in account setup; every value is built once in the static constructor (NewServiceUser
+    /// builds the service account again on request), and the setters replace it for the whole process.
     /// </summary>
     public static class Defaults
     {
@@ -22,8 +22,15 @@ namespace Echo.DefaultUserConfiguration
 
             defaultAdmins = new UserGroupObject(Guid.NewGuid(), "DefaultAdministrators", isSystemDefaultUserGroup: true, isSystemDefaultAdminGroup: true);
 
-            
-            // A fresh random salt is drawn per process, so the stored hash differs on each run
+            service = NewServiceUser();
+        }
+
+        /// <summary>
+        /// The service account as it is built at start: password "service", in the default groups, not locked.
+        /// </summary>
+        public static UserObject NewServiceUser()
+        {
+            // A fresh random salt is drawn per call, so the stored hash differs on each run
             // even though the password does not.
             string salt = StringCipher.GetRandomSalt();
             string hash = StringCipher.HashPassword("service", salt);
@@ -41,7 +48,7 @@ namespace Echo.DefaultUserConfiguration
 
             // The service account lists both group names, so it only stays in those groups while
             // the group objects keep these names; assigning new groups does not update the list.
-            service = new UserObject(Constants.serviceUserGUID, "service", saltAndHashList, "user", string.Empty, string.Empty, string.Empty, new List<string> 
+            return new UserObject(Constants.serviceUserGUID, "service", saltAndHashList, "user", string.Empty, string.Empty, string.Empty, new List<string> 
             { defaultUsers.Name, defaultAdmins.Name }, new List<UserObject.PasswordRecovery>());
         }
 
