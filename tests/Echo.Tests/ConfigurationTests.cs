@@ -4,11 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Echo.ConfigurationFile;
+using Echo.ConfigurationRabbitMQ;
 using Echo.Global.Settings.Requestor.Mock;
 using Echo.Gpf;
 using Echo.Messages;
 using Echo.Messages.Config;
 using Echo.Messages.Config.Fanout;
+using Echo.Messages.Config.Requests;
 using Echo.Messages.Config.Responses;
 using Echo.Messages.Enums;
 using Echo.Tracing;
@@ -206,6 +208,43 @@ namespace Echo.Tests
                 Assert.Equal("token-1", askedWith);
                 Broker.WaitFor(() => added != null);
                 Assert.Equal("000948000013", added);
+            }
+        }
+
+        [Fact]
+        public void UserGroupsByNameAreAnsweredThroughTheListener()
+        {
+            ServerOptions options = Broker.Options();
+            using (ConfigFile config = Open())
+            using (var listener = ConfigurationHelper.ResolveConfigurationListenerNullLogger(options))
+            using (var sender = ConfigurationHelper.ResolveConfigurationSenderNullLogger(options))
+            {
+                listener.OnGetUserGroupsByNameRequestEvent += (s, e) => listener.SendResponse(
+                    new GetUserGroupsByNameResponse(true, null, config.GetUserGroupsByName(e.EncryptedAuthToken, e.UserGroupNames)), e.ReplyTo, e.CorrelationID);
+                string token = config.ValidateUser("service", "service").JWT;
+
+                GetUserGroupsByNameResponse response = Broker.Wait(Task.Run(() => sender.GetUserGroupsByName(token, new List<string> { "DefaultAdministrators", "Nobody" })));
+
+                Assert.True(response.IsSuccess);
+                Assert.Equal("DefaultAdministrators", Assert.Single(response.UserGroups).Name);
+            }
+        }
+
+        [Fact]
+        public void AListenersOwnRequestRaisesItsEventAndGetsItsReply()
+        {
+            ServerOptions options = Broker.Options();
+            var processor = new Echo.MessageProcessor.RabbitMQ(options.ConfigurationServer, "echo_configuration", "topic", new List<string> { "Echo.Messages.Config.#" }, options.ConfigurationServerPassword);
+            using (var listener = new RabbitMQConfigurationListener(new NullLogger(), processor, new Echo.MessageSerializerDeserializer.RabbitMQ(), null, true))
+            {
+                listener.OnGetUserGroupsByIDRequestEvent += (s, e) => listener.SendResponse(new GetUserGroupsByIDResponse(true, "answer to " + e.IDs[0], null), e.ReplyTo, e.CorrelationID);
+                // The listener's own requests go out through the same transport, as its automatic backup does.
+                var own = new RabbitHandler("test", new NullLogger(), processor, new Echo.MessageSerializerDeserializer.RabbitMQ());
+
+                GetUserGroupsByIDResponse response = Broker.Wait(own.DoRequestAsync<GetUserGroupsByIDRequest, GetUserGroupsByIDResponse>(new GetUserGroupsByIDRequest("token", new List<string> { "group-1" })));
+
+                Assert.True(response.IsSuccess);
+                Assert.Equal("answer to group-1", response.Message);
             }
         }
 

@@ -401,6 +401,11 @@ namespace Echo.ConfigurationRabbitMQ
         public event EventHandler<GetUserGroupsByIDRequestArgs> OnGetUserGroupsByIDRequestEvent;
 
         /// <summary>
+        /// Event triggered when a get user groups by name request message from the server is available.
+        /// </summary>
+        public event EventHandler<GetUserGroupsByNameRequestArgs> OnGetUserGroupsByNameRequestEvent;
+
+        /// <summary>
         /// Event triggered for a delete user groups response message is available.
         /// </summary>
         public event EventHandler<bool> OnDeleteUserGroupsByIDResponseEvent;
@@ -801,6 +806,7 @@ namespace Echo.ConfigurationRabbitMQ
             _rabbitHandler.Subscribe(typeof(CreateUserGroupRequest).ToString(), OnCreateUserGroupRequest);
             _rabbitHandler.Subscribe(typeof(GetAllUserGroupsRequest).ToString(), OnGetUserGroupsRequest);
             _rabbitHandler.Subscribe(typeof(GetUserGroupsByIDRequest).ToString(), OnGetUserGroupsByIDRequest);
+            _rabbitHandler.Subscribe(typeof(GetUserGroupsByNameRequest).ToString(), OnGetUserGroupsByNameRequest);
             _rabbitHandler.Subscribe(typeof(DeleteUserGroupsByIDRequest).ToString(), OnDeleteUserGroupsByIDRequest);
             _rabbitHandler.Subscribe(typeof(UpdateUserGroupRequest).ToString(), OnUpdateUserGroupRequest);
 
@@ -2169,6 +2175,16 @@ namespace Echo.ConfigurationRabbitMQ
         {
             GetUserGroupsByIDRequest getUserGroupsByIDRequest = _rabbitHandler.OnRequestResponse<GetUserGroupsByIDRequest>(obj);
             OnGetUserGroupsByIDRequestEvent?.Invoke(this, new GetUserGroupsByIDRequestArgs() { EncryptedAuthToken = getUserGroupsByIDRequest.EncryptedAuthToken, IDs = getUserGroupsByIDRequest.IDs, CorrelationID = obj.CorrelationID, ReplyTo = obj.ReplyTo });
+        }
+
+        /// <summary>
+        /// Do the transform for the get User groups by name rabbit mq request. 
+        /// </summary>
+        /// <param name="obj">The RabbitMQ transport message.</param>
+        private void OnGetUserGroupsByNameRequest(TransportMessage obj)
+        {
+            GetUserGroupsByNameRequest getUserGroupsByNameRequest = _rabbitHandler.OnRequestResponse<GetUserGroupsByNameRequest>(obj);
+            OnGetUserGroupsByNameRequestEvent?.Invoke(this, new GetUserGroupsByNameRequestArgs() { EncryptedAuthToken = getUserGroupsByNameRequest.EncryptedAuthToken, UserGroupNames = getUserGroupsByNameRequest.UserGroupNames, CorrelationID = obj.CorrelationID, ReplyTo = obj.ReplyTo });
         }
 
         /// <summary>

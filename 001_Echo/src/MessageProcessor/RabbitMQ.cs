@@ -18,8 +18,9 @@ namespace Echo.MessageProcessor
     /// <summary>
     /// Request/reply and fan-out over one exchange of a RabbitMQ broker. Every instance has its own
     /// exclusive queue, bound once per routing key, so each process sees every message it binds.
-    /// A delivery whose correlation id belongs to a waiting request completes that request; any
-    /// other delivery goes to the subscribers of its type, on this instance's worker thread.
+    /// A delivery whose correlation id belongs to a waiting request completes that request, unless
+    /// it has the type that request was sent as (the request itself coming back); any other
+    /// delivery goes to the subscribers of its type, on this instance's worker thread.
     /// </summary>
     public class RabbitMQ : IMessageProcessor, IDisposable
     {
@@ -100,7 +101,8 @@ namespace Echo.MessageProcessor
 
         public Task<TransportMessage> Request(string requestType, string json, string destinationRoutingKey, string replyTo, string correlationID, double delayInMillisecondsFromNow = 0.0, double requestProcessingTimeoutInMilliseconds = 30000.0)
         {
-            var tcs = new TaskCompletionSource<TransportMessage>(TaskCreationOptions.RunContinuationsAsynchronously);
+            // The type sent is kept as the task's state, so the request coming back is not taken as its reply.
+            var tcs = new TaskCompletionSource<TransportMessage>(requestType, TaskCreationOptions.RunContinuationsAsynchronously);
             string id = string.IsNullOrEmpty(correlationID) ? Guid.NewGuid().ToString() : correlationID;
             dictWaitingRequests[id] = tcs;
 
@@ -227,7 +229,8 @@ namespace Echo.MessageProcessor
             var tm = new TransportMessage(Encoding.UTF8.GetString(e.Body.ToArray()), e.BasicProperties.CorrelationId, e.BasicProperties.ReplyTo, e.BasicProperties.Type);
 
             TaskCompletionSource<TransportMessage> tcs;
-            if (!string.IsNullOrEmpty(tm.CorrelationID) && dictWaitingRequests.TryRemove(tm.CorrelationID, out tcs))
+            if (!string.IsNullOrEmpty(tm.CorrelationID) && dictWaitingRequests.TryGetValue(tm.CorrelationID, out tcs) && (string)tcs.Task.AsyncState != tm.Type
+                && dictWaitingRequests.TryRemove(tm.CorrelationID, out tcs))
             {
                 tcs.TrySetResult(tm);
                 return;
