@@ -101,6 +101,25 @@ namespace Echo.Tests
         }
 
         [Fact]
+        public void WatchedFileQueueDeliversEachWrittenMessageOnce()
+        {
+            FileCommunication.ClearQueue("watched-queue");
+            var received = new List<string>();
+            using (var queue = new FileCommunication("watched-queue"))
+            {
+                queue.MessageEvent += (sender, e) => received.Add(e.Message?.Message);
+                for (int i = 1; i <= 3; i++)
+                {
+                    FileCommunication.Write("watched-queue", new FileMessageBase("tester", i, "message " + i));
+                    Thread.Sleep(20);
+                }
+                Thread.Sleep(1000);
+            }
+
+            Assert.Equal(new[] { "message 1", "message 2", "message 3" }, received);
+        }
+
+        [Fact]
         public void FirmwareFilesArePickedByVersionAndDeviceType()
         {
             foreach (string folder in new[] { WelrolorPath.FirmwareDirectory, WelrolorPath.BlueriverUpdateDirectory })

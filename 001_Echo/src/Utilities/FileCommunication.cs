@@ -64,14 +64,18 @@ namespace Echo.Utilities
         /// </summary>
         public void ProcessMessages()
         {
-            //Check for files in the queue directory
-            foreach (var path in Directory.GetFiles(_queueDirectory))
+            // Watcher callbacks run on several threads; one scan at a time, so a file is delivered once.
+            lock (_messages)
             {
-                var fileInfo = new FileInfo(path);
-                _messages.TryAdd(fileInfo.CreationTimeUtc, path);
-            }
+                //Check for files in the queue directory
+                foreach (var path in Directory.GetFiles(_queueDirectory))
+                {
+                    var fileInfo = new FileInfo(path);
+                    _messages.TryAdd(fileInfo.CreationTimeUtc, path);
+                }
 
-            InternalProcessMessages();
+                InternalProcessMessages();
+            }
         }
 
         private void InternalProcessMessages()
@@ -190,11 +194,15 @@ namespace Echo.Utilities
                 Directory.CreateDirectory(queueDir);
             }
             // Random names avoid collisions between writers; ordering comes from creation time,
-            // not the name.
-            using (StreamWriter sw = new StreamWriter(Path.Combine(queueDir, Path.GetRandomFileName())))
+            // not the name. The file is written outside the queue folder (on the same volume) and
+            // then moved in, so the watcher never sees it half written.
+            string fileName = Path.GetRandomFileName();
+            string tempPath = Path.Combine(WelrolorPath.MessagesDirectory, fileName);
+            using (StreamWriter sw = new StreamWriter(tempPath))
             {
                 sw.Write(JsonConvert.SerializeObject(message));
             }
+            File.Move(tempPath, Path.Combine(queueDir, fileName));
         }
 
         #region IDisposable Support
