@@ -47,7 +47,8 @@ namespace IcronExtender
         public string HostVersion { get; private set; }
         public string IcronVersion { get; private set; }
 
-        // Returns the reply frame for a request frame.
+        // Returns the reply frame for a request frame, or null for a frame that names another
+        // extender's MAC (a device does not answer those).
         public byte[] Answer(byte[] request)
         {
             lock (sync)
@@ -65,6 +66,7 @@ namespace IcronExtender
                     return DeviceInformation(id);
                 if (version == 17 && command == 0x11)
                 {
+                    if (OtherMac(request, payload)) return null;
                     if (!OwnMac(request, payload)) return Nack(id);
                     paired.Clear();
                     return Ack(id);
@@ -78,6 +80,7 @@ namespace IcronExtender
                     case 0x0D:
                         return ConfigurationInformation(id);
                     case 0x07:
+                        if (OtherMac(request, payload)) return null;
                         if (payload < 18 || !OwnMac(request, payload)) return Nack(id);
                         IP = ReadIp(request, HeaderLength + 6);
                         Mask = ReadIp(request, HeaderLength + 10);
@@ -85,7 +88,9 @@ namespace IcronExtender
                         IsStatic = true;
                         return Ack(id);
                     case 0x06:
+                        if (OtherMac(request, payload)) return null;
                         if (!OwnMac(request, payload)) return Nack(id);
+                        IP = initialIp;
                         IsStatic = false;
                         return Ack(id);
                     case 0x02:
@@ -102,6 +107,7 @@ namespace IcronExtender
                         if (payload < 6 || !paired.Remove(MacHex(request, HeaderLength))) return Nack(id);
                         return Ack(id);
                     case 0x0C:
+                        if (OtherMac(request, payload)) return null;
                         if (!OwnMac(request, payload)) return Nack(id);
                         Restore();
                         return Ack(id);
@@ -128,6 +134,11 @@ namespace IcronExtender
         private bool OwnMac(byte[] request, int payload)
         {
             return payload >= 6 && MacHex(request, HeaderLength) == MacAddress;
+        }
+
+        private bool OtherMac(byte[] request, int payload)
+        {
+            return payload >= 6 && MacHex(request, HeaderLength) != MacAddress;
         }
 
         private static byte[] Header(int id, byte version, byte command)

@@ -1,7 +1,8 @@
 // Stand-in for a USB-over-IP extender device (Icron), which can't be had here, for development and tests.
 // Several extenders on one network: one UDP socket per extender on (its IP, 6137) plus one socket on
-// (any, 6137) for broadcast frames. All sockets are created in Start, on the calling thread, so they
-// belong to that thread's network namespace.
+// (any, 6137) for broadcast frames. All sockets are created on the thread that calls Start, or on the
+// receive threads it starts (an extender whose IP changes gets a socket on its new IP), so they belong
+// to that thread's network namespace.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,13 +75,22 @@ namespace IcronExtender
             // Ignore frames coming from the extenders' own sockets (no reply loops).
             if (from.Port == Extender.Port && extenders.Any(e => e.IP == from.Address.ToString()))
                 return;
+            string ip = extenders[index].IP;
             byte[] answer = extenders[index].Answer(data);
+            if (answer == null)
+                return;
             try
             {
                 own[index].Send(answer, answer.Length, from);
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            if (extenders[index].IP != ip)
+            {
+                own[index].Close();
+                own[index] = Bind(IPAddress.Parse(extenders[index].IP));
+                Run(own[index], (d, f) => Reply(index, d, f));
+            }
         }
 
         private void Run(UdpClient client, Action<byte[], IPEndPoint> handle)

@@ -120,14 +120,18 @@ namespace Echo.Tests
         [Fact]
         public void AddressesAreAssignedSetAndGivenBackToDhcp()
         {
-            // The host finds a device by its MAC, which is its ID: tx1 under the ID its MAC gives.
+            // The host finds a device by its MAC, which is its ID: tx1 under the ID its MAC gives,
+            // with the REX stand-in as its USB chip.
             const string Id = "020000000001", Mac = "02-00-00-00-00-01";
             string folder = AppDomain.CurrentDomain.BaseDirectory;
-            File.WriteAllText(Path.Combine(folder, "devices-mac.json"), File.ReadAllText(Path.Combine(folder, "devices.json")).Replace("\"tx1\"", "\"" + Id + "\"").Replace("02:00:00:00:00:01", Id));
+            File.WriteAllText(Path.Combine(folder, "devices-mac.json"), File.ReadAllText(Path.Combine(folder, "devices.json")).Replace("\"tx1\"", "\"" + Id + "\"").Replace("02:00:00:00:00:01", Id)
+                .Replace("{\"type\": \"LED\"", "{\"type\": \"USB_ICRON_CHIP_LOCAL\", \"index\": 0, \"status\": {\"chip_present\": true, \"mac_address\": \"" + UsbExtenders.RexMac + "\"}}, {\"type\": \"LED\""));
             using (var usb = new UsbExtenders())
             using (var video = new VideoControl("devices-mac.json"))
             using (var auto = new AutoDiscovery(video.Server.GetDevice(Id).ToString()))
             {
+                var updates = new List<UpdateIcronRequestArgs>();
+                auto.Configuration.OnUpdateIcronRequestEvent += (s, e) => { lock (updates) updates.Add(e); auto.Configuration.SendResponse(new UpdateIcronResponse(true, null), e.ReplyTo, e.CorrelationID); };
                 video.Device(Id);
                 Func<string, string> ip = key => (string)video.Server.GetDevice(Id)["nodes"].Single(n => (string)n["type"] == "NETWORK_INTERFACE")["configuration"]["ip"][key];
                 Action<string, string> settles = (key, value) =>
@@ -140,8 +144,15 @@ namespace Echo.Tests
                 Assert.True(Broker.Wait(auto.Requestor.SetIPInformation(new AutoDiscoverSetIPInformationRequest("10.61.0.10", "10.61.0.20", "255.255.255.0", UsbExtenders.HostIP))).IsSuccess);
 
                 Assert.True(Broker.Wait(auto.Requestor.SetIP(new AutoDiscoverSetIPRequest(new List<string> { Mac }))).IsSuccess);
+                // The extender is set first, static at the next address, and answers there (to the
+                // vendor tool the host checks it with).
+                NetworkNamespace.Exec("chmod", "+x xusbnetcfg.exe");
+                Broker.WaitFor(() => usb.Rex.IP == "10.61.0.11", 30);
+                usb.AddAddress("10.61.0.11");
                 settles("address", "10.61.0.10");
                 Assert.Equal(new[] { "MANUAL", "255.255.255.0", UsbExtenders.HostIP }, new[] { ip("mode"), ip("mask"), ip("gateway") });
+                Assert.Equal(new object[] { true, "255.255.255.0", UsbExtenders.HostIP }, new object[] { usb.Rex.IsStatic, usb.Rex.Mask, usb.Rex.Gateway });
+                lock (updates) Assert.Equal(new object[] { Id, NetworkMode.MANUAL, "10.61.0.11" }, new object[] { updates[0].DeviceID, updates[0].Icron.Mode, updates[0].Icron.IPAddress });
 
                 Assert.True(Broker.Wait(auto.Requestor.SetIndividualIP(new AutoDiscoverSetIndividualIPRequest(Mac, "10.61.0.12", null, "255.255.255.0", UsbExtenders.HostIP))).IsSuccess);
                 settles("address", "10.61.0.12");

@@ -35,6 +35,8 @@ namespace Echo.Tests
             network.Ip("addr add " + LexIP + "/24 dev " + DeviceLink);
             network.Ip("addr add " + RexIP + "/24 dev " + DeviceLink);
             network.Ip("link set " + DeviceLink + " up");
+            // An extender given a new address listens there before the test puts it on the link.
+            NetworkNamespace.Exec("ip", "netns exec " + network.Name + " sysctl -qw net.ipv4.ip_nonlocal_bind=1");
             segment = new ExtenderSegment(new[] { new Extender(LexMac, LexIP, true), new Extender(RexMac, RexIP, false) });
             network.Run(segment.Start);
 
@@ -45,6 +47,11 @@ namespace Echo.Tests
             Translator = IcronHelper.ResolveSingleCommandTranslator(options);
             Requestor = IcronHelper.ResolveCommandRequestorNullLogger(options);
         }
+
+        /// <summary>
+        /// The REX stand-in's state.
+        /// </summary>
+        public Extender Rex { get { return segment.Extenders[1]; } }
 
         /// <summary>
         /// Puts one more address on the extenders' network, so that it answers pings.
