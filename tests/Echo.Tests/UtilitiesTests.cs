@@ -107,13 +107,15 @@ namespace Echo.Tests
             var received = new List<string>();
             using (var queue = new FileCommunication("watched-queue"))
             {
-                queue.MessageEvent += (sender, e) => received.Add(e.Message?.Message);
+                queue.MessageEvent += (sender, e) => { lock (received) received.Add(e.Message?.Message); };
                 for (int i = 1; i <= 3; i++)
                 {
                     FileCommunication.Write("watched-queue", new FileMessageBase("tester", i, "message " + i));
                     Thread.Sleep(20);
                 }
-                Thread.Sleep(1000);
+                Broker.WaitFor(() => { lock (received) return received.Count >= 3; });
+                // Room for a late duplicate to show.
+                Thread.Sleep(300);
             }
 
             Assert.Equal(new[] { "message 1", "message 2", "message 3" }, received);
