@@ -461,7 +461,18 @@ namespace Echo.AutoDiscoverHost
         /// <param name="state"></param>
         private void WriteTimer(Object state)
         {
-            Write();
+            try
+            {
+                Write();
+            }
+            catch (IOException)
+            {
+                // _write stays set, so the next cycle retries the write.
+            }
+            catch (UnauthorizedAccessException)
+            {
+                // _write stays set, so the next cycle retries the write.
+            }
             // A new timer is built per cycle; the previous one-shot instance is dropped without
             // Dispose.
             _writeTimer = new Timer(WriteTimer, null, 30000, Timeout.Infinite);
