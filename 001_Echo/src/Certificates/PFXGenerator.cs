@@ -47,11 +47,11 @@ namespace Echo.Certificates
                 // Validity begins a week in the past, which allows for clock differences. It ends
                 // 100 years from now.
                 certificateGenerator.SetNotBefore(DateTime.Now.Subtract(new TimeSpan(7, 0, 0, 0)));
-                KeyUsage keyUsage = new KeyUsage(KeyUsage.KeyEncipherment);
+                KeyUsage keyUsage = new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment);
                 certificateGenerator.AddExtension(X509Extensions.KeyUsage, false, keyUsage.ToAsn1Object());
                 ExtendedKeyUsage extKeyUsage = new ExtendedKeyUsage(KeyPurposeID.IdKPServerAuth);
                 // The extended key usage is marked critical and allows server authentication only.
-                // The key usage is limited to key encipherment.
+                // The key usage is limited to digital signature and key encipherment.
                 certificateGenerator.AddExtension(X509Extensions.ExtendedKeyUsage, true, extKeyUsage.ToAsn1Object());
 
                 // selfsign certificate
