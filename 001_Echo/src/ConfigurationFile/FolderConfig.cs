@@ -290,6 +290,7 @@ namespace Echo.ConfigurationFile
                 // reserved name.
                 if (existingFolder.Name != DEFAULT_FOLDER_NAME && folder.Name != DEFAULT_FOLDER_NAME)
                 {
+                    if (FolderList.FirstOrDefault(f => f.ID != existingFolder.ID && f.Name == folder.Name && f.EntityType == existingFolder.EntityType) != null) { throw new InvalidNameException("Folder name must be unique."); }
                     existingFolder.Name = folder.Name;
                     if (saveNow)
                     {
