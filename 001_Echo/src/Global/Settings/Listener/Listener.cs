@@ -161,10 +161,9 @@ namespace Echo.Global.Settings.Listener
         }
 
         /// <summary>
-        /// The type parameter is named SendResponse, the same as this method, and it shadows that
-        /// name inside the method. Any response type is accepted.
+        /// The type parameter is the response type. Any response type is accepted.
         /// </summary>
-        public void SendResponse<SendResponse>(SendResponse response, string replyTo, string correlationID)
+        public void SendResponse<TResponse>(TResponse response, string replyTo, string correlationID)
         {
             _rabbitHandler.SendResponse(response, replyTo, correlationID);
         }
