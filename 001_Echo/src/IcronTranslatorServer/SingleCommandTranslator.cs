@@ -170,12 +170,12 @@ namespace Echo.IcronTranslatorServer
         {
             GetAllDevicesInformationRequest incomingRequest = null;
 
-            // incomingRequest is dereferenced without a null check, unlike the other handlers.
+            // A request that fails to deserialize still gets the cached list, without a fresh discovery.
             _rabbitHandler.Deserialize<GetAllDevicesInformationRequest>(obj.JSON, out incomingRequest);
 
             // A fresh discovery runs in the background, so this reply still carries the cache as
             // it stands now; newly found devices show up only in later calls.
-            if (incomingRequest.GetFromXUSBNet)
+            if (incomingRequest != null && incomingRequest.GetFromXUSBNet)
             {
                 DiscoverIcronDevicesBackground();
             }
@@ -200,6 +200,12 @@ namespace Echo.IcronTranslatorServer
             PingRequest incomingRequest = null;
 
             _rabbitHandler.Deserialize<PingRequest>(obj.JSON, out incomingRequest);
+
+            if (incomingRequest == null)
+            {
+                _rabbitHandler.SendResponse<AcknowledgeResponse>(new AcknowledgeResponse(0, 1, 0, Commands.NEGATIVE_ACKNOWLEDGE), obj);
+                return;
+            }
 
             // Ping bypasses the Icron message processor and runs the command-line tool
             // synchronously, which blocks this handler for as long as the tool runs.
