@@ -758,10 +758,9 @@ namespace Echo.Interprocess.Listener
 
         /// <summary>
         /// Lets subscribers answer a deferred request using the ReplyTo and CorrelationID they got
-        /// in the event args. The type parameter is named SendResponse and shadows the method name
-        /// inside the body.
+        /// in the event args.
         /// </summary>
-        public void SendResponse<SendResponse>(SendResponse response, string replyTo, string correlationID)
+        public void SendResponse<TResponse>(TResponse response, string replyTo, string correlationID)
         {
             _rabbitHandler.SendResponse(response, replyTo, correlationID);
         }
