@@ -221,11 +221,11 @@ namespace Echo.IxtaRioTranslatorServer
                     }
                     else
                     {
-                        // A middle column loses both spacings and is shifted right by the same
-                        // amount. With left 10 and right 10, Width drops by 20 and Left grows by
-                        // 20.
+                        // A middle column loses both spacings and is shifted right by its left
+                        // spacing. With left 10 and right 10, Width drops by 20 and Left grows by
+                        // 10.
                         window.Width -= displayArray.BezelRightSpacing + displayArray.BezelLeftSpacing;
-                        window.Left += displayArray.BezelRightSpacing + displayArray.BezelLeftSpacing;
+                        window.Left += displayArray.BezelLeftSpacing;
                     }
 
                     // Height
@@ -233,7 +233,7 @@ namespace Echo.IxtaRioTranslatorServer
                     { } // Do nothing
                     else if (window.Row == rowTop)
                     {
-                        window.Height -= displayArray.BezelTopSpacing;
+                        window.Height -= displayArray.BezelBottomSpacing;
                     }
                     else if (window.Row == rowBottom)
                     {
@@ -243,7 +243,7 @@ namespace Echo.IxtaRioTranslatorServer
                     else
                     {
                         window.Height -= displayArray.BezelTopSpacing + displayArray.BezelBottomSpacing;
-                        window.Top += displayArray.BezelTopSpacing + displayArray.BezelBottomSpacing;
+                        window.Top += displayArray.BezelTopSpacing;
                     }
                 }
             }
