@@ -135,11 +135,10 @@ namespace Echo.IxtaRioTranslatorServer
                     }
 
                     // Update bezel compensation for wall layouts before applying the wall layouts
-                    if (taggedRequest.Layout.WallLayouts != null)
+                    if (taggedRequest.Layout.WallLayouts != null && tmpDA.Success && tmpDA.DisplayArrays != null && tmpDA.DisplayArrays.Count > 0)
                     {
-                        // This indexes the stored snapshot even when the lookup above failed or
-                        // returned no display arrays; the null check cannot fail here because the
-                        // list was defaulted earlier.
+                        // This uses the stored snapshot only when the lookup above succeeded and
+                        // returned at least one display array.
                         HandleBezelComp(tmpDA.DisplayArrays[0], taggedRequest.Layout.WallLayouts);
                     }
 
@@ -210,11 +209,11 @@ namespace Echo.IxtaRioTranslatorServer
             {
                 var icronDevices = await icronRequestor.GetAllDevicesInformation(new GetAllDevicesInformationRequest());
 
-                // Pairing removals are appended to the same task list from inside these async
-                // lambdas, so they are added while the list is still being built from the
-                // per-stream tasks.
+                // Pairing removals are gathered in a list local to each async lambda and awaited
+                // there, so each per-stream task finishes only after its unpairing.
                 tasks.AddRange(streamsToLeave.Select(async (streamToLeave) =>
                 {
+                    var pairingTasks = new List<Task>();
                     // Handle Icron devices.
                     if (streamToLeave.SourceType == StreamTypes.USB)
                     {
@@ -246,10 +245,10 @@ namespace Echo.IxtaRioTranslatorServer
                                                     // first, then the matching transmitter is unpaired
                                                     // from this receiver, so the transmitter keeps its
                                                     // pairings with other receivers.
-                                                    tasks.Add(icronRequestor.RemoveDevicePairing(new RemoveDevicePairingRequest(0, mac, icronRX.IP)));
+                                                    pairingTasks.Add(icronRequestor.RemoveDevicePairing(new RemoveDevicePairingRequest(0, mac, icronRX.IP)));
 
                                                     // Send unpair to TX at end to not break other client's RX-TX pairings
-                                                    tasks.Add(icronRequestor.RemoveDevicePairing(new RemoveDevicePairingRequest(0, icronRX.MacAddress, icronTX.IP)));
+                                                    pairingTasks.Add(icronRequestor.RemoveDevicePairing(new RemoveDevicePairingRequest(0, icronRX.MacAddress, icronTX.IP)));
                                                 }
                                             }
                                         }
@@ -265,6 +264,8 @@ namespace Echo.IxtaRioTranslatorServer
                         StopRequest stopRequest = new StopRequest(TargetGroups.NONE, streamToLeave.Dest, streamToLeave.SourceType, streamToLeave.IndexRX, false);
                         await this.singleCommandRequestor.Stop(stopRequest);
                     }
+
+                    await Task.WhenAll(pairingTasks);
                 }));
             }
 
