@@ -90,8 +90,8 @@ namespace Echo.IxtaRioTranslatorServer
                                           int newDestHeight = intersection.Item4;
 
                                           // determine the window position/dimension ratios from the full window position/dimension ratio
-                                          int Top = fullWindow.Top + (int)((double)newDestTop / fullWindow.DestHeight * fullWindow.Height);
-                                          int Left = fullWindow.Left + (int)((double)newDestLeft / fullWindow.DestWidth * fullWindow.Width);
+                                          int Top = fullWindow.Top + (int)((double)(newDestTop - fullWindow.DestTop) / fullWindow.DestHeight * fullWindow.Height);
+                                          int Left = fullWindow.Left + (int)((double)(newDestLeft - fullWindow.DestLeft) / fullWindow.DestWidth * fullWindow.Width);
                                           // Width and Height take the same proportion, so a
                                           // receiver showing half the destination width gets half
                                           // the source width. Integer truncation can leave the
