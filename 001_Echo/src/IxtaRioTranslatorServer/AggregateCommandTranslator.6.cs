@@ -37,10 +37,10 @@ namespace Echo.IxtaRioTranslatorServer
                     if (!HasHdmiDecoderVideo(deviceObject, w.DestWidth, w.DestHeight) || deviceObject.FPS > 30)
                     {
                         // Only the first window for this source is compared, using a
-                        // case-sensitive ID match, so a second window of the same source with
+                        // case-insensitive ID match, so a second window of the same source with
                         // different dimensions never adds a scaler entry.
-                        MultiviewLayoutWindow wind1 = mayNeedToTurnOnScalar.Where(x => x.Source == deviceObject.DeviceID).FirstOrDefault();
-                        if (wind1 != null && wind1.Source == deviceObject.DeviceID && wind1.DestWidth == w.DestWidth && wind1.DestHeight == w.DestHeight && !HasScalerVideo(deviceObject, w.DestWidth, w.DestHeight))
+                        MultiviewLayoutWindow wind1 = mayNeedToTurnOnScalar.Where(x => string.Equals(x.Source, deviceObject.DeviceID, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                        if (wind1 != null && string.Equals(wind1.Source, deviceObject.DeviceID, StringComparison.OrdinalIgnoreCase) && wind1.DestWidth == w.DestWidth && wind1.DestHeight == w.DestHeight && !HasScalerVideo(deviceObject, w.DestWidth, w.DestHeight))
                         {
                             mustTurnOnScaler.Add(new Tuple<DeviceObject, MultiviewLayoutWindow>(deviceObject, w));
                         }
