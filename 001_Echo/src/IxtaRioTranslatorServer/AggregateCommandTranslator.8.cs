@@ -68,9 +68,13 @@ namespace Echo.IxtaRioTranslatorServer
 		{
 			if (request.Type == IPAddressType.manual)
 			{
-				// IPAddress.Parse throws on a null or malformed address, mask or gateway, so a bad
+				// IPAddress.TryParse rejects a null or malformed address, mask or gateway, so a bad
 				// static request fails before any device call.
-				return await SetIcronStaticIPAsync(request.Target, IPAddress.Parse(request.Address), IPAddress.Parse(request.Mask), IPAddress.Parse(request.Gateway));
+				if (!IPAddress.TryParse(request.Address, out var address) || !IPAddress.TryParse(request.Mask, out var mask) || !IPAddress.TryParse(request.Gateway, out var gateway))
+				{
+					return false;
+				}
+				return await SetIcronStaticIPAsync(request.Target, address, mask, gateway);
 			}
 			else
 			{
