@@ -86,7 +86,14 @@ namespace Echo.IxtaRioTranslatorServer
                 // The quit request is sent through the device processor, so it has to happen
                 // before that processor is disposed. It blocks for up to 30 seconds waiting for
                 // the reply.
-                DoQuitRequest(messageProcessorIxtario);
+                try
+                {
+                    DoQuitRequest(messageProcessorIxtario);
+                }
+                catch (Exception ex)
+                {
+                    _rabbitHandler?.Trace(RabbitHandler.TraceType.Error, GetType().Name, nameof(Dispose), ex.Message);
+                }
                 configurationSender.Dispose();
                 configurationSender = null;
                 messageProcessorIxtario.Dispose();
