@@ -50,9 +50,9 @@ namespace Echo.JsonApi.Listener
             this.GetStatusEvent?.Invoke(this, new GetStatusRequestArgs(tm.ReplyTo, tm.CorrelationID));
         }
 
-        public void SendResponse<SendResponse>(SendResponse response, string replyTo, string correlationID)
+        public void SendResponse<TResponse>(TResponse response, string replyTo, string correlationID)
         {
-            this._rabbitHandler.SendResponse<SendResponse>(response, replyTo, correlationID);
+            this._rabbitHandler.SendResponse<TResponse>(response, replyTo, correlationID);
         }
 
         public void Dispose()
