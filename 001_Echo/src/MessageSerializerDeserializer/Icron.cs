@@ -533,6 +533,10 @@ namespace Echo.MessageSerializerDeserializer
                             header.Command, 0, new List<string>());
                     }
 
+                    response = new DeviceExtendedInformationResponse(header.MagicNumber, header.MessageID, header.ProtocolVersion,
+                        header.Command, 0, new List<string>());
+                    response.PairedMacAddress = new List<string>();
+
                     // The first body byte is LexRex. Because remainingByte was not 0, at least one
                     // byte is known to be there.
                     buffer = br.ReadBytes(1);
