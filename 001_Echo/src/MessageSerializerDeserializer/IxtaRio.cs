@@ -283,15 +283,15 @@ namespace Echo.MessageSerializerDeserializer
 
         public void Serialize(LayoutWindowRequest o, out string dest)
         {
-            // Only whether Delete has a value matters, not whether it is true or false. Delete
+            // Delete and IsBlack count only when set to true. Delete
             // takes priority over IsBlack, and IsBlack takes priority over position and size.
-            if(o.Delete.HasValue)
+            if(o.Delete.HasValue && o.Delete.Value)
             {
                 dest = string.Format("layout {0} window {1} delete", o.Name, o.Index);
             }
             else
             {
-                if(o.IsBlack.HasValue)
+                if(o.IsBlack.HasValue && o.IsBlack.Value)
                 {
                     dest = string.Format("layout {0} window {1} target black", o.Name, o.Index);
                 }
