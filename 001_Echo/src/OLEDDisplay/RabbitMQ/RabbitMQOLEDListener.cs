@@ -88,9 +88,9 @@ namespace Echo.OLEDDisplay.RabbitMQ
             RemoveMessageEvent?.Invoke(this, new RemoveMessageArgs(response.Message));
         }
 
-        public void SendResponse<SendResponse>(SendResponse response, string replyTo, string correlationID)
+        public void SendResponse<TResponse>(TResponse response, string replyTo, string correlationID)
         {
-            _rabbitHandler.SendResponse<SendResponse>(response, replyTo, correlationID);
+            _rabbitHandler.SendResponse<TResponse>(response, replyTo, correlationID);
         }
         #endregion
 
