@@ -139,8 +139,8 @@ namespace Echo.TagsSync
             else
             {
                 // response may be null here, because the null check above sends a null response to
-                // this branch, and then reading Success throws.
-                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnDeviceAddedEvent", $"IConfigurationRequestor.GetDevicesByID resulted in Success of '{response.Success}' and Message of '{response.Message}'");
+                // this branch.
+                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnDeviceAddedEvent", $"IConfigurationRequestor.GetDevicesByID resulted in Success of '{response?.Success}' and Message of '{response?.Message}'");
             }
         }
         private void _listener_OnDeviceDeletedEvent(object sender, DeviceDeletedArgs e)
@@ -179,7 +179,7 @@ namespace Echo.TagsSync
             }
             else
             {
-                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnDeviceUpdatedEvent", "IConfigurationRequestor.GetDevicesByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", response.Success, response.Message);
+                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnDeviceUpdatedEvent", "IConfigurationRequestor.GetDevicesByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", response?.Success, response?.Message);
             }
         }
 
@@ -215,7 +215,7 @@ namespace Echo.TagsSync
             }
             else
             {
-                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnDisplayArrayAddedEvent", "IConfigurationRequestor.GetDisplayArraysByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", displayArrayResponse.Success, displayArrayResponse.Message);
+                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnDisplayArrayAddedEvent", "IConfigurationRequestor.GetDisplayArraysByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", displayArrayResponse?.Success, displayArrayResponse?.Message);
             }
         }
         private void _listener_OnDisplayArrayDeletedEvent(object sender, DisplayArrayDeletedArgs e)
@@ -253,7 +253,7 @@ namespace Echo.TagsSync
             }
             else
             {
-                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnDisplayArrayUpdatedEvent", "IConfigurationRequestor.GetDisplayArraysByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", displayArrayResponse.Success, displayArrayResponse.Message);
+                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnDisplayArrayUpdatedEvent", "IConfigurationRequestor.GetDisplayArraysByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", displayArrayResponse?.Success, displayArrayResponse?.Message);
             }
         }
         private void _listener_OnLayoutAddedEvent(object sender, LayoutAddedArgs e)
@@ -273,13 +273,14 @@ namespace Echo.TagsSync
             }
             else
             {
-                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnLayoutAddedEvent", "IConfigurationRequestor.GetLayoutsByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", response.Success, response.Message);
+                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnLayoutAddedEvent", "IConfigurationRequestor.GetLayoutsByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", response?.Success, response?.Message);
             }
         }
         private void _listener_OnLayoutDeletedEvent(object sender, LayoutDeletedArgs e)
         {
-            // Unlike the other delete handlers, this one does not announce a TagsDeleted message.
+            // Like the other delete handlers, this one announces a TagsDeleted message.
             DeleteEntitiesTagsResponse response = _tagsRequestor.DeleteEntitiesTagsSync(OnLayoutDeleted(e.Deleted.ID));
+            _rabbitHandler.FanoutMessage(new TagsDeleted(response));
         }
         private void _listener_OnLayoutUpdatedEvent(object sender, LayoutUpdatedArgs e)
         {
@@ -303,7 +304,7 @@ namespace Echo.TagsSync
             }
             else
             {
-                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnLayoutUpdatedEvent", "IConfigurationRequestor.GetLayoutsByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", response.Success, response.Message);
+                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "_listener_OnLayoutUpdatedEvent", "IConfigurationRequestor.GetLayoutsByID resulted in Success of '{0}' and Message of '{1}'.  System Tags were not updated.", response?.Success, response?.Message);
             }
         }
         #endregion Event Handlers
@@ -452,23 +453,23 @@ namespace Echo.TagsSync
             GetAllDevicesResponse deviceListResponse = _configurationRequestor.GetAllDevices(encryptedAuthToken);
             // A failed fetch is traced and treated as an empty list, so the sync still runs with
             // the categories that did load.
-            if (!deviceListResponse.Success)
+            if (deviceListResponse?.Success != true)
             {
-                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SyncTags", "GetAllDevices failed with a message of {0}", deviceListResponse.Message);
+                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SyncTags", "GetAllDevices failed with a message of {0}", deviceListResponse?.Message);
             }
             var deviceList = deviceListResponse?.Devices ?? new List<DeviceObject>();
 
             GetAllDisplayArraysResponse displayArrayListResponse = _configurationRequestor.GetAllDisplayArrays(encryptedAuthToken);
-            if (!displayArrayListResponse.Success)
+            if (displayArrayListResponse?.Success != true)
             {
-                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SyncTags", "GetAllDisplayArrays failed with a message of {0}", displayArrayListResponse.Message);
+                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SyncTags", "GetAllDisplayArrays failed with a message of {0}", displayArrayListResponse?.Message);
             }
             var displayArrayList = displayArrayListResponse?.DisplayArrays ?? new List<DisplayArrayConfigurationObject>();
 
             GetAllLayoutsResponse layoutListResponse = _configurationRequestor.GetAllLayouts(encryptedAuthToken);
-            if (!layoutListResponse.Success)
+            if (layoutListResponse?.Success != true)
             {
-                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SyncTags", "GetAllLayouts failed with a message of {0}", layoutListResponse.Message);
+                _rabbitHandler.Trace(RabbitHandler.TraceType.Debug, GetType().Name, "SyncTags", "GetAllLayouts failed with a message of {0}", layoutListResponse?.Message);
             }
             var layoutList = layoutListResponse?.Layouts ?? new List<DisplayArrayLayoutObject>();
 
