@@ -129,7 +129,10 @@ namespace Echo.ThreadWrapper
             scheduleJobsTimer.Stop();
 
             timerCallback(null);
-            scheduleJobsTimer.Interval = NextTimerExpirationInMilliseconds();
+            lock (sync)
+            {
+                scheduleJobsTimer.Interval = NextTimerExpirationInMilliseconds();
+            }
 
             scheduleJobsTimer.Start();
         }
