@@ -118,8 +118,8 @@ namespace Echo.Utilities
             if (File.Exists(path))
             {
                 bool bDone = false;
-                // Retries every 200 ms for as long as the file is locked by the writer; any other
-                // error ends the loop with an error message object.
+                // Retries every 200 ms for as long as the file is locked by the writer; a file that
+                // has vanished ends the loop with no message, any other error with an error message object.
                 while (!bDone)
                 {
                     try
@@ -128,6 +128,10 @@ namespace Echo.Utilities
                         {
                             message = JsonConvert.DeserializeObject<FileMessageBase>(sr.ReadToEnd());
                         }
+                        bDone = true;
+                    }
+                    catch (Exception ex) when (ex is FileNotFoundException || ex is DirectoryNotFoundException)
+                    {
                         bDone = true;
                     }
                     catch (IOException)
