@@ -195,8 +195,10 @@ namespace Echo.Utilities
                     }
 
                 }
-                catch
+                catch (Exception ex)
                 {
+                    tracer?.Error(typeof(FileHandle).ToString(), nameof(ReadConfigFile), $"!*!*! Failed to read {filePath}, using supplied default: {ex}");
+                    config = (Config)defaultValue;
                 }
 
             }
