@@ -32,7 +32,7 @@ namespace Echo.Utilities
             process.StartInfo = new ProcessStartInfo()
             {
                 CreateNoWindow = true,
-                UseShellExecute = false,
+                UseShellExecute = true,
                 WindowStyle = ProcessWindowStyle.Hidden,
                 FileName = "netsh",
                 Arguments = arguments,
