@@ -140,7 +140,7 @@ namespace Echo.Utilities
 
             if (environmentVars != null)
             {
-                environmentVars.Select(kv => proc.StartInfo.EnvironmentVariables[kv.Key] = kv.Value);
+                foreach (var kv in environmentVars) proc.StartInfo.EnvironmentVariables[kv.Key] = kv.Value;
             }
 
             proc.StartInfo.UseShellExecute = useShellExecute;
