@@ -121,9 +121,9 @@ namespace Echo.Utilities
         public static System.Net.IPAddress GetGatewayFromLocalMACRepository(Tracing.ITracer tracer)
         {
             LocalMACRepository localMAC = LocalMACRepository.GetLocalMACsFromFile(tracer).Where(lm => lm.MACType == LocalMACRepository.MACTypeEnum.Ethernet).FirstOrDefault();
-            // With no Ethernet entry, a null description is passed on here. There is no fallback
+            // With no Ethernet entry, null is returned here. There is no fallback
             // to the first interface as in the MAC and IP lookups.
-            return GetGateway(localMAC == null ? null : localMAC.Description);
+            return localMAC == null ? null : GetGateway(localMAC.Description);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace Echo.Utilities
                 {
                     // The family check comes first, so IPv6 addresses are never compared against
                     // the IPv4 argument.
-                    if (unicastAddress.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && ipAddress.Equals(unicastAddress.Address))
+                    if (unicastAddress.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && unicastAddress.Address.Equals(ipAddress))
                         return unicastAddress.IPv4Mask;
                 }
             }
@@ -263,6 +263,7 @@ namespace Echo.Utilities
                 // EnablePrivileges is set on this scope for the adapter Enable and Disable calls
                 // made through it.
                 System.Management.ManagementScope scope = new System.Management.ManagementScope(System.Management.ManagementPath.DefaultPath, new System.Management.ConnectionOptions() { EnablePrivileges = true });
+                bool requestFailed = false;
 
                 foreach (ROOT.CIMV2.Win32.NetworkAdapter networkAdapter in ROOT.CIMV2.Win32.NetworkAdapter.GetInstances(scope, string.Empty))
                 {
@@ -280,9 +281,10 @@ namespace Echo.Utilities
                             result = networkAdapter.Disable();
                         }
 
-                        // The result code is only logged. A failure code does not stop the wait
-                        // loop that follows.
+                        // The result code is logged. A failure code skips the wait loop that
+                        // follows.
                         string resultMessage = GetResultMessage(result);
+                        requestFailed = result != 0 && result != 1;
 
                         OnLog(typeof(WindowsManagement).Name, "WindowsManagement", "EnableNetworkAdapter", "Result of {0} Secondary Network Adapter: Status Code {1} Message {2}", enable ? "Enabling" : "Disabling", result, resultMessage);
 
@@ -291,16 +293,20 @@ namespace Echo.Utilities
                 }
 
                 // Each pass re-queries the adapters, since the instances read earlier do not
-                // refresh. The loop ends only when the state it expects is observed, and it sleeps
-                // 100 ms between passes.
-                bool addressReleased = false;
+                // refresh. The loop ends when the state it expects is observed or the adapter is
+                // no longer listed, and it sleeps 100 ms between passes.
+                bool addressReleased = requestFailed;
 
                 while (!addressReleased)
                 {
+                    bool adapterFound = false;
+
                     foreach (ROOT.CIMV2.Win32.NetworkAdapter networkAdapter in ROOT.CIMV2.Win32.NetworkAdapter.GetInstances(scope, string.Empty))
                     {
                         if (networkAdapter.InterfaceIndex == interfaceIndex)
                         {
+                            adapterFound = true;
+
                             if (enable)
                             {
                                 // While enabling, a missing MAC means the adapter is not up yet.
@@ -326,8 +332,11 @@ namespace Echo.Utilities
                         }
                     }
 
-                    // Also runs after the final successful pass, so every call waits at least 100
-                    // ms.
+                    if (!adapterFound)
+                        addressReleased = true;
+
+                    // Also runs after the final pass, so every call that enters the loop waits at
+                    // least 100 ms.
                     System.Threading.Thread.Sleep(100);
                 }
             }
