@@ -74,6 +74,7 @@ namespace Vista.OLEDDisplay
 
         private object _lock = new object();
         private object _autoScrollLock = new object();
+        private int _scrollGeneration;
 
         #region Constructor and destructor methods
         /// <summary>
@@ -274,6 +275,8 @@ namespace Vista.OLEDDisplay
                 if (IsDisposed)
                     return;
 
+                lock (_autoScrollLock)
+                {
                 _text = value;
                 _textWidth = 0;
                 _textSize = Size.Empty;
@@ -343,6 +346,7 @@ namespace Vista.OLEDDisplay
                                             _sf);
                     }
                 }
+                }
             }
         }
         #endregion
@@ -354,20 +358,28 @@ namespace Vista.OLEDDisplay
         /// </summary>
         private void AutoScroll(object state)
         {
+            int generation = (int)state;
             string text = _text;
             if (string.IsNullOrEmpty(text))
             {
                 return;
             }
-            IsScrolling = true;
+            lock (_lock)
+            {
+                if (generation != _scrollGeneration)
+                    return;
+                IsScrolling = true;
+            }
             Stopwatch sw = new Stopwatch();
             long elapsedTime;
             sw.Start();
             int x = 0;
-            while (IsScrolling && !IsDisposed)
+            while (IsScrolling && !IsDisposed && generation == Thread.VolatileRead(ref _scrollGeneration))
             {
                 lock (_autoScrollLock)
                 {
+                    if (generation != _scrollGeneration)
+                        break;
                     try
                     {
                         elapsedTime = sw.ElapsedMilliseconds;
@@ -459,7 +471,7 @@ namespace Vista.OLEDDisplay
                     {
                         // Waits for the previous loop to finish any frame it is drawing before
                         // queuing the new loop.
-                        ThreadPool.QueueUserWorkItem(AutoScroll);
+                        ThreadPool.QueueUserWorkItem(AutoScroll, Interlocked.Increment(ref _scrollGeneration));
                     }
                 }
                 else
@@ -538,6 +550,7 @@ namespace Vista.OLEDDisplay
             if (IsDisposed)
                 return;
 
+            lock (_autoScrollLock)
             lock (_lock)
             {
                 if (IsInitialized)
@@ -694,6 +707,7 @@ namespace Vista.OLEDDisplay
                 {
                     SendCommand(COMMAND_DEACTIVATE_SCROLL);
                     IsScrolling = false;
+                    Interlocked.Increment(ref _scrollGeneration);
                 }
             }
         }
