@@ -1065,7 +1065,7 @@ namespace Echo.Messages
 					// The encoder is compared only on the source selection of its audio input 0,
 					// yet every HDMI_ENCODER node is removed when they match.
 					if (this.HasNodeHDMIEncoder && sourceDevice.HasNodeHDMIEncoder &&
-						this.HdmiEncoderNode.SourceSelection?.Value == sourceDevice.HdmiEncoderNode.SourceSelection?.Value)
+						this.HdmiEncoderNode?.SourceSelection?.Value == sourceDevice.HdmiEncoderNode?.SourceSelection?.Value)
 					{
 						this.Nodes.RemoveAll(x => x.Type == NodeType.HDMI_ENCODER);
 					}
