@@ -79,15 +79,15 @@ namespace Echo.Messages.Enums
                 return VIC._3840x2160_50Hz;
             else if (vicParams.Width == 3840 && vicParams.Height == 2160 && vicParams.FrameRate == 60 && vicParams.AspectRatio == (double)16 / 9)
                 return VIC._3840x2160_60Hz;
-            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 24 && vicParams.AspectRatio == (double)16 / 9)
+            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 24 && (vicParams.AspectRatio == (double)1 || vicParams.AspectRatio == (double)16 / 9))
                 return VIC._4096x2160_24Hz;
-            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 25 && vicParams.AspectRatio == (double)16 / 9)
+            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 25 && (vicParams.AspectRatio == (double)1 || vicParams.AspectRatio == (double)16 / 9))
                 return VIC._4096x2160_25Hz;
-            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 30 && vicParams.AspectRatio == (double)16 / 9)
+            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 30 && (vicParams.AspectRatio == (double)1 || vicParams.AspectRatio == (double)16 / 9))
                 return VIC._4096x2160_30Hz;
-            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 50 && vicParams.AspectRatio == (double)16 / 9)
+            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 50 && (vicParams.AspectRatio == (double)1 || vicParams.AspectRatio == (double)16 / 9))
                 return VIC._4096x2160_50Hz;
-            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 60 && vicParams.AspectRatio == (double)16 / 9)
+            else if (vicParams.Width == 4096 && vicParams.Height == 2160 && vicParams.FrameRate == 60 && (vicParams.AspectRatio == (double)1 || vicParams.AspectRatio == (double)16 / 9))
                 return VIC._4096x2160_60Hz;
 
             return VIC._unknown;
