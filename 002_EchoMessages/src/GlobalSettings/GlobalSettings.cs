@@ -140,7 +140,7 @@ namespace Echo.Messages.GlobalSettings
             this.JsonApiTcpEnabled = jsonApiTcpEnabled;
             this.XYSwitchTcpEnabled = xySwitchTcpEnabled;
             this.ActiveServer = activeServer;
-            this.ServerPropertyList = serverPropertyList;
+            this.ServerPropertyList = serverPropertyList ?? new List<ServerProperty>();
             this.WellKnownMacPrefixes = wellKnownMacPrefixes;
             this.MultiViewDisableGoToBlack = multiViewDisableGoToBlack;
             this.WallFastSwitchMode = fastSwitchWallMode;
