@@ -1,3 +1,5 @@
+using System.Net;
+
 namespace Echo.Messages.Icron.Requests
 {
     public class UseDhcpRequest: BaseHeader, IDestIP
@@ -8,9 +10,8 @@ namespace Echo.Messages.Icron.Requests
         public UseDhcpRequest(int messageID, string macAddress, string destIP) : base(messageID, (byte)CommandVersions.Version3, Commands.USE_DHCP)
         {
             this.MacAddress = macAddress;
-            // Unlike the other requests, DestIP is stored exactly as given, with no broadcast
-            // fallback, so it may stay null or empty.
-            this.DestIP = destIP;
+            // As with the other requests, a null or empty DestIP falls back to broadcast.
+            this.DestIP = string.IsNullOrEmpty(destIP) ? IPAddress.Broadcast.ToString() : destIP;
         }
 
         /// <summary>
