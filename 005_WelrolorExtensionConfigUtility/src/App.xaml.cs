@@ -20,9 +20,9 @@ namespace WelrolorExtensionConfigUtility
                 System.Reflection.AssemblyName support = new System.Reflection.AssemblyName(args.Name);
                 var resourceName = "WelrolorExtensionConfigUtility.DLL." + support.Name + ".dll";
 
-                // If the resource that is being requested is the non-located version, use the localized version
+                // If the resource that is being requested is the satellite resources assembly, let the runtime probe for it normally
                 if (support.Name == "WelrolorExtensionConfigUtility.resources")
-                    resourceName = "WelrolorExtensionConfigUtility.g.resources";
+                    return null;
 
                 using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
                 {
