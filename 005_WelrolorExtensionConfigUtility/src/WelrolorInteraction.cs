@@ -39,14 +39,14 @@ namespace WelrolorExtensionConfigUtility
             // Connect runs synchronously and throws if the IP cannot be parsed or the port refuses
             // the connection, so the constructor fails as well.
             Connect(ip);
-            // This is async void and is not awaited, so the handshake can still be running when
-            // the first request is sent.
+            // The handshake completes before the constructor returns, so it cannot overlap the
+            // first request.
             InitializeConnection();
         }
 
-        private async void InitializeConnection()
+        private void InitializeConnection()
         {
-            Response response = JsonConvert.DeserializeObject<Response>(await SendMessage("require blueriver_api 2.14.0.0"));
+            Response response = JsonConvert.DeserializeObject<Response>(Task.Run(() => SendMessage("require blueriver_api 2.14.0.0")).GetAwaiter().GetResult());
         }
 
         public async Task<DeviceOrDeviceGroupInformationResponse> GetDevices()
