@@ -103,6 +103,7 @@ namespace Echo.Tests
                 Folder stage = config.AddFolder(new Folder("Stage", 0, EntityTypeEnum.Transmitter), true);
                 Assert.Throws<FolderConfig.InvalidNameException>(() => config.AddFolder(new Folder("Stage", 0, EntityTypeEnum.Transmitter), true));
                 config.UpdateFolder(new Folder(stage.ID, "Studio", 0, EntityTypeEnum.Transmitter), true);
+                Assert.Throws<FolderConfig.InvalidNameException>(() => config.UpdateFolder(new Folder(stage.ID, "Lobby", 0, EntityTypeEnum.Transmitter), true));
                 List<Folder> saved = FileHandle.ReadConfigFile(null, WelrolorPath.FolderFilePath, new List<Folder>());
                 Assert.Equal(new[] { "Studio", "Lobby", "{Root}" }, saved.Where(f => f.EntityType == EntityTypeEnum.Transmitter).OrderBy(f => f.Order).Select(f => f.Name));
 

@@ -195,6 +195,34 @@ namespace Echo.Tests
         }
 
         [Fact]
+        public void AWallWindowOffTheFirstReceiversEdgeGivesEachReceiverItsPartBehindTheBezels()
+        {
+            using (var arrays = new DisplayArrays())
+            using (var configuration = Echo.ConfigurationServerHelper.Helper.ResolveConfigurationListenerNullLogger(arrays.Video.Options))
+            {
+                DisplayArrayConfigurationObject wall = new DisplayArrayConfigurationObject(Guid.NewGuid(), "column", 3, 1, 10, 10, 0, 0, new VICParameters(1920, 1080, 60, 16.0 / 9),
+                    new[] { "rx1", "rx2", "rx3" }.Select((rx, i) => new DeviceArrayObject(rx, i, 0)).ToList(), new List<string>(), null);
+                configuration.OnGetDisplayArraysByIDRequestEvent += (s, e) => configuration.SendResponse(
+                    new GetDisplayArrayByIDResponse(true, null, new List<DisplayArrayConfigurationObject> { wall }), e.ReplyTo, e.CorrelationID);
+                configuration.OnSetLastLayoutOnDisplayArrayRequestEvent += (s, e) => configuration.SendResponse(new SetLastLayoutOnDisplayArrayResponse(true, null), e.ReplyTo, e.CorrelationID);
+                var devices = new[] { "tx1", "rx1", "rx2", "rx3" }.Select(arrays.Video.Device).ToList();
+                configuration.OnGetConnectedDevicesRequestEvent += (s, e) => configuration.SendResponse(new GetAllDevicesResponse(true, null, devices), e.ReplyTo, e.CorrelationID);
+                configuration.OnGetDevicesByIDRequestEvent += (s, e) => configuration.SendResponse(new GetDevicesByIDResponse(true, null, devices.Where(d => e.ID.Contains(d.DeviceID)).ToList()), e.ReplyTo, e.CorrelationID);
+
+                // Starts half way down rx1 and runs to the bottom of rx3: 2700 of the wall's pixel rows.
+                var window = new MultiviewLayoutWindow(0, 0, 1920, 1080, 0, 0, "tx1", StreamTypes.HDMI, 0, null, 0, 0, StreamTypes.HDMI, 0, 0, 0, 100, 250) { DestTop = 540 };
+                var layout = new DisplayArrayLayoutObject(Guid.NewGuid(), "layout", wall.ID.ToString(), wall.ID.ToString(), null, null,
+                    new List<LayoutConfigurationObject> { new LayoutConfigurationObject(Guid.NewGuid(), "wall", TargetGroups.NONE, AspectRatioMode.stretch, 60, new List<MultiviewLayoutWindow> { window }, OutputMode.WALL, 1920, 1080) });
+                ApplyLayoutResponse applied = Broker.Wait(arrays.Video.Requestor.ApplyLayout(new ApplyLayoutRequest("token", wall, layout)));
+
+                Assert.True(applied.IsSuccess, applied.ErrorMessage);
+                // The source's 1080 rows over 2700: rx1 shows from row 0, rx2 from 216 and rx3 from 648, each below the
+                // first moved down by its own top bezel.
+                Assert.Equal(new[] { 0, 226, 658 }, new[] { "rx1", "rx2", "rx3" }.Select(rx => arrays.FrameBuffer(rx).VerticalOffset));
+            }
+        }
+
+        [Fact]
         public void IcronIPWrittenOverRS232ReadsBackTheSame()
         {
             using (var arrays = new DisplayArrays())
@@ -203,6 +231,8 @@ namespace Echo.Tests
                 var ip = new SetIPRequest(TargetGroups.NONE, "rx1", IPAddressType.manual, "198.51.100.21", "255.255.255.0", "198.51.100.1");
                 var set = Broker.Wait(arrays.Video.Requestor.SetIcronIP(new SetIcronIPRequest(ip, "02:00:00:00:01:01", "169.254.2.1")));
                 Assert.True(set.IsSuccess, set.ErrorMessage);
+                var malformed = new SetIPRequest(TargetGroups.NONE, "rx1", IPAddressType.manual, "198.51.100.x", "255.255.255.0", "198.51.100.1");
+                Assert.False(Broker.Wait(arrays.Video.Requestor.SetIcronIP(new SetIcronIPRequest(malformed, "02:00:00:00:01:01", "169.254.2.1"))).IsSuccess);
 
                 GetIndividualIcronInfoResponse got = Broker.Wait(arrays.Video.Requestor.GetIndividualIcronInfo(new GetIndividualIcronInfoRequest("rx1")));
                 Assert.True(got.IsSuccess, got.ErrorMessage);

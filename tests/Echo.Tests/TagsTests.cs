@@ -178,6 +178,11 @@ namespace Echo.Tests
                     Assert.Equal(new[] { "000948000011:Camera Z", WallID + ":Wall,Camera A", MorningID + ":Morning" }, EntityTags(requestor));
                     Assert.DoesNotContain("Camera C", Broker.Wait(requestor.GetAll(new GetAllRequest())).TagList.Select(t => t.Name));
                     Assert.Equal(new[] { "updated", "added:Camera C", "deleted", "updated", "added:Camera Z", "deleted" }, seen);
+
+                    sender.SendLayoutDeletedFanout(new LayoutDeleted(true, null, new List<string> { MorningID }));
+                    Broker.WaitFor(() => { lock (seen) return seen.Count == 7; });
+                    Assert.Equal("deleted", seen.Last());
+                    Assert.Equal(new[] { "000948000011:Camera Z", WallID + ":Wall,Camera A" }, EntityTags(requestor));
                 }
             }
         }

@@ -15,6 +15,7 @@ namespace Echo.Tests
             Assert.Equal(50.0, p.FrameRate);
             Assert.Equal(VIC._1920x1080_50Hz, VICHelper.FromVICParameters(p));
             Assert.Equal(VIC._720x480_59_94Hz_16_9, VICHelper.FromVICParameters(new VICParameters(720, 480, 60, (double)16 / 9)));
+            Assert.Equal(VIC._4096x2160_60Hz, VICHelper.FromVICParameters(VICHelper.FromVIC(VIC._4096x2160_60Hz)));
         }
 
         [Fact]

@@ -39,6 +39,7 @@ namespace Echo.Tests
             Assert.Equal("request 5", Line(new ResultCompletionRequest(5, typeof(Response).ToString())));
             Assert.Equal("event", Line(new EventsRequest(null)));
             Assert.Equal("event 3", Line(new EventsRequest(3)));
+            Assert.Equal("layout L window 1 position 0 0 size 960 540 target 0", Line(new LayoutWindowRequest("L", 1, 0, 0, 960, 540, null, null, 0, false, false)));
         }
 
         [Fact]
