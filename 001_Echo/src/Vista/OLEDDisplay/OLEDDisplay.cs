@@ -277,75 +277,75 @@ namespace Vista.OLEDDisplay
 
                 lock (_autoScrollLock)
                 {
-                _text = value;
-                _textWidth = 0;
-                _textSize = Size.Empty;
-                // The background is always the opposite of ForeColor.
-                Graphics.Clear(ForeColor == DisplayColor.White ? Color.Black : Color.White);
-                if (!string.IsNullOrEmpty(_text))
-                {
-                    // A copy of Font, so resizing to fit never changes Font itself.
-                    _drawingFont = new Font(Font.FontFamily, Font.Size, Font.Style);
-                    // Area inside the margins. On 128x32, margins of 4 and 2 give 120x28.
-                    _textSize = new Size(Width - (HorizontalMargin * 2), Height - (VerticalMargin * 2));
-                    SizeF measure;
-
-                    // Grows in 0.25 pt steps until width or height reaches the area, then shrinks
-                    // until both fit. It stops at 1 pt even if the text still overflows.
-                    if (TextDisplayMode == DisplayMode.Fit)
+                    _text = value;
+                    _textWidth = 0;
+                    _textSize = Size.Empty;
+                    // The background is always the opposite of ForeColor.
+                    Graphics.Clear(ForeColor == DisplayColor.White ? Color.Black : Color.White);
+                    if (!string.IsNullOrEmpty(_text))
                     {
-                        do
-                        {
-                            _drawingFont = new Font(_drawingFont.FontFamily, _drawingFont.Size + 0.25f, _drawingFont.Style);
-                            measure = Graphics.MeasureString(_text, _drawingFont);
-                        } while (measure.Width < _textSize.Width && measure.Height < _textSize.Height);
+                        // A copy of Font, so resizing to fit never changes Font itself.
+                        _drawingFont = new Font(Font.FontFamily, Font.Size, Font.Style);
+                        // Area inside the margins. On 128x32, margins of 4 and 2 give 120x28.
+                        _textSize = new Size(Width - (HorizontalMargin * 2), Height - (VerticalMargin * 2));
+                        SizeF measure;
 
-                        do
+                        // Grows in 0.25 pt steps until width or height reaches the area, then shrinks
+                        // until both fit. It stops at 1 pt even if the text still overflows.
+                        if (TextDisplayMode == DisplayMode.Fit)
                         {
-                            _drawingFont = new Font(_drawingFont.FontFamily, _drawingFont.Size - 0.25f, _drawingFont.Style);
-                            measure = Graphics.MeasureString(_text, _drawingFont);
+                            do
+                            {
+                                _drawingFont = new Font(_drawingFont.FontFamily, _drawingFont.Size + 0.25f, _drawingFont.Style);
+                                measure = Graphics.MeasureString(_text, _drawingFont);
+                            } while (measure.Width < _textSize.Width && measure.Height < _textSize.Height);
 
-                            if (_drawingFont.Size <= 1)
-                                break;
-                        } while (measure.Width > _textSize.Width || measure.Height > _textSize.Height);
-                    }
-                    else if(TextDisplayMode == DisplayMode.FitAutoScroll)
-                    {
-                        // Fits on height only. Extra width is left for auto-scroll.
-                        do
+                            do
+                            {
+                                _drawingFont = new Font(_drawingFont.FontFamily, _drawingFont.Size - 0.25f, _drawingFont.Style);
+                                measure = Graphics.MeasureString(_text, _drawingFont);
+
+                                if (_drawingFont.Size <= 1)
+                                    break;
+                            } while (measure.Width > _textSize.Width || measure.Height > _textSize.Height);
+                        }
+                        else if(TextDisplayMode == DisplayMode.FitAutoScroll)
                         {
-                            _drawingFont = new Font(_drawingFont.FontFamily, _drawingFont.Size + 0.25f, _drawingFont.Style);
-                            measure = Graphics.MeasureString(_text, _drawingFont);
-                        } while (measure.Height < _textSize.Height);
+                            // Fits on height only. Extra width is left for auto-scroll.
+                            do
+                            {
+                                _drawingFont = new Font(_drawingFont.FontFamily, _drawingFont.Size + 0.25f, _drawingFont.Style);
+                                measure = Graphics.MeasureString(_text, _drawingFont);
+                            } while (measure.Height < _textSize.Height);
 
-                        do
+                            do
+                            {
+                                _drawingFont = new Font(_drawingFont.FontFamily, _drawingFont.Size - 0.25f, _drawingFont.Style);
+                                measure = Graphics.MeasureString(_text, _drawingFont);
+
+                                if (_drawingFont.Size <= 1)
+                                    break;
+                            } while (measure.Height > _textSize.Height);
+                        }
+                        else
                         {
-                            _drawingFont = new Font(_drawingFont.FontFamily, _drawingFont.Size - 0.25f, _drawingFont.Style);
+                            // Fixed modes use the Font size as it is.
                             measure = Graphics.MeasureString(_text, _drawingFont);
-
-                            if (_drawingFont.Size <= 1)
-                                break;
-                        } while (measure.Height > _textSize.Height);
+                        }
+                        _textWidth = (int)Math.Ceiling(measure.Width);
+                        // Text wider than the panel is left-aligned, so scrolling starts at its first
+                        // character.
+                        _sf.Alignment = _textWidth > Width ? StringAlignment.Near : StringAlignment.Center;
+                        // In the scrolling modes, text wider than the margin area is not drawn here.
+                        // AutoScroll draws it frame by frame.
+                        if (TextDisplayMode == DisplayMode.Fit || TextDisplayMode == DisplayMode.Fixed || _textWidth <= _textSize.Width)
+                        {
+                            Graphics.DrawString(_text, _drawingFont,
+                                                ForeColor == DisplayColor.White ? Brushes.White : Brushes.Black,
+                                                new Rectangle(HorizontalMargin, VerticalMargin, _textSize.Width, _textSize.Height),
+                                                _sf);
+                        }
                     }
-                    else
-                    {
-                        // Fixed modes use the Font size as it is.
-                        measure = Graphics.MeasureString(_text, _drawingFont);
-                    }
-                    _textWidth = (int)Math.Ceiling(measure.Width);
-                    // Text wider than the panel is left-aligned, so scrolling starts at its first
-                    // character.
-                    _sf.Alignment = _textWidth > Width ? StringAlignment.Near : StringAlignment.Center;
-                    // In the scrolling modes, text wider than the margin area is not drawn here.
-                    // AutoScroll draws it frame by frame.
-                    if (TextDisplayMode == DisplayMode.Fit || TextDisplayMode == DisplayMode.Fixed || _textWidth <= _textSize.Width)
-                    {
-                        Graphics.DrawString(_text, _drawingFont,
-                                            ForeColor == DisplayColor.White ? Brushes.White : Brushes.Black,
-                                            new Rectangle(HorizontalMargin, VerticalMargin, _textSize.Width, _textSize.Height),
-                                            _sf);
-                    }
-                }
                 }
             }
         }
