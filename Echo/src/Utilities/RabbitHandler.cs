@@ -205,25 +205,25 @@ namespace Echo.Utilities
         }
 
 
-        public void SendResponse<SendResponse>(SendResponse response, string replyTo, string correlationID)
+        public void SendResponse<TResponse>(TResponse response, string replyTo, string correlationID)
         {
-            this.SendResponse<SendResponse>(response, new TransportMessage(string.Empty, correlationID, replyTo, string.Empty));
+            this.SendResponse<TResponse>(response, new TransportMessage(string.Empty, correlationID, replyTo, string.Empty));
         }
 
 
-        public void SendResponse<SendResponse>(SendResponse response, TransportMessage tm)
+        public void SendResponse<TResponse>(TResponse response, TransportMessage tm)
         {
-            _messageSerializerDeserializer.Serialize<SendResponse>(response, out string json);
-            this.SendResponse<SendResponse>(json, tm.ReplyTo, tm.CorrelationID);
+            _messageSerializerDeserializer.Serialize<TResponse>(response, out string json);
+            this.SendResponse<TResponse>(json, tm.ReplyTo, tm.CorrelationID);
         }
 
 
         /// <summary>
         /// Fire-and-forget: the result and any exception from publishing are dropped.
         /// </summary>
-        public void SendResponse<SendResponse>(string json, string replyTo, string correlationID)
+        public void SendResponse<TResponse>(string json, string replyTo, string correlationID)
         {
-            SendResponseAsync<SendResponse>(json, replyTo, correlationID)
+            SendResponseAsync<TResponse>(json, replyTo, correlationID)
                 .ContinueWith(result =>
                 {
                 });
@@ -237,18 +237,18 @@ namespace Echo.Utilities
         }
 
 
-        public async Task<bool> SendResponseAsync<SendResponse>(SendResponse response, TransportMessage tm)
+        public async Task<bool> SendResponseAsync<TResponse>(TResponse response, TransportMessage tm)
         {
-            _messageSerializerDeserializer.Serialize<SendResponse>(response, out string json);
-            return await SendResponseAsync<SendResponse>(json, tm.ReplyTo, tm.CorrelationID);
+            _messageSerializerDeserializer.Serialize<TResponse>(response, out string json);
+            return await SendResponseAsync<TResponse>(json, tm.ReplyTo, tm.CorrelationID);
         }
 
 
-        public async Task<bool> SendResponseAsync<SendResponse>(string json, string replyTo, string correlationID)
+        public async Task<bool> SendResponseAsync<TResponse>(string json, string replyTo, string correlationID)
         {
-            Trace(TraceType.Trace, _className, "SendResponseAsync", $"Sending response {typeof(SendResponse)}: ReplyTo {replyTo} CorrelationID {correlationID}: {json}");
+            Trace(TraceType.Trace, _className, "SendResponseAsync", $"Sending response {typeof(TResponse)}: ReplyTo {replyTo} CorrelationID {correlationID}: {json}");
 
-            return await _messageProcessor.Publish(typeof(SendResponse).ToString(), json, typeof(SendResponse).ToString(), replyTo, correlationID, 0, 30000);
+            return await _messageProcessor.Publish(typeof(TResponse).ToString(), json, typeof(TResponse).ToString(), replyTo, correlationID, 0, 30000);
         }
 
 

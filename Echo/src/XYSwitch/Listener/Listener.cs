@@ -79,9 +79,9 @@ namespace Echo.XYSwitch.Listener
         /// Call with the replyTo and correlationID taken from the event args, or the requestor
         /// cannot match the response.
         /// </summary>
-        public void SendResponse<SendResponse>(SendResponse response, string replyTo, string correlationID)
+        public void SendResponse<TResponse>(TResponse response, string replyTo, string correlationID)
         {
-            _rabbitHandler.SendResponse<SendResponse>(response, replyTo, correlationID);
+            _rabbitHandler.SendResponse<TResponse>(response, replyTo, correlationID);
         }
 
         #endregion
