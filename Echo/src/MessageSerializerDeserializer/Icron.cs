@@ -535,7 +535,6 @@ namespace Echo.MessageSerializerDeserializer
 
                     response = new DeviceExtendedInformationResponse(header.MagicNumber, header.MessageID, header.ProtocolVersion,
                         header.Command, 0, new List<string>());
-                    response.PairedMacAddress = new List<string>();
 
                     // The first body byte is LexRex. Because remainingByte was not 0, at least one
                     // byte is known to be there.
