@@ -130,6 +130,10 @@ namespace Echo.Tests
                 Assert.Equal(LoginStatus.Success, service.Result);
                 Assert.Equal("service", config.GetUserByAuthToken(service.JWT).UserID);
                 Assert.True(config.IsAdmin(service.JWT));
+                // The service account keeps its user name.
+                Guid serviceID = config.GetUserByAuthToken(service.JWT).ID;
+                Assert.False(config.UpdateUser(service.JWT, new UserObject(serviceID, "renamed", new List<UserObject.SaltAndHash>(), "Svc", "", "", "", null, null)));
+                Assert.Equal(LoginStatus.Success, config.ValidateUser("service", "service").Result);
 
                 Assert.True(config.CreateUser(service.JWT, new UserObject(Guid.Empty, "operator", new List<UserObject.SaltAndHash>(), "Op", "", "", "", null, null), "first-pass"));
                 string token = config.ValidateUser("operator", "first-pass").JWT;

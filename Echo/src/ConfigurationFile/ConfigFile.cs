@@ -2055,7 +2055,7 @@ namespace Echo.ConfigurationFile
                 var rec = this._users.FirstOrDefault(x => x.ID == user.ID);
                 if (rec != null)
                 {
-                    if (rec.ID == DefaultUserConfiguration.Defaults.ServiceUser.ID && rec.UserID != DefaultUserConfiguration.Defaults.ServiceUser.UserID)
+                    if (rec.ID == DefaultUserConfiguration.Defaults.ServiceUser.ID && user.UserID != DefaultUserConfiguration.Defaults.ServiceUser.UserID)
                     {
                         return false;
                     }
