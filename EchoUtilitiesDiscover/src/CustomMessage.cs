@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Echo.Utilities.Discover
@@ -60,6 +62,7 @@ namespace Echo.Utilities.Discover
         public static T ByteArrayToCustomMessage<T>(byte[] customMessage)
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new MessageTypesBinder();
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 memoryStream.Write(customMessage, 0, customMessage.Length);
@@ -68,5 +71,40 @@ namespace Echo.Utilities.Discover
             }
         }
         #endregion
+
+        /// <summary>
+        /// A received message may name only the types of the discovery messages and of the messages
+        /// they carry, and the framework's plain values and generic collections of those.
+        /// </summary>
+        private sealed class MessageTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = System.Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsMessageType(type))
+                {
+                    throw new SerializationException("Not a discovery message type: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsMessageType(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsMessageType(type.GetElementType());
+                }
+                if (type.IsGenericType && !type.GetGenericArguments().All(IsMessageType))
+                {
+                    return false;
+                }
+                if (type.Assembly == typeof(CustomMessage).Assembly || type.Assembly == typeof(Echo.Messages.Interprocess.ControllerInfo).Assembly)
+                {
+                    return true;
+                }
+                return type.Assembly == typeof(object).Assembly &&
+                    (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(DateTime) || type.Namespace == "System.Collections.Generic");
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using Echo.Messages.Interprocess;
 using Echo.Messages.Enums;
 using Echo.Utilities.Discover;
@@ -29,7 +30,8 @@ namespace Echo.Tests
                         using (var responder = new Discover(Port))
                         {
                             responder.DiscoverMessageEvent += (s, e) => responder.SendResponse(
-                                new ControllerInfo("127.0.0.1", "02FC00000001", "controller-1", "1.2.3", ControllerType.ACTIVE, null, false), Port);
+                                new ControllerInfo("127.0.0.1", "02FC00000001", "controller-1", "1.2.3", ControllerType.ACTIVE,
+                                    new List<ServerStatusInfo> { new ServerStatusInfo("configuration", ServerStatus.STARTED) }, false), Port);
                             Discover.PerformDiscover(Port, 1500);
                         }
                     });
@@ -43,6 +45,17 @@ namespace Echo.Tests
             DiscoverResponse response = Assert.Single(found);
             Assert.Equal("controller-1", response.ControllerInfo.ComputerName);
             Assert.Equal("02FC00000001", response.ControllerInfo.MACAddress);
+            Assert.Equal(ServerStatus.STARTED, Assert.Single(response.ControllerInfo.ServerStatusList).Status);
+
+            // A datagram naming any other type is refused before an object of it is made.
+            byte[] other = CustomMessage.CustomMessageToByteArray(new OtherMessage());
+            Assert.Throws<SerializationException>(() => CustomMessage.ByteArrayToCustomMessage<CustomMessage>(other));
+        }
+
+        [Serializable]
+        private class OtherMessage : CustomMessage
+        {
+            public OtherMessage() : base(CustomMessage.VENDOR_CLASS_IDENTIFIER, "Welrolor") { }
         }
     }
 }
