@@ -40,6 +40,12 @@ namespace Echo.Tests
             Dictionary<string, object> claims = Echo.JWT.Helpers.DecryptToken(options.RabbitServerAuthToken, password);
             Assert.Equal(Echo.DefaultUserConfiguration.Constants.serviceUserGUID.ToString(), claims["ID"].ToString());
             Assert.True(claims.ContainsKey("exp"));
+            // Without a server certificate the tokens use a key of this machine's own, of 2048 bits.
+            using (var offlineKey = new RSACryptoServiceProvider())
+            {
+                offlineKey.FromXmlString(File.ReadAllText("terraoffline_privateKey.xml"));
+                Assert.Equal(2048, offlineKey.KeySize);
+            }
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace Echo.JWT
 
         private static void createTempOffLineKeys()
         {
-            using (var RSA = new System.Security.Cryptography.RSACryptoServiceProvider(1024))
+            using (var RSA = new System.Security.Cryptography.RSACryptoServiceProvider(2048))
             {
                 try
                 {
