@@ -103,6 +103,8 @@ namespace Echo.Tests
                 arrays.Join("tx1", "rx1", "rx2");
                 Assert.True(Broker.Wait(arrays.Video.Requestor.ClearDisplayArrays(new ClearDisplayArraysRequest(new List<DisplayArrayConfigurationObject> { Array(1920, 1080, "rx1", "rx2") }))).IsSuccess);
                 Broker.WaitFor(() => arrays.Subscribed("rx1") == "" && arrays.Subscribed("rx2") == "");
+                // A monitor that takes no fastswitch reset (a transmitter) makes the clear fail.
+                Assert.False(Broker.Wait(arrays.Video.Requestor.ClearDisplayArrays(new ClearDisplayArraysRequest(new List<DisplayArrayConfigurationObject> { Array(1920, 1080, "rx3", "tx1") }))).IsSuccess);
                 Assert.Equal(new[] { "FAST_SWITCHED 1920x1080@60", "FAST_SWITCHED 1920x1080@60" },
                     new[] { "rx1", "rx2" }.Select(rx => arrays.FrameBuffer(rx)).Select(f => f.DisplayMode + " " + f.Width + "x" + f.Height + "@" + f.FramesPerSecond));
 

@@ -321,8 +321,8 @@ namespace Echo.IxtaRioTranslatorServer
             }
 
             List<Task<bool>> resetTasks = new List<Task<bool>>();
-            // The list constructor copies resetTasks' items once, which is zero items now. Later
-            // additions to resetTasks would not be awaited through tasks.
+            // Each fastswitch reset is added to both lists: resetTasks gives the reply's status,
+            // tasks is awaited before replying.
             List<Task> tasks = new List<Task>(resetTasks);
 
             // Reset Monitors that appear to have bad values in their configuration of stream details
@@ -333,14 +333,14 @@ namespace Echo.IxtaRioTranslatorServer
                 x.Width != r.DisplayArrays[0].VICParameter.Width ||
                 x.FPS != (int)r.DisplayArrays[0].VICParameter.FrameRate))
             {
-                tasks.Add(singleCommandRequestor.SetVideoFastswitch(new SetVideoFastswitchRequest(
+                resetTasks.Add(singleCommandRequestor.SetVideoFastswitch(new SetVideoFastswitchRequest(
                     TargetGroups.NONE,
                     d.DeviceID, null, (int)r.DisplayArrays[0].VICParameter.Width, 
-                    (int)r.DisplayArrays[0].VICParameter.Height, (int)r.DisplayArrays[0].VICParameter.FrameRate)));
+                    (int)r.DisplayArrays[0].VICParameter.Height, (int)r.DisplayArrays[0].VICParameter.FrameRate)).ContinueWith(t => t.Result.IsSuccess));
+                tasks.Add(resetTasks.Last());
             }
 
-            // This can be null. The first loop checks for that, and the later Icron loop
-            // dereferences it only for devices with an Icron chip.
+            // This can be null. Both Icron loops check for that.
             Messages.Icron.Responses.GetAllDevicesInformationResponse icronDevices = await icronRequestor.GetAllDevicesInformation(new Messages.Icron.Requests.GetAllDevicesInformationRequest());
             foreach (DeviceObject da_d in da_devices)
             {
@@ -403,7 +403,7 @@ namespace Echo.IxtaRioTranslatorServer
                         DeviceObject device = response.ResponseResult.Devices.Where(x => x.DeviceState == DeviceState.CONNECTED).FirstOrDefault();
                         //check if the receiver is an Icron Device
                         //if so do what we normall do in the else but don't remove any usb paired devices
-                        if (device != null && device.IsIcronChipPresent)
+                        if (device != null && device.IsIcronChipPresent && icronDevices != null)
                         {
                             Messages.Icron.Responses.DeviceInformationResponse rx = icronDevices.Devices.Where(x => x.MacAddress.ToUpper() == device.Icron.MACAddress.ToUpper()).FirstOrDefault();
                             if(rx != null)
@@ -437,7 +437,7 @@ namespace Echo.IxtaRioTranslatorServer
             // requests get none.
             if (!string.IsNullOrEmpty(tm.ReplyTo))
             {
-                // All() over an empty list is true. With no entries in resetTasks, the status is
+                // All() over an empty list is true. With no monitor to reset, the status is
                 // Success.
                 Response response = new Response(
                     resetTasks.All(t => t.Result) ? Response.Statuses.SUCCESS : Response.Statuses.ERROR);
