@@ -104,12 +104,13 @@ namespace Echo.IxtaRioTranslatorServer
                                                 var icronTX = icronDevices.Devices.Where(x => x.MacAddress.ToUpper() == mac.ToUpper()).FirstOrDefault();
                                                 if (icronTX != null)
                                                 {
-                                                    // The pairing is removed on both ends. Here the
+                                                    // The pairing is removed on both ends, awaited
+                                                    // here as part of this stream's task. Here the
                                                     // receiver drops the transmitter's MAC.
-                                                    tasks.Add(icronRequestor.RemoveDevicePairing(new RemoveDevicePairingRequest(0, mac, icronRX.IP)));
+                                                    await icronRequestor.RemoveDevicePairing(new RemoveDevicePairingRequest(0, mac, icronRX.IP));
 
                                                     // Here the transmitter drops the receiver's MAC.
-                                                    tasks.Add(icronRequestor.RemoveDevicePairing(new RemoveDevicePairingRequest(0, icronRX.MacAddress, icronTX.IP)));
+                                                    await icronRequestor.RemoveDevicePairing(new RemoveDevicePairingRequest(0, icronRX.MacAddress, icronTX.IP));
                                                 }
                                             }
                                         }
