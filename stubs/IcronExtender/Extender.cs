@@ -184,9 +184,8 @@ namespace IcronExtender
 
         private byte[] ConfigurationInformation(int id)
         {
-            byte[] frame = Header(id, 3, 0x0D, 156);
+            byte[] frame = Header(id, 3, 0x0D, 155);
             int p = HeaderLength;
-            p++;                          // reserved
             frame[p++] = 0;               // MSA disabled
             frame[p++] = 0;               // VHUB disabled
             frame[p++] = FilterStrategy;  // USB filtering

@@ -338,7 +338,6 @@ namespace Echo.MessageSerializerDeserializer
 
                     // MSA
                     // VHUB
-					br.ReadByte();
                     MSA msa = (MSA)br.ReadByte();
                     VHUB vhub = (VHUB)br.ReadByte();
                     USBFiltering usbFiltering = (USBFiltering)br.ReadByte();
