@@ -1286,7 +1286,10 @@ namespace Echo.TagsFile
                         // Children of each deleted tag become top-level tags before the tag itself
                         // is removed, so no ParentID is left pointing at a missing tag.
                         tagsUpdated = RemoveParentFromList(tagID, ref writeEntityTags);
-                        TagList.Remove(TagList.First(t => t.ID == tagID));
+                        lock (_tagListLock)
+                        {
+                            TagList.Remove(TagList.First(t => t.ID == tagID));
+                        }
                     }
                     // Removing a tag from an entity also counts as an update when the entity file
                     // is to be written.
