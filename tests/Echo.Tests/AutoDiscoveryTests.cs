@@ -97,6 +97,8 @@ namespace Echo.Tests
                 Assert.True(Broker.Wait(auto.Requestor.UpdateDeviceState(new AutoDiscoverUpdateDeviceStateRequest(new List<string> { "020000000C01" }, AutoDiscoverUpdateDeviceStateRequest.AllowedStateEnum.AssignIP))).IsSuccess);
                 Broker.WaitFor(() => { lock (changes) return changes.Contains("020000000C01"); });
             }
+            // A log entry after the requestor is disposed no longer reaches it.
+            WindowsManagement.EnableSecondaryNetworkAdapter(new Echo.Tracing.NullLogger(), false);
         }
 
         [Fact]

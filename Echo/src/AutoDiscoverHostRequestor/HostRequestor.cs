@@ -6,6 +6,7 @@ using Echo.Messages.AutoDiscover.EventArgs;
 using Echo.Messages.AutoDiscover.Fanout;
 using Echo.Messages.AutoDiscover.Requests;
 using Echo.Messages.AutoDiscover.Responses;
+using Echo.Messages.Responses;
 using Echo.Tracing;
 using Echo.Utilities;
 using System;
@@ -42,8 +43,7 @@ namespace Echo.AutoDiscoverHostRequestor
             // The routing key is the full type name of StateChange, so renaming or moving that
             // type changes which messages arrive here.
             _rabbitHandler.Subscribe(typeof(StateChange).ToString(), OnStateChange);
-            // WindowsManagement.Log is a static event, so this handler keeps the instance reachable and keeps
-            // running after Dispose; nothing here unsubscribes it.
+            // WindowsManagement.Log is a static event; Dispose unsubscribes this handler.
             WindowsManagement.Log += Util_Log;
         }
         #endregion
@@ -151,11 +151,12 @@ namespace Echo.AutoDiscoverHostRequestor
         {
             var task = _rabbitHandler.DoRequestAsync<AutoDiscoverUseDHCPRequest, AutoDiscoverUseDHCPResponse>(request, 0, 30000);
             // The returned task is the request itself, not this continuation, so a caller can see
-            // it complete before UseDHCPCompleteEvent fires. If the request faults, result.Result
-            // throws inside the continuation and the event never fires.
+            // it complete before UseDHCPCompleteEvent fires. A faulted request fires it with an
+            // error response.
             task.ContinueWith((result) =>
             {
-                UseDHCPCompleteEvent?.Invoke(this, new UseDHCPCompleteEventArgs(result.Result));
+                UseDHCPCompleteEvent?.Invoke(this, new UseDHCPCompleteEventArgs(result.IsFaulted ? new AutoDiscoverUseDHCPResponse(
+                    AutoDiscoverUseDHCPResponse.Statuses.ERROR, null, null, new ResponseError(ResponseError.Errors.AutoDiscover, result.Exception.GetBaseException().Message)) : result.Result));
             });
             return task;
         }
@@ -168,8 +169,8 @@ namespace Echo.AutoDiscoverHostRequestor
         public Task<AutoDiscoverSetIPInformationResponse> SetIPInformation(AutoDiscoverSetIPInformationRequest request)
         {
             var task = _rabbitHandler.DoRequestAsync<AutoDiscoverSetIPInformationRequest, AutoDiscoverSetIPInformationResponse>(request, 0, 30000);
-            // Same pattern as UseDHCP: IPInformationChangedEvent fires after the returned task
-            // completes, and only when it completes successfully.
+            // As in UseDHCP, IPInformationChangedEvent fires after the returned task completes,
+            // but only when it completes successfully.
             task.ContinueWith((result) =>
             {
                 IPInformationChangedEvent?.Invoke(this, new IPInformationChangedEventArgs(result.Result));
@@ -195,11 +196,11 @@ namespace Echo.AutoDiscoverHostRequestor
         public Task<AutoDiscoverSetIPResponse> SetIP(AutoDiscoverSetIPRequest request)
         {
             var task = _rabbitHandler.DoRequestAsync<AutoDiscoverSetIPRequest, AutoDiscoverSetIPResponse>(request, 0, 30000);
-            // AssignIPCompleteEvent fires only when the request succeeds; a faulted request throws
-            // inside this continuation, where the caller never sees it.
+            // A faulted request fires AssignIPCompleteEvent with an error response.
             task.ContinueWith((result) =>
             {
-                AssignIPCompleteEvent?.Invoke(this, new AssignIPCompleteEventArgs(result.Result));
+                AssignIPCompleteEvent?.Invoke(this, new AssignIPCompleteEventArgs(result.IsFaulted ? new AutoDiscoverSetIPResponse(
+                    AutoDiscoverSetIPResponse.Statuses.ERROR, null, null, new ResponseError(ResponseError.Errors.AutoDiscover, result.Exception.GetBaseException().Message)) : result.Result));
             });
             return task;
         }
@@ -321,6 +322,7 @@ namespace Echo.AutoDiscoverHostRequestor
             {
                 if (disposing)
                 {
+                    WindowsManagement.Log -= Util_Log;
                     if (_rabbitHandler != null)
                     {
                         _rabbitHandler.Dispose();
