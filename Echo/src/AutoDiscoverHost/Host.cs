@@ -842,7 +842,7 @@ namespace Echo.AutoDiscoverHost
             try
             {
                 this._rabbitHandler?.Trace(TraceType.Debug, GetType().Name, "UseDHCP", "Building task list");
-                BuildSetIP(macAddressList, IPAddressType.dhcp);
+                BuildSetIP(macAddressList, IPAddressType.dhcp).ContinueWith(t => this._rabbitHandler?.TraceError(GetType().Name, "UseDHCP", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
                 this._rabbitHandler?.Trace(TraceType.Debug, GetType().Name, "UseDHCP", "Finished with task list");
             }
             catch (Exception ex)
@@ -957,7 +957,7 @@ namespace Echo.AutoDiscoverHost
             try
             {
                 this._rabbitHandler?.Trace(TraceType.Debug, GetType().Name, "SetIP", "Building task list");
-                BuildSetIP(macAddressList, IPAddressType.manual);
+                BuildSetIP(macAddressList, IPAddressType.manual).ContinueWith(t => this._rabbitHandler?.TraceError(GetType().Name, "SetIP", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
                 this._rabbitHandler?.Trace(TraceType.Debug, GetType().Name, "SetIP", "Finished with task list");
             }
             catch (Exception ex)
@@ -977,10 +977,10 @@ namespace Echo.AutoDiscoverHost
         /// MACs that the previous round returned as failed. The loop ends early when a round leaves
         /// nothing to retry.
         /// </summary>
-        private async void BuildSetIP(List<string> macAddressList, IPAddressType ipAddressType)
+        private async Task BuildSetIP(List<string> macAddressList, IPAddressType ipAddressType)
         {
-            // As async void, callers such as SetIP and UseDHCP return before these rounds finish.
-            // Their try/catch and response only cover starting the work.
+            // Callers such as SetIP and UseDHCP return before these rounds finish. Their try/catch
+            // and response only cover starting the work; a later fault is traced.
             for (int attempt = 0; attempt < 3; attempt++)
             {
                 await Task.Run(async () =>
@@ -1245,6 +1245,7 @@ namespace Echo.AutoDiscoverHost
             // loop over and set IPs churning through the list so that no more than 6 are calling the Setter API at one time
             var createQueue = new Queue<SetIPInfo>(setIPInfoList);
             var taskList = new List<Task<string>>(chunkSize);
+            var finishedTaskList = new List<Task<string>>();
             for (int i = 0; i < size; i++)
             {
                 taskList.Add(PerformSetIPIndividualAndResetState(createQueue.Dequeue()));
@@ -1255,16 +1256,15 @@ namespace Echo.AutoDiscoverHost
             while (createQueue.Count > 0)
             {
                 var finishedTask = await Task.WhenAny(taskList);
-                // The finished task is removed from the list so WhenAny does not keep returning
-                // it. Its result is still collected by the WhenAll below, since only unfinished
-                // tasks are left in the list at the end. Results of tasks removed here are not
-                // read again.
+                // The finished task is moved out of the list so WhenAny does not keep returning
+                // it. The WhenAll below collects its result with the others.
                 taskList.Remove(finishedTask);
+                finishedTaskList.Add(finishedTask);
 
                 taskList.Add(PerformSetIPIndividualAndResetState(createQueue.Dequeue()));
             }
 
-            var resultList = await Task.WhenAll(taskList);
+            var resultList = await Task.WhenAll(finishedTaskList.Concat(taskList));
             List<string> macAddressList = new List<string>();
             // Each task yields an empty string when the device needs no retry, or a MAC when it
             // must be retried. Only the MACs are returned, so an empty list means every device
@@ -2222,7 +2222,7 @@ namespace Echo.AutoDiscoverHost
             {
                 if (disposing)
                 {
-                    // WindowsManagement.Log, subscribed in the full constructor, is not detached here.
+                    WindowsManagement.Log -= Util_Log;
                     IPRepository.LogEvent -= IPRepository_LogEvent;
 
                     DisposeHostDeviceState();
