@@ -170,8 +170,8 @@ namespace Echo.ConfigurationFile
         }
 
         /// <summary>
-        /// Every write or serialization failure is swallowed. Callers get no signal that the file
-        /// was not saved.
+        /// A write or serialization failure is swallowed and leaves the changes pending, so the
+        /// next 30 second pass writes them again.
         /// </summary>
         public void PerformSave()
         {
@@ -180,7 +180,7 @@ namespace Echo.ConfigurationFile
                 string text = JsonConvert.SerializeObject(FolderList);
                 FileHandle.WriteFile(WelrolorPath.ConfigDirectory, "echo.folder.config", text);
             }
-            catch { }
+            catch { _fileChanges = true; }
         }
 
         public Folder GetDefaultFolder(EntityTypeEnum entityType)
