@@ -51,6 +51,8 @@ namespace Echo.Tests
                 {
                     Assert.Equal(new[] { "Lobby", "Stage" }, reread.GetAll().TagList.Select(t => t.Name));
                     Assert.Equal("000948000011", Assert.Single(reread.GetEntitiesByTags(Tags("Lobby")).EntityTagsList).ID);
+                    // Stage is on no entity, so no entity has both.
+                    Assert.Empty(reread.GetEntitiesByTags(Tags("Lobby", "Stage")).EntityTagsList);
                 }
             }
         }
@@ -118,12 +120,34 @@ namespace Echo.Tests
                 {
                     Broker.Wait(requestor.UpdateTag(new UpdateTagRequest(Tag("Nowhere"), "Somewhere"))),
                     Broker.Wait(requestor.RemoveTags(new RemoveTagsRequest("000948000099", EntityTypeEnum.Transmitter, Tags("Lobby")))),
-                    Broker.Wait(requestor.GetEntitiesByTagHierarchy(new GetEntityByTagHierarchyRequest(Tag("Nowhere"))))
+                    Broker.Wait(requestor.GetEntitiesByTagHierarchy(new GetEntityByTagHierarchyRequest(Tag("Nowhere")))),
+                    // Named by an unknown ID alone.
+                    Broker.Wait(requestor.UpdateTag(new UpdateTagRequest(new TagObject { ID = MorningID, Name = null }, "Somewhere")))
                 };
 
                 Assert.All(answers, a => Assert.Equal(Response.Statuses.ERROR, a.Status));
                 Assert.All(answers, a => Assert.Equal(ResponseError.Errors.RESOURCE_NOT_FOUND, a.Error.Error));
                 Assert.Equal("000948000011", Assert.Single(Found(requestor, "Lobby")).ID);
+            }
+        }
+
+        [Fact]
+        public void TagsNestUnderParentsButNeverUnderThemselves()
+        {
+            Clean();
+            ServerOptions options = Broker.Options();
+            using (TagsHelper.ResolveTagRepository(options))
+            using (var requestor = TagsHelper.ResolveTagsRequestor(options))
+            {
+                Associate(requestor, Entity("000948000011", "Studio"), Entity("000948000012", "Lobby"));
+                // A new parent named among its own children, an existing parent given its own parent, and a tag made its own child.
+                Assert.True(Broker.Wait(requestor.AddTagParentWithChildren(new AddTagParentWithChildrenRequest(Tag("Building"), Tags("Floor", "Building")))).IsSuccess);
+                Assert.True(Broker.Wait(requestor.AddTagParentWithChildren(new AddTagParentWithChildrenRequest(Tag("Floor"), Tags("Studio", "Building")))).IsSuccess);
+                Assert.True(Broker.Wait(requestor.AddTagParentWithChildren(new AddTagParentWithChildrenRequest(Tag("Studio"), Tags("Studio")))).IsSuccess);
+
+                List<TagObject> tags = Broker.Wait(requestor.GetAll(new GetAllRequest())).TagList;
+                Assert.Equal(new[] { "Building:", "Floor:Building", "Lobby:", "Studio:Floor" }, tags.Select(t => t.Name + ":" + tags.FirstOrDefault(p => p.ID == t.ParentID)?.Name).OrderBy(s => s));
+                Assert.Equal("000948000011", Assert.Single(Broker.Wait(requestor.GetEntitiesByTagHierarchy(new GetEntityByTagHierarchyRequest(Tag("Building")))).EntityTagsList).ID);
             }
         }
 

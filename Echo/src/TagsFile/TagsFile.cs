@@ -320,8 +320,9 @@ namespace Echo.TagsFile
 
         private TagObject GetTagByName(string tagName)
         {
-            // Name matching ignores case: "Alpha" and "ALPHA" resolve to the same tag.
-            return TagList.Where(t => t.Name.ToUpper() == tagName.ToUpper()).FirstOrDefault() ?? new TagObject();
+            // Name matching ignores case: "Alpha" and "ALPHA" resolve to the same tag. A missing
+            // name matches no tag.
+            return TagList.Where(t => t.Name.ToUpper() == tagName?.ToUpper()).FirstOrDefault() ?? new TagObject();
         }
 
         private List<TagObject> FindOrCreateTags(List<TagObject> tagList, ref bool writeTags)
@@ -630,7 +631,8 @@ namespace Echo.TagsFile
             // tag, so the result holds only entities that carry every tag found.
             KeyValuePair<TagObject, List<string>> reverseEntityTag = reverseEntitiesByTags.FirstOrDefault();
             // A default KeyValuePair has a null key, which means no supplied tag is on any entity.
-            if (reverseEntityTag.Key != null)
+            // A found tag that is on no entity has no entry, and then no entity carries every tag.
+            if (reverseEntityTag.Key != null && reverseEntitiesByTags.Count == tagInfoIDList.Distinct().Count())
             {
                 entityList.AddRange(reverseEntityTag.Value);
             }
@@ -897,8 +899,8 @@ namespace Echo.TagsFile
                     foreach (TagObject childTag in tempChildTagList)
                     {
                         // System-generated children keep their current parent; only user-defined
-                        // tags are attached under the new parent.
-                        if (!childTag.SystemGenerated)
+                        // tags are attached under the new parent, and never the parent itself.
+                        if (!childTag.SystemGenerated && childTag.ID != tempParentTag.ID)
                         {
                             TagList.Where(t => t.ID == childTag.ID).First().ParentID = tempParentTag.ID;
                             //After Assigning the ParentID to a Tag, set Parent ID in ReverseEntityTags for faster lookup times in other methods.
@@ -933,6 +935,11 @@ namespace Echo.TagsFile
                 List<TagObject> tempChildTagList = FindOrCreateTags(childTagList, ref tagsAdded);
                 foreach (TagObject childTag in tempChildTagList)
                 {
+                    // The parent itself or one of its ancestors would close a loop in the hierarchy.
+                    if (childTag.ID == tempParentTag.ID || GetAllChildren(childTag.ID).Any(t => t.ID == tempParentTag.ID))
+                    {
+                        continue;
+                    }
                     writeTags = true;
                     TagList.Where(t => t.ID == childTag.ID).First().ParentID = tempParentTag.ID;
                     //After Assigning the ParentID to a Tag, set Parent ID in EntityTags for faster lookup times in other methods.
