@@ -76,6 +76,11 @@ namespace Echo.Tests
                 Assert.Contains(mac, File.ReadAllText(WelrolorPath.LocalMACsFilePath));
                 Assert.Equal(mac, WindowsManagement.GetLocalMACAddressFromLocalMACRepository(null));
                 Assert.Equal(ip, WindowsManagement.GetLocalIPFromLocalMACRepository(null).ToString());
+
+                // A stored adapter that is gone is passed over.
+                File.WriteAllText(WelrolorPath.LocalMACsFilePath, Newtonsoft.Json.JsonConvert.SerializeObject(new[] { new LocalMACRepository("gone", "00-11-22-33-44-55", LocalMACRepository.MACTypeEnum.Ethernet), local }));
+                Assert.Equal(mac, WindowsManagement.GetLocalMACAddressFromLocalMACRepository(null));
+                Assert.Equal(ip, WindowsManagement.GetLocalIPFromLocalMACRepository(null).ToString());
             }
             finally
             {

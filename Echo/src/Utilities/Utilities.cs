@@ -49,9 +49,9 @@ namespace Echo.Utilities
         }
         public static string GetLocalMACAddressFromLocalMACRepository(Tracing.ITracer tracer)
         {
-            // Only the first entry whose MACType is Ethernet is used. With no such entry, it falls
-            // back to the first IPv4 interface on the machine.
-            LocalMACRepository localMAC = LocalMACRepository.GetLocalMACsFromFile(tracer).Where(lm => lm.MACType == LocalMACRepository.MACTypeEnum.Ethernet).FirstOrDefault();
+            // Only the first entry whose MACType is Ethernet and whose adapter is still present is
+            // used. With no such entry, it falls back to the first IPv4 interface on the machine.
+            LocalMACRepository localMAC = LocalMACRepository.GetLocalMACsFromFile(tracer).Where(lm => lm.MACType == LocalMACRepository.MACTypeEnum.Ethernet && GetIPFourNetworkInterface(lm.Description) != null).FirstOrDefault();
             return localMAC == null ? GetLocalMACAddress() : GetLocalMACAddress(localMAC.Description);
         }
 
@@ -89,7 +89,7 @@ namespace Echo.Utilities
         /// </summary>
         public static System.Net.IPAddress GetLocalIPFromLocalMACRepository(Tracing.ITracer tracer)
         {
-            LocalMACRepository localMAC = LocalMACRepository.GetLocalMACsFromFile(tracer).Where(lm => lm.MACType == LocalMACRepository.MACTypeEnum.Ethernet).FirstOrDefault();
+            LocalMACRepository localMAC = LocalMACRepository.GetLocalMACsFromFile(tracer).Where(lm => lm.MACType == LocalMACRepository.MACTypeEnum.Ethernet && GetIPFourNetworkInterface(lm.Description) != null).FirstOrDefault();
             return localMAC == null ? GetLocalIP() : GetLocalIP(localMAC.Description);
         }
         /// <summary>
